@@ -76,9 +76,10 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Configuration
             // setter.
             ActivePluginsKeys = new List<Guid>(new[] { briraraPluginKey, rssPluginKey });
 
-            // Resolved once from the executable folder, e.g. "C:\App" gives "C:\App\Plugins"; it
+            // Resolved once from the install folder, the folder of this assembly (a service host's
+            // startup path is the host's own folder), e.g. "C:\App" gives "C:\App\Plugins"; it
             // has no setter.
-            _pluginsFolder = string.Format("{0}\\{1}", Application.StartupPath, "Plugins");
+            _pluginsFolder = string.Format("{0}\\{1}", System.IO.Path.GetDirectoryName(typeof(AggregatorConfiguration).Assembly.Location), "Plugins");
             ProxyType = 0;
             SmtpEnableTls = false;
             ShowAllFormats = true;

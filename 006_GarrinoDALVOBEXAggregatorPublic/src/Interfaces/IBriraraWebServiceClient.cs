@@ -17,6 +17,8 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Interfaces
 
         event EventHandler<SettingsChangedEventArgs> SettingsChanged;
 
+        void UpdateSettings(string webServiceUrl, string userName, string password);
+
         List<string> GetNewsList(ref string updateMark, string[] userSelectionsIds);
 
         NewsProductInfo GetEntireNews(string newsId);

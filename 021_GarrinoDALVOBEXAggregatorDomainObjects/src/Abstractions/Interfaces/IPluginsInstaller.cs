@@ -1,3 +1,5 @@
+using Garrino.DALVOBEX.Aggregator.DomainObjects.Plugins;
+
 namespace Garrino.DALVOBEX.Aggregator.Abstractions.Interfaces
 {
     /// <summary>
@@ -5,6 +7,14 @@ namespace Garrino.DALVOBEX.Aggregator.Abstractions.Interfaces
     /// </summary>
     public interface IPluginsInstaller
     {
-        void GetAvailablePlugins(bool forceRefresh);
+        /// <summary>
+        /// Плагины, которые предлагает сервер; forceRefresh запрашивает список заново.
+        /// </summary>
+        PluginDataModel[] GetAvailablePlugins(bool forceRefresh);
+
+        /// <summary>
+        /// Загружает файл плагина в папку плагинов и записывает его путь в plugin.FileName.
+        /// </summary>
+        bool InstallPlugin(PluginDataModel plugin);
     }
 }
