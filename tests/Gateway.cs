@@ -28,7 +28,7 @@ namespace BackEnd.Tests
             Logs = TestFolders.NewTemp();
             CopyFolder(TestFolders.InstallFolder, Install);
             File.WriteAllText(Path.Combine(Data, "users.txt"), "editor:secret\n");
-            File.WriteAllText(Path.Combine(Data, "products.txt"), "10|Экономика\n");
+            File.WriteAllText(Path.Combine(Data, "products.txt"), "10|Экономика\n11|Спорт\n");
             File.WriteAllText(Path.Combine(Data, "selections.txt"), "7|Моя подборка|10\n");
             Directory.CreateDirectory(Path.Combine(Data, "news"));
         }
@@ -57,10 +57,18 @@ namespace BackEnd.Tests
             }
         }
 
+        /// <summary>
+        /// A news id as the web service makes them: the item's time, then a number.
+        /// </summary>
+        public static string NewsId(int number)
+        {
+            return DateTime.Now.ToString("yyyyMMddHHmm") + "-" + number.ToString("0000");
+        }
+
         public void AddNews(string id, string headline, string productId, DateTime published)
         {
             File.WriteAllText(Path.Combine(Data, "news", id + ".xml"), new XElement("mbn",
-                new XElement("h", headline), new XElement("sl", "Слаглайн " + headline),
+                new XElement("i", id), new XElement("h", headline), new XElement("sl", "Слаглайн " + headline),
                 new XElement("pd", published.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ")),
                 new XElement("p", new XElement("pi", productId)),
                 new XElement("b", "<p>Текст новости " + headline + "</p>")).ToString());
@@ -70,7 +78,8 @@ namespace BackEnd.Tests
         /// Writes the configuration the service reads at its start, through 003 as the settings
         /// window does.
         /// </summary>
-        public void Configure(string password, Action<AggregatorConfiguration> change = null)
+        public void Configure(string password, Action<AggregatorConfiguration> change = null,
+            params Garrino.DALVOBEX.Aggregator.Public.BaseTypes.Configuration[] plugins)
         {
             var configuration = new AggregatorConfiguration
             {
@@ -86,6 +95,11 @@ namespace BackEnd.Tests
             var manager = new ConfigurationManager();
             manager.GetConverter().UpdateConfigurationManager(configuration);
             manager.GetConverter().UpdateConfigurationManager(new LogConfiguration { UseFileLog = true, LogCatalog = Logs });
+            foreach (var plugin in plugins)
+            {
+                manager.GetConverter().UpdateConfigurationManager(plugin);
+            }
+
             manager.SaveConfiguration();
         }
 

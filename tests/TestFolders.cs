@@ -48,12 +48,34 @@ namespace BackEnd.Tests
                 WorkingDirectory = workingFolder,
                 UseShellExecute = false
             };
+            return Run(info, timeoutSeconds);
+        }
+
+        /// <summary>
+        /// Runs a program and returns what it printed.
+        /// </summary>
+        public static string ReadOutput(string program, string arguments, string workingFolder)
+        {
+            var info = new ProcessStartInfo(program, arguments)
+            {
+                WorkingDirectory = workingFolder,
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            var process = Process.Start(info);
+            var output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output;
+        }
+
+        private static Process Run(ProcessStartInfo info, int timeoutSeconds)
+        {
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             var process = Process.Start(info);
             if (!process.WaitForExit(timeoutSeconds * 1000))
             {
                 process.Kill();
-                throw new TimeoutException(program + " did not end");
+                throw new TimeoutException(info.FileName + " did not end");
             }
 
             return process;

@@ -55,10 +55,9 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsDataSource
                 ClearOldFailedNewsIds();
                 return failedNewsIds;
             }
-            // The setter writes to the base property, while the getter reads the local field.
             set
             {
-                base.FailedNewsIds = value;
+                failedNewsIds = value;
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Xml;
 using Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors;
@@ -13,6 +15,8 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers
     /// </summary>
     public class NewsFormatHelper
     {
+        private const int TEXT3_PAGE_WIDTH = 72;
+
         private readonly XmlElement news;
 
         public NewsFormatHelper(byte[] newsContent)
@@ -59,11 +63,14 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers
         }
 
         /// <summary>
-        /// Текст в 72 колонки.
+        /// Текст в 72 колонки: строки длиннее переносятся по словам.
         /// </summary>
         public string GetText3()
         {
-            return new HtmlToTextConvertor().HtmlToASOIText(GetHtml());
+            var text = new HtmlToTextConvertor().HtmlToASOIText(GetHtml());
+            var columns = new SourceTables(string.Empty, TEXT3_PAGE_WIDTH);
+            return string.Join("\r", text.Split('\r')
+                .SelectMany(line => line.Length < TEXT3_PAGE_WIDTH ? new List<string> { line } : columns.FormatColumn(line, TEXT3_PAGE_WIDTH)));
         }
 
         private string GetValue(string name)
