@@ -132,6 +132,27 @@ namespace BackEnd.Tests
             config.Save(file);
         }
 
+        /// <summary>
+        /// Debian's aiosmtpd on the port, delivering into a maildir; returns the maildir.
+        /// </summary>
+        public string StartSmtpServer(int port)
+        {
+            var maildir = Path.Combine(TestFolders.NewTemp(), "mail");
+            Start("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:" + port + " -c aiosmtpd.handlers.Mailbox " + maildir, Data);
+            WaitFor(() =>
+            {
+                try
+                {
+                    using (new System.Net.Sockets.TcpClient("127.0.0.1", port)) { return true; }
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    return false;
+                }
+            }, "the SMTP server");
+            return maildir;
+        }
+
         public void StartStandIn()
         {
             var exe = Path.Combine(TestFolders.InstallFolder, "..", "stubs", "NewsWebService", "out", "NewsWebService.exe");

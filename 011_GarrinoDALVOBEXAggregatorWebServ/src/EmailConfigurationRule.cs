@@ -5,7 +5,6 @@ using Garrino.DALVOBEX.Aggregator.Public.Attributes;
 using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
 
 using RuntimeOnlyPropertyAttribute = Garrino.DALVOBEX.Aggregator.Public.Attributes.RuntimeOnlyPropertyAttribute;
-using Garrino.DALVOBEX.Aggregator.Public.NewsMessaging.BaseTypes;
 
 
 namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
@@ -43,6 +42,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
 			StorageTime = Decimal.Parse(ruleParameters[0]);
 			MessageTo = ruleParameters[1];
 			SubjectTemplate = ruleParameters[2];
+			SelectedFeed = new NewsFeed();
 			SelectedFeed.Name = ruleParameters[3];
 		}
 

@@ -12,7 +12,6 @@ using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
 using Garrino.DALVOBEX.Aggregator.Public.Forms;
 using Garrino.DALVOBEX.Aggregator.Public.Helpers;
 using Garrino.DALVOBEX.Aggregator.Public.Interfaces;
-using Garrino.DALVOBEX.Aggregator.Public.Utilities;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput.Properties;
 using WordForm = Garrino.DALVOBEX.Aggregator.Public.Helpers.WordForm;
 using ModuleCode = Garrino.DALVOBEX.Aggregator.Public.ModuleCode;
@@ -281,7 +280,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
                         // contains the slugline placeholder gets it replaced too.
                         subject = subject.Replace(SLUGLINE_TEMPLATE_PART, newsInfo.Slugline);
 
-                        SendMail(configurationRule.MessageTo, subject, newsInfo.Body, configurationRule.SelectedFeed.Name);
+                        SendMail(configurationRule.MessageTo, subject, newsInfo.Body, newsItem.Id);
 
                         // Stop at the first matching feed, so one rule sends at most one mail per
                         // news item even when the item belongs to several feeds.
