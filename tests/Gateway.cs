@@ -75,6 +75,21 @@ namespace BackEnd.Tests
         }
 
         /// <summary>
+        /// The stand-in's example issue in every format, as a new issue of periodical W1.
+        /// </summary>
+        public void AddIssue(string id, params string[] withoutFormats)
+        {
+            var example = Path.Combine(TestFolders.InstallFolder, "..", "stubs", "NewsWebService", "example-data", "issues", "W1-2026-12");
+            var folder = Directory.CreateDirectory(Path.Combine(Data, "issues", id)).FullName;
+            foreach (var file in Directory.GetFiles(example).Where(file => !withoutFormats.Contains(Path.GetFileNameWithoutExtension(file))))
+            {
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            }
+
+            File.WriteAllText(Path.Combine(Data, "periodicals.txt"), "W1\n");
+        }
+
+        /// <summary>
         /// Writes the configuration the service reads at its start, through 003 as the settings
         /// window does.
         /// </summary>

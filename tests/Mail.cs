@@ -28,6 +28,40 @@ namespace BackEnd.Tests
             }
 
             Body = split.Length > 1 ? DecodeBody(split[1]) : string.Empty;
+            Raw = split.Length > 1 ? split[1] : string.Empty;
+        }
+
+        /// <summary>
+        /// The body as it came, before any decoding.
+        /// </summary>
+        public string Raw { get; private set; }
+
+        /// <summary>
+        /// The parts of a multipart mail.
+        /// </summary>
+        public Mail[] Parts
+        {
+            get
+            {
+                var boundary = Regex.Match(Headers["Content-Type"], "boundary=\"?([^\";]+)").Groups[1].Value;
+                return Raw.Split(new[] { "--" + boundary }, StringSplitOptions.None).Skip(1)
+                    .Where(part => !part.StartsWith("--")).Select(part => new Mail(part.TrimStart('\n'))).ToArray();
+            }
+        }
+
+        public string FileName
+        {
+            get
+            {
+                string disposition;
+                var match = Headers.TryGetValue("Content-Disposition", out disposition) ? Regex.Match(disposition, "filename=\"?([^\";]+)") : Match.Empty;
+                return match.Success ? match.Groups[1].Value : Regex.Match(Headers["Content-Type"], "name=\"?([^\";]+)").Groups[1].Value;
+            }
+        }
+
+        public byte[] Content
+        {
+            get { return Convert.FromBase64String(Raw.Replace("\n", "").Trim()); }
         }
 
         public Dictionary<string, string> Headers { get; private set; }
