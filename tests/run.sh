@@ -4,6 +4,9 @@ set -eo pipefail
 cd "$(dirname "$0")/.."
 dotnet build BackEnd.slnx -nologo -v quiet
 export MONO_IOMAP=all
+# Mono gives new AppDomains the first domain's base folder: the plug-ins' domains of an
+# aggregator that a test runs find the gateway's assemblies through MONO_PATH.
+export MONO_PATH="$PWD/tests/out"
 # The tests write the configuration where 003 puts it: under a folder of their own.
 export XDG_CONFIG_HOME="$(mktemp -d)"
 packages="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')"

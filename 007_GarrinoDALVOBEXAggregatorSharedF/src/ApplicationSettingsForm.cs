@@ -251,7 +251,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms
 			// 
 			// AggregatorConfigBindingSource
 			// 
-			this.AggregatorConfigBindingSource.DataSource = typeof(Garrino.DALVOBEX.Aggregator.Common.SharedConfiguration);
+			this.AggregatorConfigBindingSource.DataSource = typeof(Garrino.DALVOBEX.Aggregator.Common.Configuration.AggregatorConfiguration);
 			// 
 			// smtpPasswordTextBox
 			// 

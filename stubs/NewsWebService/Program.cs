@@ -47,6 +47,8 @@ namespace NewsWebService
             string prefix = "http://127.0.0.1:" + port + "/";
             var listener = new HttpListener();
             listener.Prefixes.Add(prefix);
+            // The same loopback address by name, as the updates address of 020's settings has it.
+            listener.Prefixes.Add("http://localhost:" + port + "/");
             listener.Start();
             Console.WriteLine("listening on " + prefix);
             while (true)

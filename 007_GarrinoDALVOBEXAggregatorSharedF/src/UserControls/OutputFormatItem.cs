@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Garrino.DALVOBEX.Aggregator.Common;
 using Garrino.DALVOBEX.Aggregator.DomainObjects.Plugins;
-using Garrino.DALVOBEX.Aggregator.DomainObjects.Plugins.Interfaces;
 using Garrino.DALVOBEX.Aggregator.Public.Exceptions;
 using Garrino.DALVOBEX.Aggregator.Public.Helpers;
 using Garrino.DALVOBEX.Aggregator.SharedForms.CustomControls;

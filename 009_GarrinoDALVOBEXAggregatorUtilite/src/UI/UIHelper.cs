@@ -4,7 +4,7 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites.UI
 {
     public static class UIHelper
     {
-        public static void InvokeActionInUiThread(Control targetControl, MethodInvoker action)
+        public static void InvokeActionInUiThread(this Control targetControl, MethodInvoker action)
         {
             if (targetControl.InvokeRequired)
             {

@@ -1,0 +1,205 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Garrino.DALVOBEX.Aggregator.Common;
+using Garrino.DALVOBEX.Aggregator.Common.Configuration;
+using Garrino.DALVOBEX.Aggregator.Configuration;
+using Garrino.DALVOBEX.Aggregator.SharedForms;
+using Garrino.DALVOBEX.Aggregator.SharedForms.UserControls;
+using Xunit;
+
+namespace BackEnd.Tests
+{
+    /// <summary>
+    /// The settings window and the configurator it holds, as the settings program runs them,
+    /// under Xvfb. Each check runs in an AppDomain of its own, whose Plugins folder is a fresh
+    /// copy of the built one: the aggregator is one per domain.
+    /// </summary>
+    [Collection("Configuration file")]
+    public class SettingsWindowTests
+    {
+        private static readonly Guid NewsSource = new Guid("1528280F-484D-412E-B63D-5ACC90ACE83D");
+        private static readonly Guid PdfOutput = new Guid("6EC6A40F-1E3A-4E3A-804C-5A7DB3B299AB");
+        private static readonly Guid XmlOutput = new Guid("3570A081-FED7-4EE0-B1C0-CC028B40E93C");
+        private const string XmlOutputFile = "Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput.dll";
+
+        private static string PluginsFolder
+        {
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins"); }
+        }
+
+        private static void RunInSettingsDomain(CrossAppDomainDelegate check, params string[] withoutPlugins)
+        {
+            if (Directory.Exists(PluginsFolder))
+            {
+                Directory.Delete(PluginsFolder, true);
+            }
+
+            Directory.CreateDirectory(PluginsFolder);
+            foreach (var file in Directory.GetFiles(Path.Combine(TestFolders.InstallFolder, "Plugins"), "*.dll")
+                .Where(file => !withoutPlugins.Contains(Path.GetFileName(file))))
+            {
+                File.Copy(file, Path.Combine(PluginsFolder, Path.GetFileName(file)));
+            }
+
+            var domain = AppDomain.CreateDomain("settings window", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            try
+            {
+                domain.DoCallBack(check);
+                var failure = domain.GetData("failure") as string;
+                if (failure != null)
+                {
+                    throw new Xunit.Sdk.XunitException(failure);
+                }
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>
+        /// Assertion failures can't cross domains: the check's failure is handed out as text.
+        /// </summary>
+        private static void Guard(Action check)
+        {
+            try
+            {
+                check();
+            }
+            catch (Exception ex)
+            {
+                AppDomain.CurrentDomain.SetData("failure", ex.ToString());
+            }
+        }
+
+        private static AggregatorConfiguration SavedConfiguration()
+        {
+            return (AggregatorConfiguration)ConfigurationManager.LoadConfiguration().GetConverter()
+                .LoadConfigurationByKey(new AggregatorConfiguration().ConfigurationKey, typeof(AggregatorConfiguration));
+        }
+
+        [Fact]
+        public void SwitchingAFormatOnAndOffChangesTheSavedActiveKeys()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { NewsSource }.ToList());
+                RunInSettingsDomain(SwitchPdfOnAndOff);
+            }
+        }
+
+        private static void SwitchPdfOnAndOff()
+        {
+            Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var configurator = Aggregator.Current.GetPluginsConfigurator();
+                var pdf = configurator.GetInactiveOutputFormats(NewsSource, false).Single(model => model.PluginKey == PdfOutput);
+
+                configurator.ActivatePlugin(pdf);
+                Aggregator.Current.SaveConfiguration();
+                Assert.Contains(PdfOutput, SavedConfiguration().ActivePluginsKeys);
+                Assert.Contains(configurator.GetActiveFormatsForDataSource(NewsSource), model => model.PluginKey == PdfOutput);
+
+                configurator.DeactivatePlugin(pdf);
+                Aggregator.Current.SaveConfiguration();
+                Assert.DoesNotContain(PdfOutput, SavedConfiguration().ActivePluginsKeys);
+            });
+        }
+
+        [Fact]
+        public void APluginTheServerOffersIsInstalledIntoThePluginsFolderAndListed()
+        {
+            using (var gateway = new Gateway())
+            {
+                var offered = Directory.CreateDirectory(Path.Combine(gateway.Data, "plugins")).FullName;
+                File.Copy(Path.Combine(TestFolders.InstallFolder, "Plugins", XmlOutputFile), Path.Combine(offered, XmlOutputFile));
+                File.WriteAllText(Path.Combine(offered, "plugins.txt"), XmlOutputFile + "|" + XmlOutput + "|" + NewsSource + "|XML|false\n");
+                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { NewsSource }.ToList());
+                gateway.StartStandIn();
+                RunInSettingsDomain(InstallOfferedXmlOutput, XmlOutputFile);
+            }
+        }
+
+        private static void InstallOfferedXmlOutput()
+        {
+            Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var configurator = Aggregator.Current.GetPluginsConfigurator();
+                var offered = configurator.GetInactiveOutputFormats(NewsSource, true).Single(model => model.PluginKey == XmlOutput);
+                Assert.False(offered.IsInstalled);
+
+                Assert.True(configurator.InstallPlugin(offered));
+                Assert.True(File.Exists(Path.Combine(PluginsFolder, XmlOutputFile)));
+                Assert.Contains(configurator.GetInactiveOutputFormats(NewsSource, false), model => model.PluginKey == XmlOutput && model.IsInstalled);
+            });
+        }
+
+        [Fact]
+        public void SmtpSettingsEditedInTheWindowAreSavedForTheServiceAndTheFileLogRefusesAnEmptyFolder()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret");
+                RunInSettingsDomain(EditSmtpAndTryFileLogWithoutFolder);
+            }
+        }
+
+        private static void EditSmtpAndTryFileLogWithoutFolder()
+        {
+            Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                Aggregator.Current.Logger.LogConfiguration.LogCatalog = string.Empty;
+                Aggregator.Current.Logger.LogConfiguration.UseFileLog = false;
+                using (var form = new ApplicationSettingsForm(Aggregator.Current.GetPluginsConfigurator()))
+                {
+                    form.Show();
+                    var smtpHost = Controls(form).OfType<TextBox>().Single(box => box.DataBindings.Cast<Binding>()
+                        .Any(binding => binding.BindingMemberInfo.BindingField == "SmtpHost"));
+                    var tab = smtpHost.Parent;
+                    while (!(tab is TabPage))
+                    {
+                        tab = tab.Parent;
+                    }
+
+                    ((TabControl)tab.Parent).SelectedTab = (TabPage)tab;
+                    Application.DoEvents();
+                    smtpHost.Text = "mail.news.test";
+                    smtpHost.DataBindings["Text"].WriteValue();
+
+                    // The file log without a folder: the window says so in a message box and leaves it off.
+                    var fileLog = Controls(Controls(form).OfType<LoggerSettings>().Single()).OfType<CheckBox>().Single(box => box.Name == "FileCheckBox");
+                    var messages = 0;
+                    var closer = new Timer { Interval = 200 };
+                    closer.Tick += (sender, e) =>
+                    {
+                        foreach (var message in Application.OpenForms.Cast<Form>().Where(open => open != form).ToList())
+                        {
+                            messages++;
+                            message.Close();
+                        }
+                    };
+                    closer.Start();
+                    fileLog.Checked = true;
+                    closer.Stop();
+                    Assert.Equal(1, messages);
+                    Assert.False(fileLog.Checked);
+                    Assert.False(Aggregator.Current.Logger.LogConfiguration.UseFileLog);
+                }
+
+                // What the settings program does when its window closes.
+                Aggregator.Current.SaveConfiguration(true);
+                Assert.Equal("mail.news.test", SavedConfiguration().SmtpHost);
+            });
+        }
+
+        private static Control[] Controls(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Controls(child))).ToArray();
+        }
+    }
+}
