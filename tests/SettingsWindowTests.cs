@@ -13,8 +13,7 @@ namespace BackEnd.Tests
 {
     /// <summary>
     /// The settings window and the configurator it holds, as the settings program runs them,
-    /// under Xvfb. Each check runs in an AppDomain of its own, whose Plugins folder is a fresh
-    /// copy of the built one: the aggregator is one per domain.
+    /// under Xvfb.
     /// </summary>
     [Collection("Configuration file")]
     public class SettingsWindowTests
@@ -24,75 +23,19 @@ namespace BackEnd.Tests
         private static readonly Guid XmlOutput = new Guid("3570A081-FED7-4EE0-B1C0-CC028B40E93C");
         private const string XmlOutputFile = "Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput.dll";
 
-        private static string PluginsFolder
-        {
-            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins"); }
-        }
-
-        private static void RunInSettingsDomain(CrossAppDomainDelegate check, params string[] withoutPlugins)
-        {
-            if (Directory.Exists(PluginsFolder))
-            {
-                Directory.Delete(PluginsFolder, true);
-            }
-
-            Directory.CreateDirectory(PluginsFolder);
-            foreach (var file in Directory.GetFiles(Path.Combine(TestFolders.InstallFolder, "Plugins"), "*.dll")
-                .Where(file => !withoutPlugins.Contains(Path.GetFileName(file))))
-            {
-                File.Copy(file, Path.Combine(PluginsFolder, Path.GetFileName(file)));
-            }
-
-            var domain = AppDomain.CreateDomain("settings window", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
-            try
-            {
-                domain.DoCallBack(check);
-                var failure = domain.GetData("failure") as string;
-                if (failure != null)
-                {
-                    throw new Xunit.Sdk.XunitException(failure);
-                }
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
-
-        /// <summary>
-        /// Assertion failures can't cross domains: the check's failure is handed out as text.
-        /// </summary>
-        private static void Guard(Action check)
-        {
-            try
-            {
-                check();
-            }
-            catch (Exception ex)
-            {
-                AppDomain.CurrentDomain.SetData("failure", ex.ToString());
-            }
-        }
-
-        private static AggregatorConfiguration SavedConfiguration()
-        {
-            return (AggregatorConfiguration)ConfigurationManager.LoadConfiguration().GetConverter()
-                .LoadConfigurationByKey(new AggregatorConfiguration().ConfigurationKey, typeof(AggregatorConfiguration));
-        }
-
         [Fact]
         public void SwitchingAFormatOnAndOffChangesTheSavedActiveKeys()
         {
             using (var gateway = new Gateway())
             {
                 gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { NewsSource }.ToList());
-                RunInSettingsDomain(SwitchPdfOnAndOff);
+                SettingsDomain.Run(SwitchPdfOnAndOff);
             }
         }
 
         private static void SwitchPdfOnAndOff()
         {
-            Guard(() =>
+            SettingsDomain.Guard(() =>
             {
                 Aggregator.Current.Initialize(false);
                 var configurator = Aggregator.Current.GetPluginsConfigurator();
@@ -100,12 +43,12 @@ namespace BackEnd.Tests
 
                 configurator.ActivatePlugin(pdf);
                 Aggregator.Current.SaveConfiguration();
-                Assert.Contains(PdfOutput, SavedConfiguration().ActivePluginsKeys);
+                Assert.Contains(PdfOutput, SettingsDomain.SavedConfiguration().ActivePluginsKeys);
                 Assert.Contains(configurator.GetActiveFormatsForDataSource(NewsSource), model => model.PluginKey == PdfOutput);
 
                 configurator.DeactivatePlugin(pdf);
                 Aggregator.Current.SaveConfiguration();
-                Assert.DoesNotContain(PdfOutput, SavedConfiguration().ActivePluginsKeys);
+                Assert.DoesNotContain(PdfOutput, SettingsDomain.SavedConfiguration().ActivePluginsKeys);
             });
         }
 
@@ -119,13 +62,13 @@ namespace BackEnd.Tests
                 File.WriteAllText(Path.Combine(offered, "plugins.txt"), XmlOutputFile + "|" + XmlOutput + "|" + NewsSource + "|XML|false\n");
                 gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { NewsSource }.ToList());
                 gateway.StartStandIn();
-                RunInSettingsDomain(InstallOfferedXmlOutput, XmlOutputFile);
+                SettingsDomain.Run(InstallOfferedXmlOutput, XmlOutputFile);
             }
         }
 
         private static void InstallOfferedXmlOutput()
         {
-            Guard(() =>
+            SettingsDomain.Guard(() =>
             {
                 Aggregator.Current.Initialize(false);
                 var configurator = Aggregator.Current.GetPluginsConfigurator();
@@ -133,7 +76,7 @@ namespace BackEnd.Tests
                 Assert.False(offered.IsInstalled);
 
                 Assert.True(configurator.InstallPlugin(offered));
-                Assert.True(File.Exists(Path.Combine(PluginsFolder, XmlOutputFile)));
+                Assert.True(File.Exists(Path.Combine(SettingsDomain.PluginsFolder, XmlOutputFile)));
                 Assert.Contains(configurator.GetInactiveOutputFormats(NewsSource, false), model => model.PluginKey == XmlOutput && model.IsInstalled);
             });
         }
@@ -144,13 +87,13 @@ namespace BackEnd.Tests
             using (var gateway = new Gateway())
             {
                 gateway.Configure("secret");
-                RunInSettingsDomain(EditSmtpAndTryFileLogWithoutFolder);
+                SettingsDomain.Run(EditSmtpAndTryFileLogWithoutFolder);
             }
         }
 
         private static void EditSmtpAndTryFileLogWithoutFolder()
         {
-            Guard(() =>
+            SettingsDomain.Guard(() =>
             {
                 Aggregator.Current.Initialize(false);
                 Aggregator.Current.Logger.LogConfiguration.LogCatalog = string.Empty;
@@ -158,7 +101,7 @@ namespace BackEnd.Tests
                 using (var form = new ApplicationSettingsForm(Aggregator.Current.GetPluginsConfigurator()))
                 {
                     form.Show();
-                    var smtpHost = Controls(form).OfType<TextBox>().Single(box => box.DataBindings.Cast<Binding>()
+                    var smtpHost = SettingsDomain.Controls(form).OfType<TextBox>().Single(box => box.DataBindings.Cast<Binding>()
                         .Any(binding => binding.BindingMemberInfo.BindingField == "SmtpHost"));
                     var tab = smtpHost.Parent;
                     while (!(tab is TabPage))
@@ -172,7 +115,7 @@ namespace BackEnd.Tests
                     smtpHost.DataBindings["Text"].WriteValue();
 
                     // The file log without a folder: the window says so in a message box and leaves it off.
-                    var fileLog = Controls(Controls(form).OfType<LoggerSettings>().Single()).OfType<CheckBox>().Single(box => box.Name == "FileCheckBox");
+                    var fileLog = SettingsDomain.Controls(SettingsDomain.Controls(form).OfType<LoggerSettings>().Single()).OfType<CheckBox>().Single(box => box.Name == "FileCheckBox");
                     var messages = 0;
                     var closer = new Timer { Interval = 200 };
                     closer.Tick += (sender, e) =>
@@ -193,13 +136,8 @@ namespace BackEnd.Tests
 
                 // What the settings program does when its window closes.
                 Aggregator.Current.SaveConfiguration(true);
-                Assert.Equal("mail.news.test", SavedConfiguration().SmtpHost);
+                Assert.Equal("mail.news.test", SettingsDomain.SavedConfiguration().SmtpHost);
             });
-        }
-
-        private static Control[] Controls(Control parent)
-        {
-            return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Controls(child))).ToArray();
         }
     }
 }

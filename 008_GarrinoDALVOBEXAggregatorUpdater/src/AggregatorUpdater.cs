@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -190,9 +191,19 @@ namespace Garrino.DALVOBEX.Aggregator.Updater
                         );
                     // Arguments the caller passed with -returnParams are handed back to the
                     // relaunched program.
-                    Process launchedProcess = !string.IsNullOrEmpty(parameters.ReturnParameters) ?
-                        Process.Start(aggregatorFullName, parameters.ReturnParameters) :
-                        Process.Start(aggregatorFullName);
+                    Process launchedProcess;
+                    try
+                    {
+                        launchedProcess = !string.IsNullOrEmpty(parameters.ReturnParameters) ?
+                            Process.Start(aggregatorFullName, parameters.ReturnParameters) :
+                            Process.Start(aggregatorFullName);
+                    }
+                    catch (Win32Exception)
+                    {
+                        // A program that can't be started, such as a missing one, is a failed
+                        // launch too.
+                        return false;
+                    }
 
                     // A process that has already exited at this point counts as a failed launch.
                     if (launchedProcess == null || launchedProcess.HasExited)

@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Garrino.DALVOBEX.Aggregator.Common;
+using Garrino.DALVOBEX.Aggregator.Configuration;
+using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
+using Garrino.DALVOBEX.Aggregator.WebServiceNewsDataSource;
+using Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput;
+using Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput;
+using Xunit;
+using XmlRuleForm = Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput.ConfigurationRuleForm;
+using PdfRuleForm = Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput.ConfigurationRuleForm;
+
+namespace BackEnd.Tests
+{
+    /// <summary>
+    /// The plug-ins' own settings dialogs, opened from the plug-ins' GetConfigurationControl
+    /// over the aggregator's web service client, under Xvfb.
+    /// </summary>
+    [Collection("Configuration file")]
+    public class PluginDialogTests
+    {
+        private static readonly Guid NewsSource = new Guid("1528280F-484D-412E-B63D-5ACC90ACE83D");
+        private static readonly Guid XmlOutput = new Guid("3570A081-FED7-4EE0-B1C0-CC028B40E93C");
+        private const string CommonSettings = "Garrino.DALVOBEX.Aggregator.Common.Properties.Settings";
+
+        [Fact]
+        public void TheDataSourceDialogsOkChangesTheClientsAndTheAggregatorsCredentials()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret");
+                SettingsDomain.Run(ChangeCredentials);
+            }
+        }
+
+        private static void ChangeCredentials()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var client = Aggregator.Current.BriraraWebServiceClient;
+                var source = new WebServiceNewsDataSource { BriraraWebServiceClient = client, Configuration = new WebServiceNewsConfiguration() };
+                var control = source.GetConfigurationControl();
+                using (SettingsDomain.Show(control))
+                {
+                    var boxes = SettingsDomain.Controls(control).OfType<TextBox>().ToArray();
+                    Assert.Equal(new[] { Gateway.Url, "editor", "secret" }, boxes.Select(box => box.Text));
+                    boxes[1].Text = "desk";
+                    boxes[2].Text = "desk-password";
+                    control.OkButton.PerformClick();
+                }
+
+                Assert.Equal("desk", client.CurrentUserName);
+                Assert.Equal("desk-password", client.CurrentUserPassword);
+                Assert.Equal("desk", Aggregator.Current.Configuration.BRIRARAWebServiceUserName);
+                Assert.Equal("desk-password", Aggregator.Current.Configuration.BRIRARAWebServicePassword);
+            });
+        }
+
+        /// <summary>
+        /// A rule added with its form in 016's rules list, saved as PluginWrapper.ConfigurePlugin
+        /// saves it, writes the next pass's news into its folder.
+        /// </summary>
+        [Fact]
+        public void ARuleAddedInTheRulesListIsSavedAndUsedByTheNextPass()
+        {
+            using (var gateway = new Gateway())
+            {
+                var id = Gateway.NewsId(1);
+                gateway.AddNews(id, "Новость", "10", DateTime.Now.AddMinutes(-1));
+                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { NewsSource, XmlOutput }.ToList());
+                gateway.SetServiceSettings(CommonSettings, "NewsLoadPeriodSeconds", "1");
+                gateway.StartStandIn();
+                var folder = TestFolders.NewTemp();
+                SettingsDomain.Argument = folder;
+
+                SettingsDomain.Run(AddXmlRule);
+                gateway.StartService();
+                Gateway.WaitFor(() => File.Exists(Path.Combine(folder, id + ".xml")), "the rule's XML file");
+            }
+        }
+
+        private static void AddXmlRule()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                var folder = (string)AppDomain.CurrentDomain.GetData("argument");
+                Aggregator.Current.Initialize(false);
+                var output = new XmlNewsOutput { BriraraWebServiceClient = Aggregator.Current.BriraraWebServiceClient, Configuration = new XmlNewsOutputConfiguration() };
+                var control = output.GetConfigurationControl();
+                using (SettingsDomain.Show(control))
+                {
+                    SettingsDomain.WhenDialogOpens<XmlRuleForm>(form =>
+                    {
+                        var feeds = SettingsDomain.Field<ComboBox>(form, "drpNews");
+                        feeds.SelectedItem = feeds.Items.Cast<NewsFeed>().Single(feed => feed.Id == "7");
+                        SettingsDomain.Field<TextBox>(form, "txtCatalog").Text = folder;
+                        SettingsDomain.Field<CheckBox>(form, "chbSeparateFolder").Checked = false;
+                        SettingsDomain.Field<Button>(form, "btnOk").PerformClick();
+                    });
+                    ((Button)control.AddRuleButton).PerformClick();
+                    control.OkButton.PerformClick();
+                }
+
+                var manager = ConfigurationManager.LoadConfiguration();
+                manager.GetConverter().UpdateConfigurationManager(control.Configuration);
+                manager.SaveConfiguration();
+            });
+        }
+
+        [Fact]
+        public void CancelLeavesTheRulesAsTheyWereAndTheLastRuleCannotBeRemoved()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret");
+                gateway.StartStandIn();
+                SettingsDomain.Run(CancelAndRemoveLastPdfRule);
+            }
+        }
+
+        private static void CancelAndRemoveLastPdfRule()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var configuration = new PdfNewsOutputConfiguration();
+                var output = new PdfNewsOutput { BriraraWebServiceClient = Aggregator.Current.BriraraWebServiceClient, Configuration = configuration };
+                var control = output.GetConfigurationControl();
+                using (SettingsDomain.Show(control))
+                {
+                    // A rule added and then cancelled.
+                    SettingsDomain.WhenDialogOpens<PdfRuleForm>(form =>
+                    {
+                        SettingsDomain.Field<TextBox>(form, "txtCatalog").Text = "/tmp/cancelled";
+                        SettingsDomain.Field<Button>(form, "btnCancel").PerformClick();
+                    });
+                    ((Button)control.AddRuleButton).PerformClick();
+                    Assert.Empty(SettingsDomain.Field<BindingSource>(control, "pdfNewsDS"));
+
+                    // One rule added: the list keeps it when asked to delete it, and its form
+                    // offers no removal.
+                    SettingsDomain.WhenDialogOpens<PdfRuleForm>(form =>
+                    {
+                        SettingsDomain.Field<TextBox>(form, "txtCatalog").Text = "/tmp/kept";
+                        SettingsDomain.Field<Button>(form, "btnOk").PerformClick();
+                    });
+                    ((Button)control.AddRuleButton).PerformClick();
+                    var grid = SettingsDomain.Field<DataGridView>(control, "rulesDataGridView");
+                    grid.CurrentCell = grid.Rows[0].Cells[0];
+                    SettingsDomain.Field<ToolStripMenuItem>(control, "deleteToolStripMenuItem").PerformClick();
+                    Assert.Equal(1, SettingsDomain.Field<BindingSource>(control, "pdfNewsDS").Count);
+                    var removable = true;
+                    SettingsDomain.WhenDialogOpens<PdfRuleForm>(form =>
+                    {
+                        removable = SettingsDomain.Field<Button>(form, "btnRemoveRule").Visible;
+                        SettingsDomain.Field<Button>(form, "btnCancel").PerformClick();
+                    });
+                    control.GetType().GetMethod("RulesDataGridViewCellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(control, new object[] { grid, new DataGridViewCellEventArgs(0, 0) });
+                    Assert.False(removable);
+
+                    control.CancelButton.PerformClick();
+                }
+
+                var saved = new System.Xml.Serialization.XmlSerializer(typeof(PdfConfigurationRule[]))
+                    .Deserialize(new StringReader(configuration.SerializedConfigurationRules));
+                Assert.Empty((PdfConfigurationRule[])saved);
+            });
+        }
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using Garrino.DALVOBEX.Aggregator.Abstractions.Interfaces;
+using Garrino.DALVOBEX.Aggregator.Common;
+using Garrino.DALVOBEX.Aggregator.DomainObjects;
+using Garrino.DALVOBEX.Aggregator.DomainObjects.Common;
+using Garrino.DALVOBEX.Aggregator.DomainObjects.Configuration;
+using Garrino.DALVOBEX.Aggregator.DomainObjects.Exceptions;
+using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
+using Garrino.DALVOBEX.Aggregator.Public.Configurations;
+using Garrino.DALVOBEX.Aggregator.WebServiceUpdates;
+using Xunit;
+using FileInfo = Garrino.DALVOBEX.Aggregator.DomainObjects.Common.FileInfo;
+
+namespace BackEnd.Tests
+{
+    /// <summary>
+    /// Application updates: the check against the stand-in, the download into Update/, and the
+    /// updater's rollback.
+    /// </summary>
+    [Collection("Configuration file")]
+    public class UpdateTests
+    {
+        [Fact]
+        public void ANewerVersionFillsTheUpdateFolderAndRaisesTheEventAnEqualOneNeither()
+        {
+            using (var gateway = new Gateway())
+            {
+                var files = Directory.CreateDirectory(Path.Combine(gateway.Data, "update", "files", "Plugins")).Parent.FullName;
+                File.WriteAllText(Path.Combine(files, "release-notes.txt"), "version 9");
+                File.WriteAllText(Path.Combine(files, "Plugins", "extra.txt"), "new plug-in data");
+                gateway.Configure("secret");
+                gateway.StartStandIn();
+                SettingsDomain.Argument = gateway.Data;
+                SettingsDomain.Run(CheckForUpdates);
+            }
+        }
+
+        private static void CheckForUpdates()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                var version = Path.Combine((string)AppDomain.CurrentDomain.GetData("argument"), "update", "version.txt");
+                Aggregator.Current.Initialize(false);
+                var update = ApplicationSettingsContext.Current.UpdateFolder;
+                if (Directory.Exists(update))
+                {
+                    Directory.Delete(update, true);
+                }
+
+                var raised = 0;
+                Aggregator.Current.ApplicationUpdateDowloaded += (sender, e) => raised++;
+
+                File.WriteAllText(version, ApplicationSettingsContext.Current.ApplicationVersion.ToString());
+                Aggregator.Current.UpdateApplication();
+                Assert.Equal(0, raised);
+                Assert.False(Directory.Exists(update) && Directory.GetFileSystemEntries(update).Length > 0);
+
+                File.WriteAllText(version, "9.0.0.0");
+                Aggregator.Current.UpdateApplication();
+                Assert.Equal(1, raised);
+                Assert.Equal("version 9", File.ReadAllText(Path.Combine(update, "release-notes.txt")));
+                Assert.Equal("new plug-in data", File.ReadAllText(Path.Combine(update, "Plugins", "extra.txt")));
+                Directory.Delete(update, true);
+            });
+        }
+
+        /// <summary>
+        /// A repository offering a file outside the Update folder.
+        /// </summary>
+        private class EscapingRepository : IUpdatesRepository
+        {
+            public ApplicationUpdateInfo GetUpdateInfo()
+            {
+                return new ApplicationUpdateInfo(new Version(9, 0), new[] { new FileInfo { FileName = "escape.txt", FilePath = "..\\" } });
+            }
+
+            public FullFileInfo[] GetUpdateFilesContent(FileInfo[] updateFilesInfo)
+            {
+                return new[] { new FullFileInfo("escape.txt", "..\\escape.txt", Encoding.UTF8.GetBytes("outside")) };
+            }
+        }
+
+        [Fact]
+        public void AFileWhosePathLeavesTheUpdateFolderIsRefused()
+        {
+            ApplicationSettingsContext.Current = new AggregatorSettingsContext(ProxyConfiguration.NoProxy, new SmtpSettings());
+            var installer = new WebServiceUpdatesInstaller(new Garrino.DALVOBEX.Aggregator.Logging.Log(new Garrino.DALVOBEX.Aggregator.Configuration.ConfigurationManager()))
+            {
+                UpdatesRepository = new EscapingRepository()
+            };
+
+            Assert.Throws<ApplicationUpdateException>(() => installer.InstallUpdate());
+            var update = ApplicationSettingsContext.Current.UpdateFolder;
+            Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(update), "escape.txt")));
+            Assert.Empty(Directory.GetFileSystemEntries(update));
+        }
+
+        [Fact]
+        public void ARelaunchOfAProgramThatIsNotThereRollsBack()
+        {
+            var install = TestFolders.NewTemp();
+            var updater = Directory.CreateDirectory(Path.Combine(install, "Updater")).FullName;
+            foreach (var file in Directory.GetFiles(Path.Combine(TestFolders.InstallFolder, "Updater")))
+            {
+                File.Copy(file, Path.Combine(updater, Path.GetFileName(file)));
+            }
+
+            Directory.CreateDirectory(Path.Combine(install, "Update"));
+            File.WriteAllText(Path.Combine(install, "settings.txt"), "old");
+            File.WriteAllText(Path.Combine(install, "Update", "settings.txt"), "new");
+
+            var info = new ProcessStartInfo("mono", Path.Combine(updater, "Garrino.DALVOBEX.Aggregator.Updater.exe") + " -appType DesktopApplication -appExeName missing.exe")
+            {
+                WorkingDirectory = install,
+                UseShellExecute = false
+            };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var process = Process.Start(info))
+            {
+                try
+                {
+                    Gateway.WaitFor(() => !Directory.Exists(Path.Combine(install, "Update")), "the updater to end its work");
+                    Assert.Equal("old", File.ReadAllText(Path.Combine(install, "settings.txt")));
+                }
+                finally
+                {
+                    process.Kill();
+                }
+            }
+        }
+    }
+}
