@@ -194,7 +194,7 @@ namespace BackEnd.Tests
         public static bool Stop(Process service)
         {
             TestFolders.RunProgram("kill", "-TERM " + service.Id, Path.GetTempPath());
-            return service.WaitForExit(30000);
+            return service.WaitForExit(60000);
         }
 
         public static void WaitFor(Func<bool> condition, string what, int seconds = 60)
