@@ -110,6 +110,44 @@ namespace BackEnd.Tests
             });
         }
 
+        /// <summary>
+        /// Every plug-in's "…" opens its settings control over its default configuration.
+        /// </summary>
+        [Fact]
+        public void EveryPluginsSettingsOpen()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret");
+                gateway.StartStandIn();
+                SettingsDomain.Run(OpenEveryPluginsSettings);
+            }
+        }
+
+        private static void OpenEveryPluginsSettings()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var plugins = Directory.GetFiles(SettingsDomain.PluginsFolder, "*.dll")
+                    .SelectMany(file => System.Reflection.Assembly.LoadFrom(file).GetExportedTypes())
+                    .Where(type => typeof(Garrino.DALVOBEX.Aggregator.Public.Interfaces.IPlugin).IsAssignableFrom(type))
+                    .Select(type => (Garrino.DALVOBEX.Aggregator.Public.Interfaces.IPlugin)Activator.CreateInstance(type))
+                    .ToArray();
+                Assert.Equal(10, plugins.Length);
+                foreach (var plugin in plugins)
+                {
+                    plugin.BriraraWebServiceClient = Aggregator.Current.BriraraWebServiceClient;
+                    plugin.Configuration = plugin.GetDefaultConfiguration();
+                    var control = plugin.GetConfigurationControl();
+                    using (SettingsDomain.Show(control))
+                    {
+                        control.CancelButton.PerformClick();
+                    }
+                }
+            });
+        }
+
         [Fact]
         public void CancelLeavesTheRulesAsTheyWereAndTheLastRuleCannotBeRemoved()
         {
