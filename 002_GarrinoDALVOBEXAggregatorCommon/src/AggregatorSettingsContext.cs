@@ -1,9 +1,9 @@
 using System;
 using System.Globalization;
-using System.IO;
 using Garrino.DALVOBEX.Aggregator.DomainObjects;
 using Garrino.DALVOBEX.Aggregator.DomainObjects.Configuration;
 using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
+using Garrino.DALVOBEX.Aggregator.Utilites.FileSystem;
 
 namespace Garrino.DALVOBEX.Aggregator.Common
 {
@@ -37,7 +37,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common
         /// </summary>
         public override string UpdateFolder
         {
-            get { return Path.Combine(Path.GetDirectoryName(typeof(AggregatorSettingsContext).Assembly.Location), UPDATE_FOLDER_NAME); }
+            get { return FileSystemHelper.GetPathForItemInAppFolder(UPDATE_FOLDER_NAME); }
         }
     }
 }

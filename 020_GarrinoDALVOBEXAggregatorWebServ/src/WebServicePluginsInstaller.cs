@@ -5,6 +5,7 @@ using Garrino.DALVOBEX.Aggregator.Abstractions.Interfaces;
 using Garrino.DALVOBEX.Aggregator.DomainObjects;
 using Garrino.DALVOBEX.Aggregator.DomainObjects.Plugins;
 using Garrino.DALVOBEX.Aggregator.Public.Interfaces;
+using Garrino.DALVOBEX.Aggregator.Utilites.FileSystem;
 using Garrino.DALVOBEX.Aggregator.WebServiceUpdates.Properties;
 
 namespace Garrino.DALVOBEX.Aggregator.WebServiceUpdates
@@ -29,7 +30,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceUpdates
 
 		private static string PluginsFolder
 		{
-			get { return Path.Combine(Path.GetDirectoryName(typeof(WebServicePluginsInstaller).Assembly.Location), PLUGINS_FOLDER_NAME); }
+			get { return FileSystemHelper.GetPathForItemInAppFolder(PLUGINS_FOLDER_NAME); }
 		}
 
 		private static BriraraUpdatesWebServiceClient Client

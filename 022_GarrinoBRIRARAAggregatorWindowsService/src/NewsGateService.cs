@@ -4,6 +4,7 @@ using System.IO;
 using System.ServiceProcess;
 using Garrino.DALVOBEX.Aggregator.Common;
 using Garrino.DALVOBEX.Aggregator.DomainObjects;
+using Garrino.DALVOBEX.Aggregator.Utilites.FileSystem;
 
 namespace Garrino.BRIRARA.Aggregator.WindowsService
 {
@@ -52,8 +53,7 @@ namespace Garrino.BRIRARA.Aggregator.WindowsService
 
         private void StartUpdater()
         {
-            string installFolder = Path.GetDirectoryName(typeof(NewsGateService).Assembly.Location);
-            Process.Start(Path.Combine(installFolder, Constants.UPDATER_EXE_NAME.Replace('\\', Path.DirectorySeparatorChar)),
+            Process.Start(FileSystemHelper.GetPathForItemInAppFolder(Constants.UPDATER_EXE_NAME).Replace('\\', Path.DirectorySeparatorChar),
                 string.Format("-appType WindowsService -appExeName {0}", NEWS_GATE_SERVICE_NAME));
             Stop();
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Garrino.DALVOBEX.Aggregator.Public.Attributes;
 using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
+using Garrino.DALVOBEX.Aggregator.Utilites.FileSystem;
 
 namespace Garrino.DALVOBEX.Aggregator.Common.Configuration
 {
@@ -76,10 +77,10 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Configuration
             // setter.
             ActivePluginsKeys = new List<Guid>(new[] { briraraPluginKey, rssPluginKey });
 
-            // Resolved once from the install folder, the folder of this assembly (a service host's
+            // Resolved once from the install folder, the folder of the assemblies (a service host's
             // startup path is the host's own folder), e.g. "C:\App" gives "C:\App\Plugins"; it
             // has no setter.
-            _pluginsFolder = string.Format("{0}\\{1}", System.IO.Path.GetDirectoryName(typeof(AggregatorConfiguration).Assembly.Location), "Plugins");
+            _pluginsFolder = FileSystemHelper.GetPathForItemInAppFolder("Plugins");
             ProxyType = 0;
             SmtpEnableTls = false;
             ShowAllFormats = true;

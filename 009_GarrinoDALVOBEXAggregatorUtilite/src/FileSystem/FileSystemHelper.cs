@@ -41,9 +41,7 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites.FileSystem
         {
             get
             {
-                string codeBase = Assembly.GetExecutingAssembly().Location;
-
-                return codeBase.Contains("\\") ? codeBase.Substring(0,codeBase.LastIndexOf('\\')) : "";
+                return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             }
         }
 
