@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 using Garrino.DALVOBEX.Aggregator.Public.Forms;
 using Garrino.DALVOBEX.Aggregator.Public.Interfaces;
@@ -40,15 +39,6 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsDataSource
             {
                 client.UpdateSettings(urlTextBox.Text, userNameTextBox.Text, passwordTextBox.Text);
             }
-        }
-
-        private void AddField(string labelName, string labelText, TextBox textBox, int top)
-        {
-            panel1.Controls.Add(new Label { Name = labelName, Text = labelText, Location = new Point(3, top), AutoSize = true });
-            textBox.Location = new Point(3, top + 18);
-            textBox.Width = 340;
-            textBox.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
-            panel1.Controls.Add(textBox);
         }
     }
 }

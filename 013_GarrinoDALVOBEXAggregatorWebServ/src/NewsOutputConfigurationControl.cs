@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using Garrino.DALVOBEX.Aggregator.Public.Forms;
@@ -38,15 +37,6 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPrinterOutput
             configuration.PrinterName = printerComboBox.SelectedItem as string ?? configuration.PrinterName;
             configuration.Copies = (short)copiesNumericUpDown.Value;
             configuration.NumOfMinutesForWait = minutesNumericUpDown.Value;
-        }
-
-        private void AddField(string labelName, string labelText, Control control, int top)
-        {
-            panel1.Controls.Add(new Label { Name = labelName, Text = labelText, Location = new Point(3, top), AutoSize = true });
-            control.Location = new Point(3, top + 18);
-            control.Width = 340;
-            control.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
-            panel1.Controls.Add(control);
         }
     }
 }

@@ -195,6 +195,18 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Forms
         protected virtual void OnAddRuleButton()
         {
         }
+
+        /// <summary>
+        /// Кладёт на панель подпись и под ней поле ввода во всю ширину, начиная с отступа top.
+        /// </summary>
+        protected void AddField(string labelName, string labelText, Control control, int top)
+        {
+            panel1.Controls.Add(new Label { Name = labelName, Text = labelText, Location = new Point(3, top), AutoSize = true });
+            control.Location = new Point(3, top + 18);
+            control.Width = 340;
+            control.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
+            panel1.Controls.Add(control);
+        }
         #region event handlrer's
 
         /// <summary>

@@ -19,12 +19,8 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             : base(logConfiguration)
         {
             this.logConfiguration = logConfiguration;
-            panel1.Controls.Add(new Label { Name = "lblEmailLogTo", Text = Resources.lblEmailLogTo, Location = new Point(3, 10), AutoSize = true });
-            logEmailToTextBox.Location = new Point(3, 28);
-            logEmailToTextBox.Width = 340;
-            logEmailToTextBox.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
+            AddField("lblEmailLogTo", Resources.lblEmailLogTo, logEmailToTextBox, 10);
             logEmailToTextBox.Text = logConfiguration.LogEmailTo;
-            panel1.Controls.Add(logEmailToTextBox);
             panel1.Controls.Add(new Label
             {
                 Name = "lblMultipleAddressMessage",
