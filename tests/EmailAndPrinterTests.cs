@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Garrino.DALVOBEX.Aggregator.Common.Configuration;
 using Garrino.DALVOBEX.Aggregator.Public;
 using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
 using Garrino.DALVOBEX.Aggregator.Public.Configurations;
@@ -18,10 +17,7 @@ namespace BackEnd.Tests
     [Collection("Configuration file")]
     public class EmailAndPrinterTests
     {
-        private const string CommonSettings = "Garrino.DALVOBEX.Aggregator.Common.Properties.Settings";
-        private const int SmtpPort = 2525;
         private static readonly NewsFeed Selection = new NewsFeed("7", "Моя подборка", FeedTypes.Feed);
-        private static readonly Guid NewsSource = new Guid("1528280F-484D-412E-B63D-5ACC90ACE83D");
         private static readonly Guid EmailOutput = new Guid("0627EEE6-58EF-486D-86AA-AED0ABD83559");
         private static readonly Guid PrinterOutput = new Guid("033B54ED-ACC2-46C8-8053-82EED8F8699D");
 
@@ -48,27 +44,14 @@ namespace BackEnd.Tests
             };
         }
 
-        /// <summary>
-        /// Mono's SmtpClient refuses default credentials, so a login is set; the server asks
-        /// for none.
-        /// </summary>
-        private static void SetSmtp(AggregatorConfiguration configuration, int port)
-        {
-            configuration.SmtpHost = "127.0.0.1";
-            configuration.SmtpPort = port;
-            configuration.SmtpFrom = "gateway@news.test";
-            configuration.SmtpLogin = "gateway";
-            configuration.SmtpPassword = "mail-secret";
-        }
-
         private static void Configure(Gateway gateway, int smtpPort, Guid output, Configuration plugin)
         {
             gateway.Configure("secret", configuration =>
             {
-                configuration.ActivePluginsKeys = new[] { NewsSource, output }.ToList();
-                SetSmtp(configuration, smtpPort);
+                configuration.ActivePluginsKeys = new[] { Gateway.NewsSource, output }.ToList();
+                Gateway.SetSmtp(configuration, smtpPort);
             }, plugin);
-            gateway.SetServiceSettings(CommonSettings, "NewsLoadPeriodSeconds", "1");
+            gateway.SetServiceSettings(Gateway.CommonSettings, "NewsLoadPeriodSeconds", "1");
         }
 
         [Fact]
@@ -78,8 +61,8 @@ namespace BackEnd.Tests
             {
                 var id = Gateway.NewsId(1);
                 gateway.AddNews(id, "Курс рубля", "10", DateTime.Now.AddMinutes(-5));
-                var maildir = gateway.StartSmtpServer(SmtpPort);
-                Configure(gateway, SmtpPort, EmailOutput, EmailConfiguration(NewsOutputFormatTypes.Html,
+                var maildir = gateway.StartSmtpServer(Gateway.SmtpPort);
+                Configure(gateway, Gateway.SmtpPort, EmailOutput, EmailConfiguration(NewsOutputFormatTypes.Html,
                     Rule("editor@news.test"), Rule("desk@news.test, archive@news.test")));
                 gateway.StartStandIn();
                 gateway.StartService();
@@ -102,8 +85,8 @@ namespace BackEnd.Tests
                 var recent = Gateway.NewsId(1);
                 gateway.AddNews(recent, "Свежая", "10", DateTime.Now.AddMinutes(-5));
                 gateway.AddNews(Gateway.NewsId(2), "Старая", "10", DateTime.Now.AddHours(-2));
-                var maildir = gateway.StartSmtpServer(SmtpPort);
-                Configure(gateway, SmtpPort, EmailOutput, EmailConfiguration(NewsOutputFormatTypes.Text, Rule("editor@news.test")));
+                var maildir = gateway.StartSmtpServer(Gateway.SmtpPort);
+                Configure(gateway, Gateway.SmtpPort, EmailOutput, EmailConfiguration(NewsOutputFormatTypes.Text, Rule("editor@news.test")));
                 gateway.StartStandIn();
                 gateway.StartService();
 
@@ -136,12 +119,12 @@ namespace BackEnd.Tests
         {
             using (var gateway = new Gateway())
             {
-                var maildir = gateway.StartSmtpServer(SmtpPort);
+                var maildir = gateway.StartSmtpServer(Gateway.SmtpPort);
                 gateway.Configure("wrong", configuration =>
                 {
-                    SetSmtp(configuration, SmtpPort);
+                    Gateway.SetSmtp(configuration, Gateway.SmtpPort);
                 }, new LogConfiguration { UseFileLog = true, LogCatalog = gateway.Logs, UseEmailLog = true, LogEmailTo = "admin@news.test" });
-                gateway.SetServiceSettings(CommonSettings, "NewsLoadPeriodSeconds", "1");
+                gateway.SetServiceSettings(Gateway.CommonSettings, "NewsLoadPeriodSeconds", "1");
                 gateway.StartStandIn();
                 gateway.StartService();
 
@@ -160,7 +143,7 @@ namespace BackEnd.Tests
             using (var gateway = new Gateway())
             {
                 gateway.AddNews(Gateway.NewsId(1), "Old news item", "10", DateTime.Now.AddHours(-1));
-                Configure(gateway, SmtpPort, PrinterOutput, new PrinterNewsOutputConfiguration { PrinterName = "PDF", NumOfMinutesForWait = 15 });
+                Configure(gateway, Gateway.SmtpPort, PrinterOutput, new PrinterNewsOutputConfiguration { PrinterName = "PDF", NumOfMinutesForWait = 15 });
                 gateway.StartStandIn();
                 var before = pages();
                 gateway.StartService();

@@ -18,6 +18,9 @@ namespace BackEnd.Tests
     internal sealed class Gateway : IDisposable
     {
         public const string Url = "http://127.0.0.1:8090/NewsService";
+        public const string CommonSettings = "Garrino.DALVOBEX.Aggregator.Common.Properties.Settings";
+        public const int SmtpPort = 2525;
+        public static readonly Guid NewsSource = new Guid("1528280F-484D-412E-B63D-5ACC90ACE83D");
         private readonly List<Process> processes = new List<Process>();
         private readonly List<string> standInOutput = new List<string>();
 
@@ -116,6 +119,19 @@ namespace BackEnd.Tests
             }
 
             manager.SaveConfiguration();
+        }
+
+        /// <summary>
+        /// Mono's SmtpClient refuses default credentials, so a login is set; the server asks
+        /// for none.
+        /// </summary>
+        public static void SetSmtp(AggregatorConfiguration configuration, int port)
+        {
+            configuration.SmtpHost = "127.0.0.1";
+            configuration.SmtpPort = port;
+            configuration.SmtpFrom = "gateway@news.test";
+            configuration.SmtpLogin = "gateway";
+            configuration.SmtpPassword = "mail-secret";
         }
 
         /// <summary>

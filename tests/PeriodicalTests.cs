@@ -16,8 +16,6 @@ namespace BackEnd.Tests
     [Collection("Configuration file")]
     public class PeriodicalTests
     {
-        private const string CommonSettings = "Garrino.DALVOBEX.Aggregator.Common.Properties.Settings";
-        private const int SmtpPort = 2525;
         private static readonly Guid PeriodicalSource = new Guid("78DA2D18-1C15-44F1-B347-550CFE9D42B6");
         private static readonly Guid EmailOutput = new Guid("36540236-912D-4904-A6CC-21EA69FF9369");
         private static readonly Guid XmlOutput = new Guid("5D3E7B92-0A41-4C6F-8E2D-6B1F9A4C3E58");
@@ -29,13 +27,9 @@ namespace BackEnd.Tests
             gateway.Configure("secret", configuration =>
             {
                 configuration.ActivePluginsKeys = new[] { PeriodicalSource, output }.ToList();
-                configuration.SmtpHost = "127.0.0.1";
-                configuration.SmtpPort = SmtpPort;
-                configuration.SmtpFrom = "gateway@news.test";
-                configuration.SmtpLogin = "gateway";
-                configuration.SmtpPassword = "mail-secret";
+                Gateway.SetSmtp(configuration, Gateway.SmtpPort);
             }, plugin);
-            gateway.SetServiceSettings(CommonSettings, "NewsLoadPeriodSeconds", "1");
+            gateway.SetServiceSettings(Gateway.CommonSettings, "NewsLoadPeriodSeconds", "1");
             return gateway;
         }
 
@@ -48,7 +42,7 @@ namespace BackEnd.Tests
             var configuration = new EmailPeriodicalOutputConfiguration { MessageTo = "reader@news.test", OutputFormat = (int)format };
             using (var gateway = StartGateway(EmailOutput, configuration))
             {
-                var maildir = gateway.StartSmtpServer(SmtpPort);
+                var maildir = gateway.StartSmtpServer(Gateway.SmtpPort);
                 gateway.StartStandIn();
                 gateway.StartService();
 

@@ -21,9 +21,7 @@ namespace BackEnd.Tests
     [Collection("Configuration file")]
     public class PluginDialogTests
     {
-        private static readonly Guid NewsSource = new Guid("1528280F-484D-412E-B63D-5ACC90ACE83D");
         private static readonly Guid XmlOutput = new Guid("3570A081-FED7-4EE0-B1C0-CC028B40E93C");
-        private const string CommonSettings = "Garrino.DALVOBEX.Aggregator.Common.Properties.Settings";
 
         [Fact]
         public void TheDataSourceDialogsOkChangesTheClientsAndTheAggregatorsCredentials()
@@ -70,8 +68,8 @@ namespace BackEnd.Tests
             {
                 var id = Gateway.NewsId(1);
                 gateway.AddNews(id, "Новость", "10", DateTime.Now.AddMinutes(-1));
-                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { NewsSource, XmlOutput }.ToList());
-                gateway.SetServiceSettings(CommonSettings, "NewsLoadPeriodSeconds", "1");
+                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { Gateway.NewsSource, XmlOutput }.ToList());
+                gateway.SetServiceSettings(Gateway.CommonSettings, "NewsLoadPeriodSeconds", "1");
                 gateway.StartStandIn();
                 var folder = TestFolders.NewTemp();
                 SettingsDomain.Argument = folder;

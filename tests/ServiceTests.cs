@@ -11,7 +11,6 @@ namespace BackEnd.Tests
     [Collection("Configuration file")]
     public class ServiceTests
     {
-        private const string CommonSettings = "Garrino.DALVOBEX.Aggregator.Common.Properties.Settings";
         private const string UpdatesSettings = "Garrino.DALVOBEX.Aggregator.WebServiceUpdates.Properties.Settings";
 
         [Fact]
@@ -21,7 +20,7 @@ namespace BackEnd.Tests
             {
                 gateway.AddNews("202612140930-0001", "Первая", "10", DateTime.Now.AddMinutes(-5));
                 gateway.Configure("secret");
-                gateway.SetServiceSettings(CommonSettings, "NewsLoadPeriodSeconds", "1");
+                gateway.SetServiceSettings(Gateway.CommonSettings, "NewsLoadPeriodSeconds", "1");
                 gateway.StartStandIn();
                 var service = gateway.StartService();
 
@@ -41,7 +40,7 @@ namespace BackEnd.Tests
             using (var gateway = new Gateway())
             {
                 gateway.Configure("wrong");
-                gateway.SetServiceSettings(CommonSettings, "NewsLoadPeriodSeconds", "1");
+                gateway.SetServiceSettings(Gateway.CommonSettings, "NewsLoadPeriodSeconds", "1");
                 gateway.StartStandIn();
                 var service = gateway.StartService();
 
@@ -61,7 +60,7 @@ namespace BackEnd.Tests
                 File.WriteAllText(Path.Combine(files, "release-notes.txt"), "version 9");
                 File.WriteAllText(Path.Combine(files, "Plugins", "extra.txt"), "new plug-in data");
                 gateway.Configure("secret");
-                gateway.SetServiceSettings(CommonSettings, "UpdateTime", DateTime.Now.AddSeconds(10).ToString("HH:mm:ss"), "NewsLoadPeriodSeconds", "1");
+                gateway.SetServiceSettings(Gateway.CommonSettings, "UpdateTime", DateTime.Now.AddSeconds(10).ToString("HH:mm:ss"), "NewsLoadPeriodSeconds", "1");
                 gateway.SetServiceSettings(UpdatesSettings, "AggregatorUpdatesWebServiceUrl", Gateway.Url);
                 gateway.StartStandIn();
                 gateway.StartService();

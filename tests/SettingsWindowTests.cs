@@ -18,7 +18,6 @@ namespace BackEnd.Tests
     [Collection("Configuration file")]
     public class SettingsWindowTests
     {
-        private static readonly Guid NewsSource = new Guid("1528280F-484D-412E-B63D-5ACC90ACE83D");
         private static readonly Guid PdfOutput = new Guid("6EC6A40F-1E3A-4E3A-804C-5A7DB3B299AB");
         private static readonly Guid XmlOutput = new Guid("3570A081-FED7-4EE0-B1C0-CC028B40E93C");
         private const string XmlOutputFile = "Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput.dll";
@@ -28,7 +27,7 @@ namespace BackEnd.Tests
         {
             using (var gateway = new Gateway())
             {
-                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { NewsSource }.ToList());
+                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { Gateway.NewsSource }.ToList());
                 SettingsDomain.Run(SwitchPdfOnAndOff);
             }
         }
@@ -39,12 +38,12 @@ namespace BackEnd.Tests
             {
                 Aggregator.Current.Initialize(false);
                 var configurator = Aggregator.Current.GetPluginsConfigurator();
-                var pdf = configurator.GetInactiveOutputFormats(NewsSource, false).Single(model => model.PluginKey == PdfOutput);
+                var pdf = configurator.GetInactiveOutputFormats(Gateway.NewsSource, false).Single(model => model.PluginKey == PdfOutput);
 
                 configurator.ActivatePlugin(pdf);
                 Aggregator.Current.SaveConfiguration();
                 Assert.Contains(PdfOutput, SettingsDomain.SavedConfiguration().ActivePluginsKeys);
-                Assert.Contains(configurator.GetActiveFormatsForDataSource(NewsSource), model => model.PluginKey == PdfOutput);
+                Assert.Contains(configurator.GetActiveFormatsForDataSource(Gateway.NewsSource), model => model.PluginKey == PdfOutput);
 
                 configurator.DeactivatePlugin(pdf);
                 Aggregator.Current.SaveConfiguration();
@@ -59,8 +58,8 @@ namespace BackEnd.Tests
             {
                 var offered = Directory.CreateDirectory(Path.Combine(gateway.Data, "plugins")).FullName;
                 File.Copy(Path.Combine(TestFolders.InstallFolder, "Plugins", XmlOutputFile), Path.Combine(offered, XmlOutputFile));
-                File.WriteAllText(Path.Combine(offered, "plugins.txt"), XmlOutputFile + "|" + XmlOutput + "|" + NewsSource + "|XML|false\n");
-                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { NewsSource }.ToList());
+                File.WriteAllText(Path.Combine(offered, "plugins.txt"), XmlOutputFile + "|" + XmlOutput + "|" + Gateway.NewsSource + "|XML|false\n");
+                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { Gateway.NewsSource }.ToList());
                 gateway.StartStandIn();
                 SettingsDomain.Run(InstallOfferedXmlOutput, XmlOutputFile);
             }
@@ -72,12 +71,12 @@ namespace BackEnd.Tests
             {
                 Aggregator.Current.Initialize(false);
                 var configurator = Aggregator.Current.GetPluginsConfigurator();
-                var offered = configurator.GetInactiveOutputFormats(NewsSource, true).Single(model => model.PluginKey == XmlOutput);
+                var offered = configurator.GetInactiveOutputFormats(Gateway.NewsSource, true).Single(model => model.PluginKey == XmlOutput);
                 Assert.False(offered.IsInstalled);
 
                 Assert.True(configurator.InstallPlugin(offered));
                 Assert.True(File.Exists(Path.Combine(SettingsDomain.PluginsFolder, XmlOutputFile)));
-                Assert.Contains(configurator.GetInactiveOutputFormats(NewsSource, false), model => model.PluginKey == XmlOutput && model.IsInstalled);
+                Assert.Contains(configurator.GetInactiveOutputFormats(Gateway.NewsSource, false), model => model.PluginKey == XmlOutput && model.IsInstalled);
             });
         }
 

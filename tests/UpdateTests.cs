@@ -101,18 +101,8 @@ namespace BackEnd.Tests
         [Fact]
         public void ARelaunchOfAProgramThatIsNotThereRollsBack()
         {
-            var install = TestFolders.NewTemp();
-            var updater = Directory.CreateDirectory(Path.Combine(install, "Updater")).FullName;
-            foreach (var file in Directory.GetFiles(Path.Combine(TestFolders.InstallFolder, "Updater")))
-            {
-                File.Copy(file, Path.Combine(updater, Path.GetFileName(file)));
-            }
-
-            Directory.CreateDirectory(Path.Combine(install, "Update"));
-            File.WriteAllText(Path.Combine(install, "settings.txt"), "old");
-            File.WriteAllText(Path.Combine(install, "Update", "settings.txt"), "new");
-
-            var info = new ProcessStartInfo("mono", Path.Combine(updater, "Garrino.DALVOBEX.Aggregator.Updater.exe") + " -appType DesktopApplication -appExeName missing.exe")
+            var install = UpdaterTests.CreateInstallFolder();
+            var info = new ProcessStartInfo("mono", Path.Combine(install, "Updater", "Garrino.DALVOBEX.Aggregator.Updater.exe") + " -appType DesktopApplication -appExeName missing.exe")
             {
                 WorkingDirectory = install,
                 UseShellExecute = false

@@ -10,7 +10,7 @@ namespace BackEnd.Tests
         /// An install folder with the updater in Updater/, old files, an Update folder and a
         /// program to relaunch.
         /// </summary>
-        private static string CreateInstallFolder()
+        internal static string CreateInstallFolder()
         {
             var install = TestFolders.NewTemp();
             var updater = Directory.CreateDirectory(Path.Combine(install, "Updater")).FullName;
