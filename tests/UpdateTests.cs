@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using Garrino.DALVOBEX.Aggregator.Abstractions.Interfaces;
 using Garrino.DALVOBEX.Aggregator.Common;
@@ -10,6 +11,7 @@ using Garrino.DALVOBEX.Aggregator.DomainObjects.Configuration;
 using Garrino.DALVOBEX.Aggregator.DomainObjects.Exceptions;
 using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
 using Garrino.DALVOBEX.Aggregator.Public.Configurations;
+using Garrino.DALVOBEX.Aggregator.SharedForms;
 using Garrino.DALVOBEX.Aggregator.WebServiceUpdates;
 using Xunit;
 using FileInfo = Garrino.DALVOBEX.Aggregator.DomainObjects.Common.FileInfo;
@@ -64,6 +66,58 @@ namespace BackEnd.Tests
                 Assert.Equal("version 9", File.ReadAllText(Path.Combine(update, "release-notes.txt")));
                 Assert.Equal("new plug-in data", File.ReadAllText(Path.Combine(update, "Plugins", "extra.txt")));
                 Directory.Delete(update, true);
+            });
+        }
+
+        [Fact]
+        public void AnUpdateFoundFromTheSettingsWindowStartsTheUpdaterForTheSettingsProgramAndClosesTheWindow()
+        {
+            using (var gateway = new Gateway())
+            {
+                var files = Directory.CreateDirectory(Path.Combine(gateway.Data, "update", "files")).FullName;
+                File.WriteAllText(Path.Combine(files, "release-notes.txt"), "version 9");
+                File.WriteAllText(Path.Combine(gateway.Data, "update", "version.txt"), "9.0.0.0");
+                gateway.Configure("secret");
+                gateway.StartStandIn();
+                SettingsDomain.Run(CheckForUpdatesInTheSettingsProgram);
+            }
+        }
+
+        /// <summary>
+        /// Runs the settings program's Main and follows its "Check for updates" link; a script in
+        /// place of the updater writes down its arguments.
+        /// </summary>
+        private static void CheckForUpdatesInTheSettingsProgram()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                var updater = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Updater")).FullName;
+                var arguments = Path.Combine(updater, "arguments.txt");
+                var script = Path.Combine(updater, Garrino.DALVOBEX.Aggregator.Updater.Constants.UPDATER_EXE_NAME);
+                File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > " + arguments + "\n");
+                TestFolders.RunProgram("chmod", "+x " + script, updater);
+                try
+                {
+                    var closedByTest = false;
+                    SettingsDomain.WhenDialogOpens<ApplicationSettingsForm>(window =>
+                    {
+                        window.GetType().GetMethod("lnkCheckUpdate_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(window, new object[] { null, null });
+                        var timeout = new System.Windows.Forms.Timer { Interval = 60000 };
+                        timeout.Tick += (sender, e) => { closedByTest = true; window.Close(); };
+                        timeout.Start();
+                    });
+                    Assembly.Load("Garrino.GatewayService.Settings").GetType("Garrino.GatewayService.Settings.Program")
+                        .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                    Assert.False(closedByTest);
+                    Gateway.WaitFor(() => File.Exists(arguments) && File.ReadAllText(arguments).Length > 0, "the updater to start");
+                    Assert.Equal("-appType DesktopApplication -appExeName Garrino.GatewayService.Settings.exe", File.ReadAllText(arguments).Trim());
+                }
+                finally
+                {
+                    Directory.Delete(updater, true);
+                    Directory.Delete(ApplicationSettingsContext.Current.UpdateFolder, true);
+                }
             });
         }
 
