@@ -33,9 +33,14 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             tableLayoutPanel1.RowCount = 3;
             // All rows are 31 px high, so taking the first row's height drops one row's worth: 127
             // to 96.
+            // Mono scales the table's height with the font but not its rows: the minimum height
+            // keeps what the rows take, less the hidden one, and anchored at the top the resized
+            // table stays in place (mono's layout moved it up at each pass).
+            tableLayoutPanel1.Anchor |= AnchorStyles.Top;
             foreach (RowStyle rStyle in tableLayoutPanel1.RowStyles)
             {
                tableLayoutPanel1.Height -= (int)(rStyle).Height;
+               tableLayoutPanel1.MinimumSize = new System.Drawing.Size(0, tableLayoutPanel1.PreferredSize.Height - (int)(rStyle).Height);
                break;
             }
 		}
