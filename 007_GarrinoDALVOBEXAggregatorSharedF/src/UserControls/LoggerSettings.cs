@@ -150,6 +150,8 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
                 Text = header
             };
             configurationForm.Controls.Add(configControl);
+            // AutoSize leaves the form at its default size under mono: it takes the panel's size.
+            configurationForm.ClientSize = configControl.Size;
             // Enter and Esc press the panel's own OK and Cancel buttons.
             configurationForm.AcceptButton = configControl.OkButton;
             configurationForm.CancelButton = configControl.CancelButton;
