@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Garrino.DALVOBEX.Aggregator.Common;
 using Garrino.DALVOBEX.Aggregator.Common.Configuration;
 using Garrino.DALVOBEX.Aggregator.Configuration;
+using Garrino.DALVOBEX.Aggregator.Public.Configurations;
 using Garrino.DALVOBEX.Aggregator.SharedForms;
 using Garrino.DALVOBEX.Aggregator.SharedForms.UserControls;
 using Xunit;
@@ -136,6 +137,62 @@ namespace BackEnd.Tests
                 // What the settings program does when its window closes.
                 Aggregator.Current.SaveConfiguration(true);
                 Assert.Equal("mail.news.test", SettingsDomain.SavedConfiguration().SmtpHost);
+            });
+        }
+
+        /// <summary>
+        /// A Cancel in the file log's dialog keeps the folder, and the file log switched off
+        /// afterwards on the Logging tab is saved.
+        /// </summary>
+        [Fact]
+        public void AfterACancelledFileLogDialogTheFileLogSwitchedOffIsSaved()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret");
+                gateway.StartStandIn();
+                SettingsDomain.Run(CancelFileLogDialogAndSwitchFileLogOff);
+            }
+        }
+
+        private static void CancelFileLogDialogAndSwitchFileLogOff()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var folder = Aggregator.Current.Logger.LogConfiguration.LogCatalog;
+                using (var form = new ApplicationSettingsForm(Aggregator.Current.GetPluginsConfigurator()))
+                {
+                    form.Show();
+                    var logger = SettingsDomain.Controls(form).OfType<LoggerSettings>().Single();
+                    var tab = (TabPage)logger.Parent.Parent;
+                    ((TabControl)tab.Parent).SelectedTab = tab;
+                    Application.DoEvents();
+                    var canceller = new Timer { Interval = 100 };
+                    canceller.Tick += (sender, e) =>
+                    {
+                        var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(open => open != form);
+                        if (dialog != null)
+                        {
+                            canceller.Stop();
+                            var settings = SettingsDomain.Controls(dialog).OfType<FileLogSettings>().Single();
+                            var catalog = SettingsDomain.Field<TextBox>(settings, "logCatalogTextBox");
+                            catalog.Text = "/tmp/cancelled";
+                            catalog.DataBindings["Text"].WriteValue();
+                            settings.CancelButton.PerformClick();
+                        }
+                    };
+                    canceller.Start();
+                    SettingsDomain.Field<Button>(logger, "fileSettingsButton").PerformClick();
+                    Assert.False(canceller.Enabled);
+                    SettingsDomain.Field<CheckBox>(logger, "FileCheckBox").Checked = false;
+                }
+
+                Aggregator.Current.SaveConfiguration(true);
+                var saved = (LogConfiguration)ConfigurationManager.LoadConfiguration().GetConverter()
+                    .LoadConfigurationByKey(new LogConfiguration().ConfigurationKey, typeof(LogConfiguration));
+                Assert.False(saved.UseFileLog);
+                Assert.Equal(folder, saved.LogCatalog);
             });
         }
     }

@@ -118,6 +118,8 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             if (configurationForm.ShowDialog() == DialogResult.Cancel)
             {
                 logConfiguration =(LogConfiguration) fileLogSettings.Configuration;
+                // The window saves the logger's configuration, so the logger takes the copy too.
+                ((Logging.Log)Common.Aggregator.Current.Logger).LogConfiguration = logConfiguration;
             }
             // Refreshed whatever the dialog returned, since the panel may have changed the folder.
             CatalogLabel.Text = string.IsNullOrEmpty(logConfiguration.LogCatalog) ? Resources.NoDataMsg : logConfiguration.LogCatalog;
@@ -130,6 +132,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             if (configurationForm.ShowDialog() == DialogResult.Cancel)
             {
                 logConfiguration = (LogConfiguration)emailLogSettings.Configuration;
+                ((Logging.Log)Common.Aggregator.Current.Logger).LogConfiguration = logConfiguration;
             }
             EmailLabel.Text = string.IsNullOrEmpty(logConfiguration.LogEmailTo) ? Resources.NoDataMsg : logConfiguration.LogEmailTo;
 
