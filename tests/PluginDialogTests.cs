@@ -6,11 +6,13 @@ using Garrino.DALVOBEX.Aggregator.Common;
 using Garrino.DALVOBEX.Aggregator.Configuration;
 using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsDataSource;
+using Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput;
 using Xunit;
 using XmlRuleForm = Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput.ConfigurationRuleForm;
 using PdfRuleForm = Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput.ConfigurationRuleForm;
+using EmailRuleForm = Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput.ConfigurationRuleForm;
 
 namespace BackEnd.Tests
 {
@@ -105,6 +107,50 @@ namespace BackEnd.Tests
                 var manager = ConfigurationManager.LoadConfiguration();
                 manager.GetConverter().UpdateConfigurationManager(control.Configuration);
                 manager.SaveConfiguration();
+            });
+        }
+
+        /// <summary>
+        /// 011's rule form, as its rules list opens it, lists the server's selections and the
+        /// rule keeps the one chosen.
+        /// </summary>
+        [Fact]
+        public void TheEmailRuleFormListsTheFeedsAndTheRuleKeepsTheChosenOne()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret");
+                gateway.StartStandIn();
+                SettingsDomain.Run(AddEmailRule);
+            }
+        }
+
+        private static void AddEmailRule()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var configuration = new EmailNewsOutputConfiguration();
+                var output = new EmailNewsOutput { BriraraWebServiceClient = Aggregator.Current.BriraraWebServiceClient, Configuration = configuration };
+                var control = output.GetConfigurationControl();
+                using (SettingsDomain.Show(control))
+                {
+                    SettingsDomain.WhenDialogOpens<EmailRuleForm>(form =>
+                    {
+                        var feeds = SettingsDomain.Field<ComboBox>(form, "drpNews");
+                        Assert.Equal(new[] { "(Все новости)", "Моя подборка", "Экономика", "Спорт" }, feeds.Items.Cast<NewsFeed>().Select(feed => feed.Name));
+                        feeds.SelectedIndex = 1;
+                        feeds.DataBindings["SelectedItem"].WriteValue();
+                        SettingsDomain.Field<TextBox>(form, "toTextBox").Text = "desk@news.test";
+                        SettingsDomain.Field<Button>(form, "btnOk").PerformClick();
+                    });
+                    ((Button)control.AddRuleButton).PerformClick();
+                    control.OkButton.PerformClick();
+                }
+
+                var saved = (EmailConfigurationRule[])new System.Xml.Serialization.XmlSerializer(typeof(EmailConfigurationRule[]))
+                    .Deserialize(new StringReader(configuration.SerializedConfigurationRules));
+                Assert.Equal("7", saved.Single().SelectedFeed.Id);
             });
         }
 

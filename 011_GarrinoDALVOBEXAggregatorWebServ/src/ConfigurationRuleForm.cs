@@ -48,6 +48,9 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
       // rule type.
       InitializeComponent();
       MainDS.DataSource = ConfigurationRule;
+      newsFeedsBindingSource.DataSource = ConfigurationRule.NewsFeeds;
+      // Mono writes DBNull for an empty combo, which SelectedFeed refuses, and then keeps the focus in it.
+      drpNews.DataBindings["SelectedItem"].DataSourceNullValue = null;
       IsNew = isNew;
       // A new rule can never be removed, whatever canRemove says.
       btnRemoveRule.Enabled = IsNew ? false : canRemove;
@@ -132,7 +135,6 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
       // drpNews
       // 
       this.drpNews.DataBindings.Add(new System.Windows.Forms.Binding("SelectedItem", this.MainDS, "SelectedFeed", true));
-      this.drpNews.DataBindings.Add(new System.Windows.Forms.Binding("SelectedValue", this.MainDS, "SelectedFeed", true));
       this.drpNews.DataSource = this.newsFeedsBindingSource;
       this.drpNews.DisplayMember = "Name";
       this.drpNews.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
