@@ -9,6 +9,7 @@ using Garrino.DALVOBEX.Aggregator.WebServiceNewsDataSource;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput;
+using Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput;
 using Xunit;
 using XmlRuleForm = Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput.ConfigurationRuleForm;
 using PdfRuleForm = Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput.ConfigurationRuleForm;
@@ -189,6 +190,39 @@ namespace BackEnd.Tests
                         control.CancelButton.PerformClick();
                     }
                 }
+            });
+        }
+
+        /// <summary>
+        /// 019's dialog keeps the folder of each format through its bindings.
+        /// </summary>
+        [Fact]
+        public void ThePeriodicalXmlDialogKeepsEachFormatsFolder()
+        {
+            SettingsDomain.Run(SetPeriodicalXmlFolders);
+        }
+
+        private static void SetPeriodicalXmlFolders()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                var output = new XmlPeriodicalOutput { Configuration = new XmlPeriodicalOutputConfiguration() };
+                var control = output.GetConfigurationControl();
+                using (SettingsDomain.Show(control))
+                {
+                    foreach (var box in new[] { "newsmlCatalogTextBox", "newsmlG2CatalogTextBox", "nitfCatalogTextBox" })
+                    {
+                        var folder = SettingsDomain.Field<TextBox>(control, box);
+                        folder.Text = "/tmp/" + box;
+                        folder.DataBindings["Text"].WriteValue();
+                    }
+
+                    control.OkButton.PerformClick();
+                }
+
+                var saved = (XmlPeriodicalOutputConfiguration)control.Configuration;
+                Assert.Equal(new[] { "/tmp/newsmlCatalogTextBox", "/tmp/newsmlG2CatalogTextBox", "/tmp/nitfCatalogTextBox" },
+                    new[] { saved.NewsmlFolder, saved.NewsmlG2Folder, saved.NitfFolder });
             });
         }
 

@@ -176,12 +176,12 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput
             this.newsmlG2checkBox.Size = new System.Drawing.Size(15, 14);
             this.newsmlG2checkBox.TabIndex = 9;
             this.newsmlG2checkBox.UseVisualStyleBackColor = true;
-            this.newsmlG2CatalogTextBox.DataBindings.Add(new Binding("Text", this.mainDS, "newsmlG2Folder", true));
             this.newsmlG2CatalogTextBox.Location = new System.Drawing.Point(0x3e, 0x19);
             this.newsmlG2CatalogTextBox.Name = "newsmlG2CatalogTextBox";
             this.newsmlG2CatalogTextBox.Size = new System.Drawing.Size(0xb8, 20);
             this.newsmlG2CatalogTextBox.TabIndex = 3;
             this.groupBox2.Controls.Add(this.newsmlG2CatalogTextBox);
+            this.newsmlG2CatalogTextBox.DataBindings.Add(new Binding("Text", this.mainDS, "newsmlG2Folder", true));
             this.groupBox2.Controls.Add(this.btnOpen1);
             this.groupBox2.Controls.Add(this.lblCatalog1);
             this.groupBox2.DataBindings.Add(new Binding("Enabled", this.newsmlG2checkBox, "Checked", true));
@@ -211,12 +211,12 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput
             this.nitfCheckBox.Size = new System.Drawing.Size(15, 14);
             this.nitfCheckBox.TabIndex = 11;
             this.nitfCheckBox.UseVisualStyleBackColor = true;
-            this.nitfCatalogTextBox.DataBindings.Add(new Binding("Text", this.mainDS, "nitfFolder", true));
             this.nitfCatalogTextBox.Location = new System.Drawing.Point(0x3e, 0x19);
             this.nitfCatalogTextBox.Name = "nitfCatalogTextBox";
             this.nitfCatalogTextBox.Size = new System.Drawing.Size(0xb8, 20);
             this.nitfCatalogTextBox.TabIndex = 3;
             this.groupBox3.Controls.Add(this.nitfCatalogTextBox);
+            this.nitfCatalogTextBox.DataBindings.Add(new Binding("Text", this.mainDS, "nitfFolder", true));
             this.groupBox3.Controls.Add(this.btnOpen2);
             this.groupBox3.Controls.Add(this.lblCatalog2);
             this.groupBox3.DataBindings.Add(new Binding("Enabled", this.nitfCheckBox, "Checked", true));
