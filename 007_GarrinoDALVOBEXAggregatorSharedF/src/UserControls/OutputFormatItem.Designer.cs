@@ -164,7 +164,6 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             this.panel2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel2.Location = new System.Drawing.Point(43, 3);
             this.panel2.Name = "panel2";
-            this.panel2.Padding = new System.Windows.Forms.Padding(0, 4, 0, 0);
             this.panel2.Size = new System.Drawing.Size(212, 17);
             this.panel2.TabIndex = 4;
             // 
