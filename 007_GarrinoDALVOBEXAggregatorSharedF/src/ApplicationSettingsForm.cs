@@ -932,6 +932,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms
 			       	{
 			       		Dock = DockStyle.Top,
 			       		SeparatorVisible = false,
+			       		BindingContext = new BindingContext(),
 			       	};
 		}
 
