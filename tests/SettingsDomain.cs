@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Garrino.DALVOBEX.Aggregator.Common.Configuration;
 using Garrino.DALVOBEX.Aggregator.Configuration;
 
 namespace BackEnd.Tests
@@ -69,10 +68,9 @@ namespace BackEnd.Tests
             }
         }
 
-        public static AggregatorConfiguration SavedConfiguration()
+        public static T SavedConfiguration<T>() where T : Garrino.DALVOBEX.Aggregator.Public.BaseTypes.Configuration, new()
         {
-            return (AggregatorConfiguration)ConfigurationManager.LoadConfiguration().GetConverter()
-                .LoadConfigurationByKey(new AggregatorConfiguration().ConfigurationKey, typeof(AggregatorConfiguration));
+            return (T)ConfigurationManager.LoadConfiguration().GetConverter().LoadConfigurationByKey(new T().ConfigurationKey, typeof(T));
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Garrino.DALVOBEX.Aggregator.Common;
 using Garrino.DALVOBEX.Aggregator.Common.Configuration;
-using Garrino.DALVOBEX.Aggregator.Configuration;
 using Garrino.DALVOBEX.Aggregator.Public.Configurations;
 using Garrino.DALVOBEX.Aggregator.SharedForms;
 using Garrino.DALVOBEX.Aggregator.SharedForms.UserControls;
@@ -43,12 +42,12 @@ namespace BackEnd.Tests
 
                 configurator.ActivatePlugin(pdf);
                 Aggregator.Current.SaveConfiguration();
-                Assert.Contains(PdfOutput, SettingsDomain.SavedConfiguration().ActivePluginsKeys);
+                Assert.Contains(PdfOutput, SettingsDomain.SavedConfiguration<AggregatorConfiguration>().ActivePluginsKeys);
                 Assert.Contains(configurator.GetActiveFormatsForDataSource(Gateway.NewsSource), model => model.PluginKey == PdfOutput);
 
                 configurator.DeactivatePlugin(pdf);
                 Aggregator.Current.SaveConfiguration();
-                Assert.DoesNotContain(PdfOutput, SettingsDomain.SavedConfiguration().ActivePluginsKeys);
+                Assert.DoesNotContain(PdfOutput, SettingsDomain.SavedConfiguration<AggregatorConfiguration>().ActivePluginsKeys);
             });
         }
 
@@ -136,7 +135,7 @@ namespace BackEnd.Tests
 
                 // What the settings program does when its window closes.
                 Aggregator.Current.SaveConfiguration(true);
-                Assert.Equal("mail.news.test", SettingsDomain.SavedConfiguration().SmtpHost);
+                Assert.Equal("mail.news.test", SettingsDomain.SavedConfiguration<AggregatorConfiguration>().SmtpHost);
             });
         }
 
@@ -189,8 +188,7 @@ namespace BackEnd.Tests
                 }
 
                 Aggregator.Current.SaveConfiguration(true);
-                var saved = (LogConfiguration)ConfigurationManager.LoadConfiguration().GetConverter()
-                    .LoadConfigurationByKey(new LogConfiguration().ConfigurationKey, typeof(LogConfiguration));
+                var saved = SettingsDomain.SavedConfiguration<LogConfiguration>();
                 Assert.False(saved.UseFileLog);
                 Assert.Equal(folder, saved.LogCatalog);
             });
