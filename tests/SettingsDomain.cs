@@ -75,14 +75,14 @@ namespace BackEnd.Tests
 
         /// <summary>
         /// Acts on the next modal dialog of type T once it is open (from a timer that its message
-        /// loop runs).
+        /// loop runs): the last one opened.
         /// </summary>
         public static void WhenDialogOpens<T>(Action<T> act) where T : Form
         {
             var timer = new Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
-                var dialog = Application.OpenForms.OfType<T>().FirstOrDefault(form => form.Visible);
+                var dialog = Application.OpenForms.OfType<T>().LastOrDefault(form => form.Visible);
                 if (dialog != null)
                 {
                     timer.Stop();

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Garrino.DALVOBEX.Aggregator.Common;
 using Garrino.DALVOBEX.Aggregator.Common.Configuration;
 using Garrino.DALVOBEX.Aggregator.Public.Configurations;
+using Garrino.DALVOBEX.Aggregator.Public.Forms;
 using Garrino.DALVOBEX.Aggregator.SharedForms;
 using Garrino.DALVOBEX.Aggregator.SharedForms.UserControls;
 using Xunit;
@@ -48,6 +50,55 @@ namespace BackEnd.Tests
                 configurator.DeactivatePlugin(pdf);
                 Aggregator.Current.SaveConfiguration();
                 Assert.DoesNotContain(PdfOutput, SettingsDomain.SavedConfiguration<AggregatorConfiguration>().ActivePluginsKeys);
+            });
+        }
+
+        /// <summary>
+        /// Right after OK in a row's "…" dialog, the row shows the plug-in's new summary.
+        /// </summary>
+        [Fact]
+        public void AfterOkInARowsDialogTheRowShowsThePluginsNewSummary()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new[] { Gateway.NewsSource, PdfOutput }.ToList());
+                gateway.StartStandIn();
+                SettingsDomain.Run(AddPdfRuleFromItsRow);
+            }
+        }
+
+        private static void AddPdfRuleFromItsRow()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                using (var form = new ApplicationSettingsForm(Aggregator.Current.GetPluginsConfigurator()))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    var row = SettingsDomain.Controls(form).OfType<OutputFormatItem>().Single(item => item.DataModel.PluginKey == PdfOutput);
+                    // The dialog opens in the plug-in's own domain, so the rule is added from there.
+                    var manager = SettingsDomain.Field<object>(Aggregator.Current, "pluginManager");
+                    SettingsDomain.Field<Dictionary<Guid, AppDomain>>(manager, "activeAppDomains")[PdfOutput].DoCallBack(AddRuleInPdfDialog);
+                    SettingsDomain.Field<Button>(row, "btnSettings").PerformClick();
+                    Assert.Equal("Настроено 1 правило пересылки", SettingsDomain.Field<Label>(row, "lblConfigurationString").Text);
+                }
+            });
+        }
+
+        private static void AddRuleInPdfDialog()
+        {
+            SettingsDomain.WhenDialogOpens<Form>(dialog =>
+            {
+                var control = SettingsDomain.Controls(dialog).OfType<ConfigurationControlBase>().Single();
+                // The rule form's type there is the one loaded from the Plugins folder, not the tests' own.
+                SettingsDomain.WhenDialogOpens<Form>(rule =>
+                {
+                    SettingsDomain.Field<TextBox>(rule, "txtCatalog").Text = "/tmp/pdf-rule";
+                    SettingsDomain.Field<Button>(rule, "btnOk").PerformClick();
+                });
+                ((Button)control.AddRuleButton).PerformClick();
+                control.OkButton.PerformClick();
             });
         }
 

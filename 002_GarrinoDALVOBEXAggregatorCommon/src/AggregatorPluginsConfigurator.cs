@@ -73,18 +73,29 @@ namespace Garrino.DALVOBEX.Aggregator.Common
         }
 
         /// <summary>
-        /// Открывает окно настроек плагина; true, если настройки сохранены.
+        /// Открывает окно настроек плагина; true, если настройки сохранены,
+        /// и тогда модель получает новую строку настроек плагина.
         /// </summary>
         public bool ConfigurePlugin(PluginDataModel model, Size maxWindowSize)
         {
             if (pluginManager.FindActivePluginByKey(model.PluginKey) != null)
             {
-                return pluginManager.ConfigurePlugin(maxWindowSize, model.PluginKey);
+                bool saved = pluginManager.ConfigurePlugin(maxWindowSize, model.PluginKey);
+                if (saved)
+                {
+                    UpdatePluginConfigurationUIString(model);
+                }
+                return saved;
             }
 
             using (var container = pluginManager.GetInactivePlugin(model.PluginKey))
             {
-                return container != null && pluginManager.ConfigureInactivePlugin(container, maxWindowSize, model.PluginKey);
+                if (container == null || !pluginManager.ConfigureInactivePlugin(container, maxWindowSize, model.PluginKey))
+                {
+                    return false;
+                }
+                model.ConfigurationUIString = container.GetPluginByKey(model.PluginKey).ConfigurationUIString;
+                return true;
             }
         }
 

@@ -1,11 +1,17 @@
 using System;
+using System.ComponentModel;
 
 namespace Garrino.DALVOBEX.Aggregator.DomainObjects.Plugins
 {
     /// <summary>
     /// Сведения о плагине для окна настроек.
     /// </summary>
-    public class PluginDataModel
+    /// <remarks>
+    /// Editable, so that mono's CurrencyManager, which heeds an item's change only while the item
+    /// is being edited, refreshes the window's bindings on BindingSource.ResetCurrentItem; there
+    /// is nothing to keep or roll back.
+    /// </remarks>
+    public class PluginDataModel : IEditableObject
     {
         public Guid PluginKey { get; set; }
 
@@ -22,5 +28,17 @@ namespace Garrino.DALVOBEX.Aggregator.DomainObjects.Plugins
         public bool IsActive { get; set; }
 
         public string ConfigurationUIString { get; set; }
+
+        public void BeginEdit()
+        {
+        }
+
+        public void EndEdit()
+        {
+        }
+
+        public void CancelEdit()
+        {
+        }
     }
 }
