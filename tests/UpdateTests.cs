@@ -156,7 +156,32 @@ namespace BackEnd.Tests
         public void ARelaunchOfAProgramThatIsNotThereRollsBack()
         {
             var install = UpdaterTests.CreateInstallFolder();
-            var info = new ProcessStartInfo("mono", Path.Combine(install, "Updater", "Garrino.DALVOBEX.Aggregator.Updater.exe") + " -appType DesktopApplication -appExeName missing.exe")
+            RunUpdaterUntilTheUpdateIsDeleted(install, "missing.exe");
+            Assert.Equal("old", File.ReadAllText(Path.Combine(install, "settings.txt")));
+        }
+
+        /// <summary>
+        /// The update brings a folder where the install folder has a file of that name: the copy
+        /// stops there, and the files copied before it are put back.
+        /// </summary>
+        [Fact]
+        public void ACopyThatFailsPartwayRollsBack()
+        {
+            var install = UpdaterTests.CreateInstallFolder();
+            File.WriteAllText(Path.Combine(install, "Templates"), "old templates");
+            Directory.CreateDirectory(Path.Combine(install, "Update", "Templates"));
+            File.WriteAllText(Path.Combine(install, "Update", "Templates", "news.txt"), "new template");
+            RunUpdaterUntilTheUpdateIsDeleted(install, Garrino.DALVOBEX.Aggregator.Updater.Constants.AGGREGATOR_CLIENT_EXE_NAME);
+            Assert.Equal("old", File.ReadAllText(Path.Combine(install, "settings.txt")));
+        }
+
+        /// <summary>
+        /// Runs the updater until it has deleted the Update folder; after a failure its window
+        /// stays open, so it is ended then.
+        /// </summary>
+        private static void RunUpdaterUntilTheUpdateIsDeleted(string install, string program)
+        {
+            var info = new ProcessStartInfo("mono", Path.Combine(install, "Updater", "Garrino.DALVOBEX.Aggregator.Updater.exe") + " -appType DesktopApplication -appExeName " + program)
             {
                 WorkingDirectory = install,
                 UseShellExecute = false
@@ -167,7 +192,6 @@ namespace BackEnd.Tests
                 try
                 {
                     Gateway.WaitFor(() => !Directory.Exists(Path.Combine(install, "Update")), "the updater to end its work");
-                    Assert.Equal("old", File.ReadAllText(Path.Combine(install, "settings.txt")));
                 }
                 finally
                 {

@@ -10,7 +10,7 @@ namespace Garrino.DALVOBEX.Aggregator.Updater
 {
     /// <summary>
     /// Backs up the install folder, copies the staged update over it, restarts the aggregator, and
-    /// restores the backup if the restart fails.
+    /// restores the backup if the copy or the restart fails.
     /// </summary>
     public class AggregatorUpdater
     {
@@ -56,12 +56,15 @@ namespace Garrino.DALVOBEX.Aggregator.Updater
         public bool PerformUpdate()
         {
             statusWriter.WriteStatusLine(Resources.UpdateStartedMessage);
+            bool replacingFiles = false;
             try
             {
                 // The backup must finish before any file is overwritten, because rollback copies
                 // from backupDirectoryInfo.
                 BackupCurrentVersion();
+                replacingFiles = true;
                 ReplaceApplicationFiles();
+                replacingFiles = false;
                 if (!LaunchAggregator())
                 {
                     statusWriter.WriteStatusLine(Resources.ApplicationLaunchFailedMessage);
@@ -78,9 +81,16 @@ namespace Garrino.DALVOBEX.Aggregator.Updater
             }
             catch (Exception ex)
             {
-                // An exception thrown mid-copy is only logged, with no rollback, so the install
-                // folder may hold a mix of old and new files.
+                // An exception thrown mid-copy copies the backup back, as a failed launch does.
                 LogException(ex, Resources.UpdateErrorMessage);
+                if (replacingFiles && !RollbackUpdate())
+                {
+                    statusWriter.WriteStatusLine(
+                            string.Format(
+                                    Resources.ManualRollbackRequiredMessage, backupDirectoryInfo.FullName
+                            )
+                    );
+                }
                 return false;
             }
             finally
