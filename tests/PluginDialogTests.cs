@@ -156,6 +156,80 @@ namespace BackEnd.Tests
         }
 
         /// <summary>
+        /// A rule edited and confirmed in its form, in 011's and 012's rules lists, stays as it was
+        /// in the configuration when the list is cancelled.
+        /// </summary>
+        [Fact]
+        public void ARuleEditedInItsFormStaysAsItWasWhenTheListIsCancelled()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret");
+                gateway.StartStandIn();
+                SettingsDomain.Run(EditRulesAndCancel);
+            }
+        }
+
+        private static string Serialized<T>(params T[] rules)
+        {
+            using (var writer = new StringWriter())
+            {
+                new System.Xml.Serialization.XmlSerializer(typeof(T[])).Serialize(writer, rules);
+                return writer.ToString();
+            }
+        }
+
+        private static void EditRulesAndCancel()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var email = new EmailNewsOutputConfiguration
+                {
+                    SerializedConfigurationRules = Serialized(new EmailConfigurationRule { MessageTo = "editor@news.test", SelectedFeed = NewsFeed.AllNewsFeed })
+                };
+                var pdf = new PdfNewsOutputConfiguration
+                {
+                    SerializedConfigurationRules = Serialized(new PdfConfigurationRule { NewsFolder = "/tmp/news", SelectedFeed = NewsFeed.AllNewsFeed })
+                };
+                var saved = new[] { email.SerializedConfigurationRules, pdf.SerializedConfigurationRules };
+                SettingsDomain.WhenDialogOpens<EmailRuleForm>(form =>
+                {
+                    var to = SettingsDomain.Field<TextBox>(form, "toTextBox");
+                    to.Text = "desk@news.test";
+                    to.DataBindings["Text"].WriteValue();
+                    SettingsDomain.Field<Button>(form, "btnOk").PerformClick();
+                });
+                EditTheFirstRuleAndCancel(new EmailNewsOutput { BriraraWebServiceClient = Aggregator.Current.BriraraWebServiceClient, Configuration = email },
+                    "PersonalDataGridViewCellDoubleClick");
+                SettingsDomain.WhenDialogOpens<PdfRuleForm>(form =>
+                {
+                    SettingsDomain.Field<TextBox>(form, "txtCatalog").Text = "/tmp/edited";
+                    SettingsDomain.Field<Button>(form, "btnOk").PerformClick();
+                });
+                EditTheFirstRuleAndCancel(new PdfNewsOutput { BriraraWebServiceClient = Aggregator.Current.BriraraWebServiceClient, Configuration = pdf },
+                    "RulesDataGridViewCellDoubleClick");
+
+                Assert.Equal(saved, new[] { email.SerializedConfigurationRules, pdf.SerializedConfigurationRules });
+            });
+        }
+
+        /// <summary>
+        /// Opens the first rule of an output's rules list in its form, as a double click does, and
+        /// then cancels the list.
+        /// </summary>
+        private static void EditTheFirstRuleAndCancel(Garrino.DALVOBEX.Aggregator.Public.Interfaces.IPlugin output, string doubleClickHandler)
+        {
+            var control = output.GetConfigurationControl();
+            using (SettingsDomain.Show(control))
+            {
+                control.GetType().GetMethod(doubleClickHandler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(control, new object[] { null, new DataGridViewCellEventArgs(0, 0) });
+                control.CancelButton.PerformClick();
+            }
+        }
+
+        /// <summary>
         /// Every plug-in's "…" opens its settings control over its default configuration.
         /// </summary>
         [Fact]

@@ -331,7 +331,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
             configurationRulesList = new List<EmailConfigurationRule>();
             foreach (var configurationRule in ((EmailNewsOutputConfiguration)Configuration).ConfigurationRules)
             {
-                configurationRulesList.Add(configurationRule);
+                configurationRulesList.Add((EmailConfigurationRule) configurationRule.Clone());
             }
         }
 

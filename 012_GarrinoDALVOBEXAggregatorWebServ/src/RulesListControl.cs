@@ -48,16 +48,15 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
         }
 
         /// <summary>
-        /// The list is separate from the configuration's array, so adding and removing rows does
-        /// not reach the configuration until CloseAndSync. The rule objects themselves are shared,
-        /// so field edits made in the rule form reach the configuration at once.
+        /// The list holds copies of the configuration's rules, so adding, removing and editing rows
+        /// does not reach the configuration until CloseAndSync.
         /// </summary>
         private void FillConfigurationRulesList()
         {
             configurationRulesList = new List<PdfConfigurationRule>();
             foreach (var rule in ((PdfNewsOutputConfiguration)Configuration).ConfigurationRules)
             {
-                configurationRulesList.Add(rule);
+                configurationRulesList.Add((PdfConfigurationRule)rule.Clone());
             }
         }
         
