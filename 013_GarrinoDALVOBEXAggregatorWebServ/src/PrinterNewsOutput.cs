@@ -216,9 +216,9 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPrinterOutput
             var results = searcher.Get();
             foreach (ManagementObject mo in results)
             {
-               // A print job in error reports the printer as unavailable only when its DriverName
-               // equals the configured printer name.
-               if ((mo.GetPropertyValue("Status").ToString()=="Error")&&(mo.GetPropertyValue("DriverName").ToString()==conf.PrinterName))
+               // A print job in error reports the printer as unavailable only when its printer, the
+               // part of its Name before ", <job id>", is the configured printer.
+               if ((mo.GetPropertyValue("Status").ToString()=="Error")&&(mo.GetPropertyValue("Name").ToString().Split(',')[0]==conf.PrinterName))
                {
                    return false;
                }
