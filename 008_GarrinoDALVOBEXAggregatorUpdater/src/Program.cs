@@ -37,7 +37,7 @@ namespace Garrino.DALVOBEX.Aggregator.Updater
             {
                 attemptsCount++;
                 // Once past the limit this message is shown again on every further attempt; the
-                // loop continues until the mutex is gone or the timeout passes.
+                // loop continues until the mutex is gone, the timeout passes or opening it fails.
                 if (attemptsCount > MAX_ATTEMPTS_COUNT)
                 {
                     MessageBox.Show(Resources.MaxAttempsCountMessage);
@@ -64,7 +64,9 @@ namespace Garrino.DALVOBEX.Aggregator.Updater
                 }
                 catch (Exception)
                 {
+                    // Any other error opening the mutex ends the wait, with false.
                     MessageBox.Show(Resources.ApplicationUpdateFailedError);
+                    break;
                 }
             }
 
