@@ -292,8 +292,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
         private object locker = new Object();
         private void ClearArchiveNews(bool forceClear)
         {
-            // isClearing is true only while a queued cleanup runs. It is set inside the worker,
-            // and this check returns early without taking the lock.
+            // isClearing is true from queuing a cleanup until it has run. It is set under the lock
+            // before the worker is queued, and this check returns early without taking the lock.
             if (isClearing)
                 return;
 
@@ -305,12 +305,12 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
                 try
                 {
                     var configuration = (PdfNewsOutputConfiguration)Configuration;
+                    isClearing = true;
 
                     // Cleanup runs on the thread pool. The captured configuration is the instance
                     // current at queuing time.
                     ThreadPool.QueueUserWorkItem((state) =>
                     {
-                        isClearing = true;
                         try
                         {
                             // Per-rule settings take precedence. The configuration-level folder is
@@ -344,6 +344,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
                 {
                     // QueueUserWorkItem throws NotSupportedException when the host does not allow
                     // thread pool work. The cleanup is then skipped and only logged.
+                    isClearing = false;
                     Logger.WriteToLog(ex, null);
                 }
             }
