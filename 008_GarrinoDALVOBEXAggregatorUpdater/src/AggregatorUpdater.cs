@@ -168,7 +168,7 @@ namespace Garrino.DALVOBEX.Aggregator.Updater
                     var destinationFolder = string.Format(
                         @"{0}\{1}", 
                         destinationDirectory.FullName, 
-                        fileInfo.FullName.Replace(fileInfo.Name, "").Replace(sourceDirectory.FullName, "")
+                        fileInfo.FullName.Remove(fileInfo.FullName.Length - fileInfo.Name.Length).Replace(sourceDirectory.FullName, "")
                         );
 
                     if (!Directory.Exists(destinationFolder))
