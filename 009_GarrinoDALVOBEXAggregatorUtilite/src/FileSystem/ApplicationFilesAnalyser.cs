@@ -103,7 +103,7 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites.FileSystem
                                     {
                                         FileName = fileSystemInfo.Name,
                                         FilePath =
-                                            fileSystemInfo.FullName.Replace(fileSystemInfo.Name, string.Empty),
+                                            fileSystemInfo.FullName.Remove(fileSystemInfo.FullName.Length - fileSystemInfo.Name.Length),
                                         CreatedDate = fileSystemInfo.CreationTimeUtc,
                                         LastModifiedDate = fileSystemInfo.LastWriteTimeUtc
                                     };

@@ -52,7 +52,7 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites.FileSystem
                 throw new ArgumentNullException("fileInfo");
             }
 
-            string subFolder = string.Format("{0}\\{1}", parentFolder, fileInfo.RelativeFilePath.Replace(fileInfo.FileName, string.Empty));
+            string subFolder = string.Format("{0}\\{1}", parentFolder, fileInfo.RelativeFilePath.Remove(fileInfo.RelativeFilePath.Length - fileInfo.FileName.Length));
 
             if (!Directory.Exists(subFolder))
             {
