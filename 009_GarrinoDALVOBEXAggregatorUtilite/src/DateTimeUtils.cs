@@ -12,7 +12,7 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites
             var todayAtTimeOfDay = new DateTime(sourceDate.Year, sourceDate.Month, sourceDate.Day, 0, 0, 0);
             todayAtTimeOfDay = todayAtTimeOfDay.AddTicks(timeOfDay.Ticks);
 
-            if (todayAtTimeOfDay <= DateTime.Now)
+            if (todayAtTimeOfDay <= sourceDate)
             {
                 todayAtTimeOfDay = todayAtTimeOfDay.AddDays(1);
             }
