@@ -98,8 +98,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
 		[RuntimeOnlyProperty]
 		public string SelectedFeedName
 		{
-			// Throws when SelectedFeed is null.
-			get { return SelectedFeed.Name; }
+			// Null while no feed is selected.
+			get { return SelectedFeed == null ? null : SelectedFeed.Name; }
 		}
 
 		#endregion 

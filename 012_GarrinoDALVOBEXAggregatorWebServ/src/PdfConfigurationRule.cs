@@ -125,7 +125,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
         /// Имя выбранной ленты новостей
         /// </summary>
         [RuntimeOnlyProperty]
-        public string SelectedFeedName { get { return SelectedFeed.Name; } }
+        public string SelectedFeedName { get { return SelectedFeed == null ? null : SelectedFeed.Name; } }
 
         #endregion Runtime-only settings
 
