@@ -433,6 +433,14 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
                     savedConfigurationRule.CopyTo(configurationRule);
 
                     break;
+                // A new rule joins the list once the form confirms it.
+                case DialogResult.OK:
+                    if (savedConfigurationRule == null)
+                    {
+                        emailNewsDS.Add(configurationRule);
+                    }
+
+                    break;
                 // Ignore is the form's request to remove the rule from the list.
                 case DialogResult.Ignore:
                     emailNewsDS.Remove(cueForm.ConfigurationRule);
