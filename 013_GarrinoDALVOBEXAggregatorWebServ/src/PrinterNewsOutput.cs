@@ -212,16 +212,18 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPrinterOutput
             // Falls back to default settings when no configuration has been assigned yet.
             var conf = (Configuration ?? GetDefaultConfiguration()) as PrinterNewsOutputConfiguration;
             var wmiQuery = string.Format("SELECT * from Win32_PrintJob");
-            var searcher = new ManagementObjectSearcher(wmiQuery);
-            var results = searcher.Get();
-            foreach (ManagementObject mo in results)
+            using (var searcher = new ManagementObjectSearcher(wmiQuery))
+            using (var results = searcher.Get())
             {
-               // A print job in error reports the printer as unavailable only when its printer, the
-               // part of its Name before ", <job id>", is the configured printer.
-               if ((mo.GetPropertyValue("Status").ToString()=="Error")&&(mo.GetPropertyValue("Name").ToString().Split(',')[0]==conf.PrinterName))
-               {
-                   return false;
-               }
+                foreach (ManagementObject mo in results)
+                {
+                   // A print job in error reports the printer as unavailable only when its printer,
+                   // the part of its Name before ", <job id>", is the configured printer.
+                   if ((mo.GetPropertyValue("Status").ToString()=="Error")&&(mo.GetPropertyValue("Name").ToString().Split(',')[0]==conf.PrinterName))
+                   {
+                       return false;
+                   }
+                }
             }
             return true;
         }

@@ -20,15 +20,22 @@ namespace System.Management
     {
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         public IEnumerator GetEnumerator()
         {
             return new ManagementObject[0].GetEnumerator();
         }
+
+        /// <summary>
+        /// Disposable as WMI's is; holds nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         public ManagementObjectSearcher(string queryString)
         {
@@ -40,6 +47,13 @@ namespace System.Management
         public ManagementObjectCollection Get()
         {
             return new ManagementObjectCollection();
+        }
+
+        /// <summary>
+        /// Disposable as WMI's is; holds nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 }
