@@ -63,17 +63,18 @@ namespace BackEnd.Tests
                 gateway.AddNews(id, "Курс рубля", "10", DateTime.Now.AddMinutes(-5));
                 var maildir = gateway.StartSmtpServer(Gateway.SmtpPort);
                 Configure(gateway, Gateway.SmtpPort, EmailOutput, EmailConfiguration(NewsOutputFormatTypes.Html,
-                    Rule("editor@news.test"), Rule("desk@news.test, archive@news.test")));
+                    Rule("editor@news.test"), Rule("desk@news.test, archive@news.test"), Rule("tv@news.test; sport@news.test")));
                 gateway.StartStandIn();
                 gateway.StartService();
 
-                Gateway.WaitFor(() => Mail.Read(maildir).Length >= 2, "two mails");
+                Gateway.WaitFor(() => Mail.Read(maildir).Length >= 3, "three mails");
                 var mails = Mail.Read(maildir);
-                Assert.Equal(2, mails.Length);
+                Assert.Equal(3, mails.Length);
                 Assert.All(mails, mail => Assert.Equal("Новость: Курс рубля (Слаглайн Курс рубля)", mail.Headers["Subject"]));
                 Assert.All(mails, mail => Assert.Contains("text/html", mail.Headers["Content-Type"]));
                 Assert.All(mails, mail => Assert.Contains("<p>Текст новости Курс рубля</p>", mail.Body));
                 Assert.Contains(mails, mail => mail.Headers["To"].Contains("archive@news.test"));
+                Assert.Contains(mails, mail => mail.Headers["X-RcptTo"] == "tv@news.test, sport@news.test");
             }
         }
 

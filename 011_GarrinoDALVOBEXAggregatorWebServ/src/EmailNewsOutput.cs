@@ -201,7 +201,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
 
         private void SendMail(string toAddress, string subject, string body, string newsId)
         {
-            using (var message = new MailMessage(SmtpSettings.From, toAddress, subject, body))
+            // The rule form offers commas or semicolons between addresses; MailMessage reads commas.
+            using (var message = new MailMessage(SmtpSettings.From, toAddress.Replace(';', ','), subject, body))
             {
                 SetMainMessageSettings(message);
 
