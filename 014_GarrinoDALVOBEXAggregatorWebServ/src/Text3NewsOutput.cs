@@ -300,33 +300,39 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
                     ThreadPool.QueueUserWorkItem(
                            delegate
                            {
-                               if (configuration.ConfigurationRules != null && configuration.ConfigurationRules.Length > 0)
+                               try
                                {
-                                   foreach (var ruleCfg in configuration.ConfigurationRules)
+                                   if (configuration.ConfigurationRules != null && configuration.ConfigurationRules.Length > 0)
                                    {
-                                       // The returned time is stored, so this rule is not purged
-                                       // again until the next calendar day. Rules with
-                                       // DeleteOldFiles off keep their date.
-                                       if (ruleCfg.DeleteOldFiles)
-                                           ruleCfg.LastClearOperationDate = CleanUpHelper(ruleCfg.NewsFolder, ruleCfg.LastClearOperationDate, forceClear, ruleCfg.StoragePeriod);
-                                   }
+                                       foreach (var ruleCfg in configuration.ConfigurationRules)
+                                       {
+                                           // The returned time is stored, so this rule is not purged
+                                           // again until the next calendar day. Rules with
+                                           // DeleteOldFiles off keep their date.
+                                           if (ruleCfg.DeleteOldFiles)
+                                               ruleCfg.LastClearOperationDate = CleanUpHelper(ruleCfg.NewsFolder, ruleCfg.LastClearOperationDate, forceClear, ruleCfg.StoragePeriod);
+                                       }
 
+                                   }
+                                   else
+                                   {
+                                       //Старый вариант, при котором нет правил вывода, выводить в одну папку 
+                                       if (configuration.IsClearFile)
+                                           configuration.LastClearOperationDate = CleanUpHelper(configuration.NewsFolder, configuration.LastClearOperationDate, forceClear, configuration.StoragePeriod);
+                                   }
                                }
-                               else
+                               finally
                                {
-                                   //Старый вариант, при котором нет правил вывода, выводить в одну папку 
-                                   if (configuration.IsClearFile)
-                                       configuration.LastClearOperationDate = CleanUpHelper(configuration.NewsFolder, configuration.LastClearOperationDate, forceClear, configuration.StoragePeriod);
+                                   // The flag stays set until the purge ends, so items processed
+                                   // meanwhile queue no second purge.
+                                   isClearing = false;
                                }
                            });
                 }
                 catch (NotSupportedException ex)
                 {
-                    Logger.WriteToLog(ex);
-                }
-                finally
-                {
                     isClearing = false;
+                    Logger.WriteToLog(ex);
                 }
             }
         }

@@ -325,50 +325,56 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
                     ThreadPool.QueueUserWorkItem(
                         delegate
                         {
-                            // есди определены правила, то применяем только их
-                            if (configuration.ConfigurationRules != null && configuration.ConfigurationRules.Length >
-                                0)
+                            try
                             {
-                                // The rules take priority; the top-level folder settings are used
-                                // only when no rules exist.
-                                foreach (WordConfigurationRule wordConfigurationRule in configuration.ConfigurationRules)
+                                // есди определены правила, то применяем только их
+                                if (configuration.ConfigurationRules != null && configuration.ConfigurationRules.Length >
+                                    0)
                                 {
-                                    // если удаление выключено, то правило игнорится
-                                    if (wordConfigurationRule.DeleteOldFiles)
+                                    // The rules take priority; the top-level folder settings are used
+                                    // only when no rules exist.
+                                    foreach (WordConfigurationRule wordConfigurationRule in configuration.ConfigurationRules)
                                     {
-                                        // The date is written back to the rule, and the next run
-                                        // compares against it.
-                                        wordConfigurationRule.LastClearOperationDate =
-                                            CleanUpHelper(wordConfigurationRule.NewsFolder,
-                                                        wordConfigurationRule.LastClearOperationDate,
-                                                        forceClear,
-                                                        wordConfigurationRule.StoragePeriod);
+                                        // если удаление выключено, то правило игнорится
+                                        if (wordConfigurationRule.DeleteOldFiles)
+                                        {
+                                            // The date is written back to the rule, and the next run
+                                            // compares against it.
+                                            wordConfigurationRule.LastClearOperationDate =
+                                                CleanUpHelper(wordConfigurationRule.NewsFolder,
+                                                            wordConfigurationRule.LastClearOperationDate,
+                                                            forceClear,
+                                                            wordConfigurationRule.StoragePeriod);
+                                        }
+                                    }
+                                }
+                                else //fallback
+                                {
+                                    // Fallback for a configuration with no rules; it uses the
+                                    // top-level folder and storage period.
+                                    if (configuration.IsClearFile)
+                                    {
+                                        configuration.LastClearOperationDate =
+                                            CleanUpHelper(configuration.NewsFolder,
+                                                          configuration.LastClearOperationDate,
+                                                          forceClear,
+                                                          configuration.StoragePeriod);
                                     }
                                 }
                             }
-                            else //fallback
+                            finally
                             {
-                                // Fallback for a configuration with no rules; it uses the
-                                // top-level folder and storage period.
-                                if (configuration.IsClearFile)
-                                {
-                                    configuration.LastClearOperationDate =
-                                        CleanUpHelper(configuration.NewsFolder,
-                                                      configuration.LastClearOperationDate,
-                                                      forceClear,
-                                                      configuration.StoragePeriod);
-                                }
+                                // Set until the deletion ends, so items processed meanwhile
+                                // queue no second pass.
+                                isClearing = false;
                             }
                         });
                 }
                 catch (NotSupportedException ex)
                 {
                     // Reached only if queuing the work item throws NotSupportedException.
-                    Logger.WriteToLog(ex);
-                }
-                finally
-                {
                     isClearing = false;
+                    Logger.WriteToLog(ex);
                 }
             }
         }

@@ -262,8 +262,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
         }
 
         /// <summary>
-        /// This flag is set only inside the worker thread, so a second call that arrives before the
-        /// worker starts can still queue another pass.
+        /// Set under the lock before a pass is queued and cleared by the worker when it ends, so no
+        /// second pass is queued while one is waiting or running.
         /// </summary>
         private bool isClearing;
 
@@ -280,10 +280,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                     // The configuration is captured now, so the worker keeps using this object
                     // even if Configuration is replaced later.
                     var configuration = (XmlNewsOutputConfiguration)Configuration;
+                    isClearing = true;
                     // run in separate thread to prevent blocking
                     ThreadPool.QueueUserWorkItem(e =>
                     {
-                        isClearing = true;
                         try
                         {
                             // Per-rule settings take precedence. The top-level folder and period
@@ -314,6 +314,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                 }
                 catch (NotSupportedException e)
                 {
+                    isClearing = false;
                     Logger.WriteToLog(e);
                 }
             }
