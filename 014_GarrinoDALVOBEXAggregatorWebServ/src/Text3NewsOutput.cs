@@ -225,7 +225,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
         {
             // The method returns on the first match, so each matching rule writes the item once
             // even when it belongs to several feeds. A rule with feed Id "0" matches any item that
-            // has at least one feed. An item with no feeds is never saved.
+            // has at least one feed. An item with no feeds is never saved, nor by a rule with no
+            // feed, which SyncConfiguration skips too.
+            if (targetFeed == null)
+                return;
             foreach (var feed in item.Feeds)
             {
                 if ((targetFeed.Id == feed.Id) || (targetFeed.Id == "0"))

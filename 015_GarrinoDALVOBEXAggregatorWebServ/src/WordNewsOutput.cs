@@ -220,6 +220,12 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
         /// <param name="putInSeparateFolder">Если true, папка с файлом будет помещена в подпапку по идентификатору темы документа</param>
         private void SendIfInFeeds(NewsProductInfo item, NewsFeed targetFeed, string path, bool putInSeparateFolder)
         {
+            // A rule with no feed, which SyncConfiguration skips too, sends nothing.
+            if (targetFeed == null)
+            {
+                return;
+            }
+
             foreach (NewsFeed itemFeed in item.Feeds)
             {
                 // Feed id "0" matches every item. The method returns after the first match, so one

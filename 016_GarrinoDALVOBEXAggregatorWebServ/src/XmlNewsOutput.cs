@@ -165,6 +165,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
         /// </summary>
         private void SendIfInFeeds(NewsProductInfo item, NewsFeed targetFeed, string path, bool putInSeparateFolder)
         {
+            // A rule with no feed, which SyncConfiguration skips too, matches no item.
+            if (targetFeed == null) return;
             foreach (NewsFeed feed in item.Feeds)
             {
                 if ((targetFeed.Id == feed.Id) || (targetFeed.Id == "0"))
@@ -209,8 +211,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                         using (XmlTextWriter textWriter = new XmlTextWriter(fileName, System.Text.Encoding.UTF8))
                         {
                             textWriter.WriteStartDocument();
-                            // This copies the source document node by node, and the writer
+                            // The source's own declaration is skipped, as the writer has written
+                            // one. This copies the root element node by node, and the writer
                             // re-encodes it as UTF-8 whatever the source encoding is.
+                            reader.MoveToContent();
                             textWriter.WriteNode(reader, true);
                             textWriter.WriteEndDocument();
                             textWriter.Close();
