@@ -8,6 +8,7 @@ using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsDataSource;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput;
+using Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput;
 using Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput;
 using Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput;
 using Xunit;
@@ -297,6 +298,41 @@ namespace BackEnd.Tests
                 var saved = (XmlPeriodicalOutputConfiguration)control.Configuration;
                 Assert.Equal(new[] { "/tmp/newsmlCatalogTextBox", "/tmp/newsmlG2CatalogTextBox", "/tmp/nitfCatalogTextBox" },
                     new[] { saved.NewsmlFolder, saved.NewsmlG2Folder, saved.NitfFolder });
+            });
+        }
+
+        /// <summary>
+        /// A rule saved without a feed, which the outputs skip, shows in 015's rules list with an
+        /// empty feed.
+        /// </summary>
+        [Fact]
+        public void TheWordRulesListShowsARuleSavedWithoutAFeed()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret");
+                gateway.StartStandIn();
+                SettingsDomain.Run(ShowWordRuleWithoutFeed);
+            }
+        }
+
+        private static void ShowWordRuleWithoutFeed()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var rules = new StringWriter();
+                new System.Xml.Serialization.XmlSerializer(typeof(WordConfigurationRule[])).Serialize(rules, new[] { new WordConfigurationRule { NewsFolder = "/tmp/word" } });
+                var configuration = new WordNewsOutputConfiguration { SerializedConfigurationRules = rules.ToString() };
+                var output = new WordNewsOutput { BriraraWebServiceClient = Aggregator.Current.BriraraWebServiceClient, Configuration = configuration };
+                var control = output.GetConfigurationControl();
+                using (SettingsDomain.Show(control))
+                {
+                    var row = SettingsDomain.Field<DataGridView>(control, "rulesDataGridView").Rows[0];
+                    Assert.Equal("/tmp/word", row.Cells["Column1"].FormattedValue);
+                    Assert.Equal("", row.Cells["dataGridViewTextBoxColumn5"].FormattedValue);
+                    control.CancelButton.PerformClick();
+                }
             });
         }
 

@@ -89,11 +89,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
         [RuntimeOnlyProperty]
         public string SelectedFeedName
         {
-            // SelectedFeed must be set. The grid's feed column reads this property, and a rule
-            // without a feed throws here.
+            // The grid's feed column reads this property; a rule without a feed has no name.
             get
             {
-                return SelectedFeed.Name;
+                return SelectedFeed == null ? null : SelectedFeed.Name;
             }
         }
 

@@ -114,7 +114,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
         /// Выбранная лента
         /// </summary>
         [RuntimeOnlyProperty]
-        public string SelectedFeedName { get { return SelectedFeed.Name; } }
+        public string SelectedFeedName { get { return SelectedFeed == null ? null : SelectedFeed.Name; } }
 
         /// <summary>
         /// сохранять в отдельную папку

@@ -91,8 +91,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
         [RuntimeOnlyProperty]
         public string SelectedFeedName
         {
-            // This throws if SelectedFeed is null.
-            get { return this.SelectedFeed.Name; }
+            // A rule with no feed selected has no feed name.
+            get { return this.SelectedFeed == null ? null : this.SelectedFeed.Name; }
         }
 
         public bool PutInSeparateFolder { get; set; }
