@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
 using System.Runtime.Serialization;
 using Garrino.DALVOBEX.Aggregator.Public.Attributes;
@@ -46,14 +47,14 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
         }
 
         /// <summary>
-        /// Parses a "#;"-separated string in which fields 1 to 4 are required and a sixth is
-        /// optional. NewsFolder always takes the default here. The date is parsed with the current
-        /// culture.
+        /// Parses a "#;"-separated string in which fields 0 to 4 are required and a sixth is
+        /// optional: folder, period, date, feed name, delete flag and separate-folder flag. The
+        /// date is parsed with the current culture. The feed names become NewsFeeds, by name only.
         /// </summary>
         public Text3ConfigurationRule(string source, string[] newsFeeds)
         {
             string[] parts = source.Split(new string[] { "#;" }, StringSplitOptions.None);
-            NewsFolder = @"C:\garrino\News\TEXT3";
+            NewsFolder = parts[0];
             StoragePeriod = int.Parse(parts[1]);
             LastClearOperationDate = DateTime.Parse(parts[2]);
             SelectedFeed = new NewsFeed();
@@ -67,6 +68,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
                 bPutInSeparateFolder = true;
             }
 			PutInSeparateFolder = bPutInSeparateFolder;
+            NewsFeeds = newsFeeds == null ? null : newsFeeds.Select(name => new NewsFeed { Name = name }).ToArray();
         }
 
         public string NewsFolder { get; set; }

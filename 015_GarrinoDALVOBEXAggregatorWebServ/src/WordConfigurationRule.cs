@@ -75,6 +75,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
                 putInSeparateFolder = true;
             }
             PutInSeparateFolder = putInSeparateFolder;
+            NewsFeeds = newsFeed == null ? null : newsFeed.Select(name => new NewsFeed { Name = name }).ToArray();
         }
 
         #region public
@@ -130,13 +131,14 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
         public override string ToString()
         {
             var sb = new StringBuilder();
-            // If NewsFolder is null, both the segment and its separator are left out, so the later
-            // fields shift one position left.
-            sb.Append(NewsFolder == null ? String.Empty : NewsFolder + "#;");
+            // A null NewsFolder is written empty, keeping its separator, so the later fields keep
+            // their positions.
+            sb.Append((NewsFolder ?? String.Empty) + "#;");
             sb.Append(StoragePeriod + "#;");
             sb.Append(LastClearOperationDate + "#;");
-            // A null feed is left out the same way; otherwise the feed's own ToString is written.
-            sb.Append(SelectedFeed == null ? String.Empty : SelectedFeed + "#;");
+            // The feed's name is written, as the string constructor reads it; a null feed is
+            // written empty the same way.
+            sb.Append((SelectedFeed == null ? String.Empty : SelectedFeed.Name) + "#;");
             sb.Append(DeleteOldFiles + "#;");
             sb.Append(PutInSeparateFolder + "#;");
 

@@ -1,6 +1,7 @@
 namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
 {
     using System;
+    using System.Linq;
     using System.Runtime.Serialization;
     using System.Text;
     using Public.Attributes;
@@ -51,7 +52,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
         /// <summary>
         /// This parses the form written by ToString: folder, period, date, feed name, delete flag,
         /// and an optional separate-folder flag that defaults to true. Only the feed Name is
-        /// restored, so its Id stays unset. The date is parsed with the current culture.
+        /// restored, so its Id stays unset; the given feed names become NewsFeeds the same way.
+        /// The date is parsed with the current culture.
         /// </summary>
         public XmlConfigurationRule(string source, string[] newsFeed)
         {
@@ -73,6 +75,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                 }
             }
             this.PutInSeparateFolder = boolValue;
+            this.NewsFeeds = newsFeed == null ? null : newsFeed.Select(name => new NewsFeed { Name = name }).ToArray();
         }
 
         public string NewsFolder { get; set; }
@@ -100,14 +103,15 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
         public override string ToString()
         {
             StringBuilder param = new StringBuilder();
-            // A null folder or feed drops its field together with its delimiter, which shifts
-            // every later field for the parser above.
-            param.Append(this.NewsFolder == null ? string.Empty : this.NewsFolder + "#;");
+            // A null folder or feed is written as an empty field with its delimiter, so every later
+            // field keeps its place for the parser above.
+            param.Append((this.NewsFolder ?? string.Empty) + "#;");
             param.Append(this.StoragePeriod + "#;");
             // The date uses the current culture's format, so the string must be parsed under the
             // same culture.
             param.Append(this.LastClearOperationDate + "#;");
-            param.Append(this.SelectedFeed == null ? string.Empty : this.SelectedFeed + "#;");
+            // The feed's name is written, as the parser above reads it.
+            param.Append((this.SelectedFeed == null ? string.Empty : this.SelectedFeed.Name) + "#;");
             param.Append(this.DeleteOldFiles + "#;");
             param.Append(this.PutInSeparateFolder + "#;");
             return param.ToString();
