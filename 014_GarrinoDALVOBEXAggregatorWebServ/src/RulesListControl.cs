@@ -127,7 +127,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
             }
             else
             {
-                config = new Text3ConfigurationRule();
+                config = new Text3ConfigurationRule { NewsFeeds = ((Text3NewsOutputConfiguration)Configuration).Feeds };
             }
             // The third argument is true only while more than one rule exists, which is the same
             // condition that guards deletion below.
@@ -149,8 +149,16 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
                         txt3NewsDS.Remove(configurationRuleForm.ConfigurationRule);
                         break;
                     }
+                case DialogResult.OK:
+                    {
+                        // A new rule joins the list on OK; an edited one is in it already.
+                        if (e == null)
+                            txt3NewsDS.Add(config);
+                        break;
+                    }
 
             }
+            configurationRuleForm.Dispose();
 
         }
 
@@ -163,6 +171,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
             // OnOkClick.
             if (dialogResult == DialogResult.OK && configurationRuleForm.IsNew)
                txt3NewsDS.Add(newConfig);
+            configurationRuleForm.Dispose();
             rulesDataGridView.Update();
         }
 

@@ -127,7 +127,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
             }
             else
             {
-                config = new WordConfigurationRule();
+                config = new WordConfigurationRule { NewsFeeds = ((WordNewsOutputConfiguration)Configuration).Feeds };
             }
             // The third argument is true only while more than one rule exists, which is the same
             // condition that guards deletion below.
@@ -149,8 +149,16 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
                         wordNewsDS.Remove(configurationRuleForm.ConfigurationRule);
                         break;
                     }
+                case DialogResult.OK:
+                    {
+                        // A new rule joins the list on OK; an edited one is in it already.
+                        if (e == null)
+                            wordNewsDS.Add(config);
+                        break;
+                    }
 
             }
+            configurationRuleForm.Dispose();
 
         }
 
@@ -163,6 +171,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
             // OnOkClick.
             if (dialogResult == DialogResult.OK && configurationRuleForm.IsNew)
                wordNewsDS.Add(newConfig);
+            configurationRuleForm.Dispose();
             rulesDataGridView.Update();
         }
 

@@ -268,7 +268,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
             }
             else
             {
-                row = new XmlConfigurationRule();
+                row = new XmlConfigurationRule() { NewsFeeds = ((XmlNewsOutputConfiguration)Configuration).Feeds };
             }
             // The last argument allows deletion from the form only while more than one rule
             // exists, so at least one rule is always kept.
@@ -290,9 +290,15 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                     // configurationRulesList, which is its data source.
                     xmlNewsDS.Remove(rulaForm.ConfigurationRule); 
                     break;
+                case DialogResult.OK:
+                    // A new rule joins the list on OK; an edited one is in it already.
+                    if (e == null)
+                        xmlNewsDS.Add(row);
+                    break;
                 default:
                     break;
             }
+            rulaForm.Dispose();
 
         }
 
@@ -305,6 +311,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
             // The rule is added only if the form was confirmed and still reports it as new.
             if (result == DialogResult.OK && rulaForm.IsNew)
                 xmlNewsDS.Add(newRow);
+            rulaForm.Dispose();
             rulesDataGridView.Update();
         }
 
