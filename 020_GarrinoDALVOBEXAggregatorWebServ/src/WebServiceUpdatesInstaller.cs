@@ -56,9 +56,11 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceUpdates
 			try
 			{
 				var updateInfo = UpdatesRepository.GetUpdateInfo();
-				cachedUpdateInfo = updateInfo;
-				return (updateInfo.ApplicationVersion > ApplicationSettingsContext.Current.ApplicationVersion)
+				var hasUpdate = (updateInfo.ApplicationVersion > ApplicationSettingsContext.Current.ApplicationVersion)
 					   && (updateInfo.UpdateFilesInfo.Length > 0);
+				// Only an update to install is kept for InstallUpdate, which asks again otherwise.
+				cachedUpdateInfo = hasUpdate ? updateInfo : null;
+				return hasUpdate;
 			}
 			catch (Exception e)
 			{
