@@ -31,8 +31,9 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
         internal static readonly Guid OutputFormatKey = new Guid("D2558A14-4C82-4A6A-BD7A-80F873895E0F");
         static readonly Guid WebServiceNewsDSPluginKey = new Guid("1528280F-484D-412E-B63D-5ACC90ACE83D");
 
-        public Text3NewsOutput()
+        static Text3NewsOutput()
         {
+            // Once per AppDomain, however many instances are created.
             LoadReferenceAssemblies();
         }
 

@@ -473,11 +473,12 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
         }
 
         /// <summary>
-        /// Конструктор по умолчанию
+        /// Статический конструктор
         /// </summary>
-        public WordNewsOutput()
+        static WordNewsOutput()
         {
-            // A new handler is added to the AppDomain each time an instance is created.
+            // The handler is added to the AppDomain once, when the type is first used, however
+            // many instances are created.
             LoadReferenceAssemblies();
         }
     }

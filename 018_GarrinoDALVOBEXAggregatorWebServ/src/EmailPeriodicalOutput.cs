@@ -130,16 +130,16 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput
 
 		public IBriraraWebServiceClient BriraraWebServiceClient { get; set; }
 
-		public EmailPeriodicalOutput()
+		static EmailPeriodicalOutput()
 		{
-			this.LoadReferenceAssemblies();
+			EmailPeriodicalOutput.LoadReferenceAssemblies();
 		}
 
-		private void LoadReferenceAssemblies()
+		private static void LoadReferenceAssemblies()
 		{
 			// Resolves missing dependencies from DLLs embedded as
 			// "<assembly>.Resources.<name>.dll". Returning null lets normal probing fail as usual.
-			// Each new instance adds another handler.
+			// The static constructor adds the handler once per AppDomain.
 			AppDomain.CurrentDomain.AssemblyResolve += delegate(object sender, ResolveEventArgs args)
 			{
 				Assembly executingAssembly = Assembly.GetExecutingAssembly();
