@@ -126,7 +126,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
             }
             else
             {
-                config = new PdfConfigurationRule();
+                config = new PdfConfigurationRule { NewsFeeds = ((PdfNewsOutputConfiguration)Configuration).Feeds };
             }
             // The third argument is true only while more than one rule exists, which is the same
             // condition that guards deletion below.
@@ -148,8 +148,16 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
                         pdfNewsDS.Remove(configurationRuleForm.ConfigurationRule);
                         break;
                     }
+                case DialogResult.OK:
+                    {
+                        // A new rule joins the list on OK; an edited one is in it already.
+                        if (e == null)
+                            pdfNewsDS.Add(config);
+                        break;
+                    }
 
             }
+            configurationRuleForm.Dispose();
 
         }
 
@@ -162,6 +170,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
             // OnOkClick.
             if (dialogResult == DialogResult.OK && configurationRuleForm.IsNew)
                pdfNewsDS.Add(newConfig);
+            configurationRuleForm.Dispose();
             rulesDataGridView.Update();
         }
 
