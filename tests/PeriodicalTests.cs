@@ -105,5 +105,27 @@ namespace BackEnd.Tests
                 Assert.DoesNotContain("добавлена в список ошибочных", gateway.LogText);
             }
         }
+
+        /// <summary>
+        /// An issue that lacks the format asked for, NewsML here, is logged missing with its title,
+        /// and the passes go on.
+        /// </summary>
+        [Fact]
+        public void AnIssueWithoutNewsmlIsLoggedWithItsTitleAndThePassesGoOn()
+        {
+            var newsml = TestFolders.NewTemp();
+            var configuration = new XmlPeriodicalOutputConfiguration { IsUseNewsmlFormat = true, NewsmlFolder = newsml };
+            using (var gateway = StartGateway(XmlOutput, configuration, "Xml-Newsml"))
+            {
+                gateway.StartStandIn();
+                var service = gateway.StartService();
+
+                Gateway.WaitFor(() => gateway.LogText.Contains("издания «Example Weekly» в формате Xml не найден"), "the missing format logged");
+                var passes = gateway.StandInOutput.Count(line => line.Contains("periodicgetissuelistreq"));
+                Gateway.WaitFor(() => gateway.StandInOutput.Count(line => line.Contains("periodicgetissuelistreq")) > passes, "the next pass");
+                Assert.False(service.HasExited);
+                Assert.Empty(Directory.GetFiles(newsml));
+            }
+        }
     }
 }

@@ -609,9 +609,9 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			}
 			catch (IssueFormatNotFoundException)
 			{
-				// This retry goes through the same method, so if the Xml/Newsml format is also
-				// reported missing it logs again and returns null rather than throwing.
-				var productXml = PeriodicGetIssue(issueId, "Xml", new List<string>() { "Newsml" });
+				// The title is read from the issue asked for without a format, which the server
+				// answers without content and never reports missing.
+				var productXml = PeriodicGetIssue(issueId);
 				var productTitle = XmlHelper.GetValue(productXml, "productname");
 
 				var message = String.Format(
