@@ -169,11 +169,18 @@ namespace NewsWebService
                 case "gasmreq":
                 {
                     SessionUser(token);
-                    List<string[]> products = data.Products(), selections = data.Selections();
-                    result = products.Count + " products, " + selections.Count + " selections";
+                    List<string[]> selections = data.Selections();
+                    result = selections.Count + " selections";
                     return Answer("gasmresp",
-                        "<gpmresp><mbpl>" + Join(products, p => "<mbp><i>" + X(p[0]) + "</i><n>" + X(p[1]) + "</n></mbp>") + "</mbpl></gpmresp>" +
                         "<mbs>" + Join(selections, s => "<mbsl><i>" + X(s[0]) + "</i><t>" + X(s[1]) + "</t></mbsl>") + "</mbs>");
+                }
+                case "gpmreq":
+                {
+                    SessionUser(token);
+                    List<string[]> products = data.Products();
+                    result = products.Count + " products";
+                    return Answer("gpmresp",
+                        "<mbpl>" + Join(products, p => "<mbp><i>" + X(p[0]) + "</i><n>" + X(p[1]) + "</n></mbp>") + "</mbpl>");
                 }
                 case "periodicgetproductlistreq":
                 {

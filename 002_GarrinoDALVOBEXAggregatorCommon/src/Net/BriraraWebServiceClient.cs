@@ -420,14 +420,13 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 		}
 
 		/// <summary>
-		/// Sends the GetAllSelections request template but reports the call as GetProductsList and
-		/// reads the "gpmresp" node, so it depends on that request text returning a product list.
+		/// Sends the GetProductsList request and reads the product list from its "gpmresp" node.
 		/// </summary>
 		private IEnumerable<NewsFeed> GetPrereferedFeed()
 		{
 			Authentificate();
 
-			string request = string.Format(Properties.Settings.Default.GetAllSelectionsRequest);
+			string request = string.Format(Properties.Settings.Default.GetProductsListRequest);
 
 			var webRequest = (HttpWebRequest) WebRequest.Create(webServiceUrl);
 			if (proxy != null)

@@ -118,6 +118,15 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Properties
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("<s:Envelope xmlns:s=\"http://www.w3.org/2003/05/soap-envelope\">\n\t<s:Body>\n\t\t<gpmreq xmlns=\"http://newswire.example/NewsWebService\" />\n\t</s:Body>\n</s:Envelope>")]
+        public string GetProductsListRequest {
+            get {
+                return ((string)(this["GetProductsListRequest"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("<s:Envelope xmlns:s=\"http://www.w3.org/2003/05/soap-envelope\">\n\t<s:Body>\n\t\t<periodicgetproductlistreq xmlns=\"http://newswire.example/NewsWebService\" />\n\t</s:Body>\n</s:Envelope>")]
         public string PeriodicGetProductListRequest {
             get {
