@@ -294,8 +294,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
                     pluginRemote.SetCulture(ApplicationSettingsContext.Current.CultureInfo);
 
                     // A format finds its parent only among already active plugins; if the parent
-                    // is not loaded yet, SetParentPluginRef and SyncConfiguration are skipped and
-                    // never retried here.
+                    // is not loaded yet, the parent links it when it loads (below).
                     PluginWrapper parentPlugin = activePlugins.Find(plugin => plugin.PluginKey == pluginRemote.ParentPluginKey);
                     if (parentPlugin != null)
                     {
@@ -310,6 +309,13 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
                             // registered as active without a parent reference.
                             logger.WriteToLog("Тип родительского плагина не соответствует ожидаемому", System.Diagnostics.TraceEventType.Error);
                         }
+                    }
+
+                    // A data source links the formats that the folder listed before it.
+                    foreach (PluginWrapper childPlugin in activePlugins.FindAll(plugin => pluginRemote.PluginType == PluginTypes.DataSource && plugin.ParentPluginKey == pluginRemote.PluginKey))
+                    {
+                        childPlugin.SetParentPluginRef(pluginRemote.PluginRef);
+                        childPlugin.SyncConfiguration();
                     }
 
 
