@@ -193,22 +193,30 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 			// away from this point on.
 			this.SetSleepStatus(true);
 
+			// A sleep still pending is replaced, so its timer neither wakes the plugin early nor
+			// stays undisposed.
+			if (this._sleepTimer != null)
+				this._sleepTimer.Dispose();
+
 			// A zero period makes the timer fire once. The callback clears the flag, logs the
-			// wake-up and disposes the timer itself. For example, Sleep(90) keeps the plugin
-			// asleep for one and a half minutes.
-			this._sleepTimer = new System.Threading.Timer
+			// wake-up and disposes its own timer, which starts only once it is stored, so a zero
+			// timeout finds it too. For example, Sleep(90) keeps the plugin asleep for one and a
+			// half minutes.
+			System.Threading.Timer sleepTimer = null;
+			sleepTimer = this._sleepTimer = new System.Threading.Timer
 				(
 					(o) =>
 					{
 						this.SetSleepStatus(false);
 						this.Logger.WriteToLog(String.Format("Plugin {0} is awaked", this.PluginName),
 							TraceEventType.Information);
-						this._sleepTimer.Dispose();
+						sleepTimer.Dispose();
 					},
 					null,
-					new TimeSpan(0, 0, 0, timeoutSeconds),
-					new TimeSpan(0, 0, 0, 0)
+					Timeout.Infinite,
+					Timeout.Infinite
 				);
+			sleepTimer.Change(new TimeSpan(0, 0, 0, timeoutSeconds), new TimeSpan(0, 0, 0, 0));
 		}
 
 		#region Методы для работы с конфигурацией
