@@ -221,9 +221,12 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 					{
 						try
 						{
-							if (this.productsQueue.Count > 0)
+							lock (locker)
 							{
-								nitem = this.productsQueue.Dequeue();
+								if (this.productsQueue.Count > 0)
+								{
+									nitem = this.productsQueue.Dequeue();
+								}
 							}
 						}
 						catch
