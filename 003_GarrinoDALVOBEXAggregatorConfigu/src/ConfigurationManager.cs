@@ -165,11 +165,14 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration
 		/// <returns>ConfigurationSet matching the key.</returns>
 		public ConfigurationObjectBase FindConfigurationByKey(Guid key)
 		{
-			foreach (ConfigurationSet set in configurations)
+			lock (locker)
 			{
-				if (set.ConfigurationKey == key)
+				foreach (ConfigurationSet set in configurations)
 				{
-					return set;
+					if (set.ConfigurationKey == key)
+					{
+						return set;
+					}
 				}
 			}
 
