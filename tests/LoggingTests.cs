@@ -50,6 +50,15 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void WarningsAreWrittenToTheDailyFile()
+        {
+            var folder = TestFolders.NewTemp();
+            CreateLog(folder).WriteToLog("printer queue is slow", TraceEventType.Warning);
+
+            Assert.Contains("Информация: printer queue is slow", ReadLog(folder));
+        }
+
+        [Fact]
         public void DebugTextIsWrittenOnlyWhenTurnedOn()
         {
             var folder = TestFolders.NewTemp();

@@ -240,9 +240,7 @@ namespace Garrino.DALVOBEX.Aggregator.Logging
                     this.Logger.Error(additionalInfo);
                     break;
                 case TraceEventType.Warning:
-                    // Debug is never routed to a target by the rules above, so warnings passed
-                    // here reach no target.
-                    this.Logger.Debug(additionalInfo);
+                    this.Logger.Warn(additionalInfo);
                     break;
                 case TraceEventType.Information:
                     this.Logger.Info(additionalInfo);
