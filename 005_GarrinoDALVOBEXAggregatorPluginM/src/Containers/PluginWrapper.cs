@@ -173,6 +173,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 		protected PluginWrapper(IPlugin plugin)
 		{
 			plugin.ConfigurationUpdated += this.PluginOnConfigurationUpdated;
+			this.pluginAssembly = plugin.GetType().Assembly;
 		}
 
 		/// <summary>
