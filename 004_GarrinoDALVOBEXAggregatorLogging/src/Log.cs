@@ -135,10 +135,8 @@ namespace Garrino.DALVOBEX.Aggregator.Logging
                     if (LogConfiguration.UseEventLog)
                     {
                         var errorEventLoggingRule = new LoggingRule("*", LogLevel.Error, this.EventLogTarget);
-                        // Error events also meet the Info rule, so with both rules on one target
-                        // an error can be written twice; removing either rule changes which levels
-                        // reach the event log.
-                        var infoEventLoggingRule = new LoggingRule("*", LogLevel.Info, this.EventLogTarget);
+                        // The Info rule stops below Error, so each event reaches the target once.
+                        var infoEventLoggingRule = new LoggingRule("*", LogLevel.Info, LogLevel.Warn, this.EventLogTarget);
 
                         loggingConfiguration.LoggingRules.Add(errorEventLoggingRule);
                         loggingConfiguration.LoggingRules.Add(infoEventLoggingRule);
@@ -147,8 +145,8 @@ namespace Garrino.DALVOBEX.Aggregator.Logging
                     if (LogConfiguration.UseFileLog)
                     {
                         var errorFileLoggingRule = new LoggingRule("*", LogLevel.Error, this.FileTarget);
-                        // As with the event log, errors match both the Error and Info rules here.
-                        var infoFileLoggingRule = new LoggingRule("*", LogLevel.Info, this.FileTarget);
+                        // As with the event log, the Info rule stops below Error.
+                        var infoFileLoggingRule = new LoggingRule("*", LogLevel.Info, LogLevel.Warn, this.FileTarget);
 
                         loggingConfiguration.LoggingRules.Add(errorFileLoggingRule);
                         loggingConfiguration.LoggingRules.Add(infoFileLoggingRule);
