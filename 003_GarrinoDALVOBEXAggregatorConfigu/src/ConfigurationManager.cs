@@ -99,7 +99,10 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration
 			using (FileStream stream = new FileStream(ConfigurationFilePath, FileMode.Create))
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
-				formatter.Serialize(stream, this);
+				lock (locker)
+				{
+					formatter.Serialize(stream, this);
+				}
 			}
 		}
 

@@ -114,11 +114,14 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration.Objects
 				throw new ArgumentNullException("name");
 			}
 
-			foreach (ConfigurationItem item in configurationItems)
+			lock (locker)
 			{
-				if (item != null && item.Name == name)
+				foreach (ConfigurationItem item in configurationItems)
 				{
-					return item;
+					if (item != null && item.Name == name)
+					{
+						return item;
+					}
 				}
 			}
 
