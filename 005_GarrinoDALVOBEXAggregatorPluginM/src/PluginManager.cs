@@ -532,11 +532,14 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
         /// </summary>
         public void SavePluginsConfigurations()
         {
-            // SavePluginConfiguration takes the lock per plugin, not around the loop, so the list
-            // can change between saves if another thread loads or unloads.
-            foreach (PluginWrapper plugin in activePlugins)
+            // The loop holds the lock that loading and unloading take; the nested lock inside
+            // SavePluginConfiguration is re-entrant.
+            lock (locker)
             {
-                SavePluginConfiguration(plugin);
+                foreach (PluginWrapper plugin in activePlugins)
+                {
+                    SavePluginConfiguration(plugin);
+                }
             }
         }
 

@@ -341,9 +341,13 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 			    this.DataSource.Configuration.FailedNewsIds.Count > 0)
 			{
 				// Takes a snapshot before clearing, because the list is emptied before the items
-				// are fetched.
-				var str = this.DataSource.Configuration.FailedNewsIds.ToArray();
-				this.DataSource.Configuration.FailedNewsIds.Clear();
+				// are fetched; both under the lock that AddFailedNewsId takes.
+				String[] str;
+				lock (locker)
+				{
+					str = this.DataSource.Configuration.FailedNewsIds.ToArray();
+					this.DataSource.Configuration.FailedNewsIds.Clear();
+				}
 				FillProductsQueue(str, true);
 			}
 

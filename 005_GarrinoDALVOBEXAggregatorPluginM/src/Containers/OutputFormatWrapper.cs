@@ -49,10 +49,15 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 			    {
 				    // Fresh news always goes through. Reloaded news goes through only if this
 				    // output has listed its id as failed, so outputs that already handled it are
-				    // not fed it again.
-				    if (!newsItem.IsReloaded ||
-					    (this.OutputFormat.Configuration.FailedNewsIds != null &&
-					     this.OutputFormat.Configuration.FailedNewsIds.Contains(newsItem.Id)))
+				    // not fed it again. The list is read under the lock its writers take.
+				    Boolean isListedFailed;
+				    lock (this.syncRoot)
+				    {
+					    isListedFailed = this.OutputFormat.Configuration.FailedNewsIds != null &&
+					                     this.OutputFormat.Configuration.FailedNewsIds.Contains(newsItem.Id);
+				    }
+
+				    if (!newsItem.IsReloaded || isListedFailed)
 				    {
 					    this.OutputFormat.ProcessItem(newsItem);
 				    }

@@ -90,8 +90,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Helpers
         /// <param name="isActive">Flag indicating if plugin is active (loaded).</param>
         public void UpdatePluginStatus(Guid pluginKey, Boolean isActive)
         {
-            // The lookup runs before the lock is taken, so the lock guards only the flag write,
-            // not the search.
+            // The lookup takes the lock by itself; the lock is taken again for the flag write.
             PluginInfo pluginInfo = GetPluginInfoByKey(pluginKey);
 
             if (pluginInfo != null)
@@ -112,7 +111,10 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Helpers
         {
             // Returns null when no plugin has the key; callers use that null to decide between
             // adding and updating.
-            return availablePlugins.Find(pluginInfo => pluginInfo.PluginKey == pluginKey);
+            lock (locker)
+            {
+                return availablePlugins.Find(pluginInfo => pluginInfo.PluginKey == pluginKey);
+            }
         }
 
         /// <summary>
@@ -123,7 +125,10 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Helpers
         public PluginInfo[] GetChildPlugins(Guid parentKey)
         {
             // Always returns an array, empty when no plugin has this parent.
-            return availablePlugins.FindAll(pluginInfo => pluginInfo.ParentPluginKey == parentKey).ToArray();
+            lock (locker)
+            {
+                return availablePlugins.FindAll(pluginInfo => pluginInfo.ParentPluginKey == parentKey).ToArray();
+            }
         }
 
         /// <summary>
@@ -133,7 +138,10 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Helpers
         /// <returns>Array of plugins of the given type.</returns>
         public PluginInfo[] GetPluginsByType(PluginTypes pluginType)
         {
-            return availablePlugins.FindAll(pluginInfo => pluginInfo.PluginType == pluginType).ToArray();
+            lock (locker)
+            {
+                return availablePlugins.FindAll(pluginInfo => pluginInfo.PluginType == pluginType).ToArray();
+            }
         }
 
         #endregion
