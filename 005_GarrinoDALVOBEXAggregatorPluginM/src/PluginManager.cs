@@ -603,8 +603,8 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
             {
                 var fileInfo = new FileInfo(plugin);
 
-                // The comparison is case-sensitive, so a file ending in ".DLL" is skipped.
-                if (fileInfo.Extension == ".dll")
+                // The comparison ignores letter case, so a file ending in ".DLL" is loaded too.
+                if (string.Equals(fileInfo.Extension, ".dll", StringComparison.OrdinalIgnoreCase))
                 {
                     try
                     {

@@ -56,9 +56,9 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Helpers
                 throw new ArgumentNullException("assemblyFileName");
             }
 
-            // Files without a .dll or .exe ending are ignored silently rather than treated as an
-            // error; the check is case-sensitive, so ".DLL" is skipped too.
-            if (!(assemblyFileName.EndsWith(".dll") || assemblyFileName.EndsWith(".exe")))
+            // Files without a .dll or .exe ending, in any letter case, are ignored silently rather
+            // than treated as an error.
+            if (!(assemblyFileName.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) || assemblyFileName.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)))
             {
                 return;
             }
