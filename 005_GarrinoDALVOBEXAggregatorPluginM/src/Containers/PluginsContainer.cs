@@ -96,6 +96,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
             if (appDomain != null)
             {
                 AppDomain.Unload(appDomain);
+                appDomain = null;
             }
         }
     }
