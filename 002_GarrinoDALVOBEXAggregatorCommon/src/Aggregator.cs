@@ -299,9 +299,15 @@ namespace Garrino.DALVOBEX.Aggregator.Common
         {
             SetStateSafe(AggregatorStates.Started);
 
-            // The first pass runs at once on a pool thread, then every NewsLoadPeriodSeconds.
+            // The first pass runs at once on a pool thread, then every NewsLoadPeriodSeconds. A
+            // timer of an earlier Start is disposed first, so it cannot go on polling.
             lock (instanceLocker)
             {
+                if (processTimer != null)
+                {
+                    processTimer.Dispose();
+                }
+
                 processTimer = new Timer(GetNews, null,
                     new TimeSpan(0, 0, 0), new TimeSpan(0, 0, Settings.Default.NewsLoadPeriodSeconds));
             }
@@ -403,6 +409,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common
                         // the general handler below logs, and the pass is retried after 15
                         // seconds.
                         EventWaitHandle.WaitAll(handles.ToArray());
+                        handles.ForEach(handle => handle.Close());
                     }
 
                     LastNewsLoadTime = DateTime.Now;
