@@ -9,15 +9,14 @@ namespace Garrino.BRIRARA.Aggregator.WindowsService.Batch
     {
         static void Main(string[] args)
         {
-            // Strips the executable's own file name to get its folder; this only matches if the
-            // file is named exactly "batch.exe", otherwise the full path is kept.
-            string currentPath =System.Reflection .Assembly .GetExecutingAssembly ().Location.Replace("\\batch.exe", "");
+            // The executable's own folder, whatever the file is named.
+            string currentPath =Path.GetDirectoryName(System.Reflection .Assembly .GetExecutingAssembly ().Location);
             string fileName = "install.bat";
 
             StringBuilder sb = new StringBuilder();
-            // Any argument other than "install" or "uninstall" leaves the script empty, but an
-            // empty "install.bat" is still written and run.
-            if (args[0] == "install")
+            // Any argument other than "install" or "uninstall", or none, leaves the script empty,
+            // but an empty "install.bat" is still written and run.
+            if (args.Length > 0 && args[0] == "install")
             {
                 // move to the current folder
                 sb.AppendLine(string.Format("cd \"{0}\"", currentPath));
@@ -25,7 +24,7 @@ namespace Garrino.BRIRARA.Aggregator.WindowsService.Batch
                 //Run installation file
                 sb.AppendLine("%SystemRoot%\\Microsoft.NET\\Framework\\v2.0.50727\\installutil.exe Garrino.BRIRARA.Aggregator.WindowsService.exe");
             }
-            else if (args[0] == "uninstall")
+            else if (args.Length > 0 && args[0] == "uninstall")
             {
                 //Stop and uninstall the WindowsService
                 sb.AppendLine("sc stop GarrinoNewsGate");
