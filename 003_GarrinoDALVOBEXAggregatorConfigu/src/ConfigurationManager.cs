@@ -99,7 +99,10 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration
 			using (FileStream stream = new FileStream(ConfigurationFilePath, FileMode.Create))
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
-				formatter.Serialize(stream, this);
+				lock (locker)
+				{
+					formatter.Serialize(stream, this);
+				}
 			}
 		}
 
@@ -165,11 +168,14 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration
 		/// <returns>ConfigurationSet matching the key.</returns>
 		public ConfigurationObjectBase FindConfigurationByKey(Guid key)
 		{
-			foreach (ConfigurationSet set in configurations)
+			lock (locker)
 			{
-				if (set.ConfigurationKey == key)
+				foreach (ConfigurationSet set in configurations)
 				{
-					return set;
+					if (set.ConfigurationKey == key)
+					{
+						return set;
+					}
 				}
 			}
 

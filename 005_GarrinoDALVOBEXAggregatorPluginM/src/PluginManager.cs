@@ -294,8 +294,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
                     pluginRemote.SetCulture(ApplicationSettingsContext.Current.CultureInfo);
 
                     // A format finds its parent only among already active plugins; if the parent
-                    // is not loaded yet, SetParentPluginRef and SyncConfiguration are skipped and
-                    // never retried here.
+                    // is not loaded yet, the parent links it when it loads (below).
                     PluginWrapper parentPlugin = activePlugins.Find(plugin => plugin.PluginKey == pluginRemote.ParentPluginKey);
                     if (parentPlugin != null)
                     {
@@ -310,6 +309,13 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
                             // registered as active without a parent reference.
                             logger.WriteToLog("Тип родительского плагина не соответствует ожидаемому", System.Diagnostics.TraceEventType.Error);
                         }
+                    }
+
+                    // A data source links the formats that the folder listed before it.
+                    foreach (PluginWrapper childPlugin in activePlugins.FindAll(plugin => pluginRemote.PluginType == PluginTypes.DataSource && plugin.ParentPluginKey == pluginRemote.PluginKey))
+                    {
+                        childPlugin.SetParentPluginRef(pluginRemote.PluginRef);
+                        childPlugin.SyncConfiguration();
                     }
 
 
@@ -526,11 +532,14 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
         /// </summary>
         public void SavePluginsConfigurations()
         {
-            // SavePluginConfiguration takes the lock per plugin, not around the loop, so the list
-            // can change between saves if another thread loads or unloads.
-            foreach (PluginWrapper plugin in activePlugins)
+            // The loop holds the lock that loading and unloading take; the nested lock inside
+            // SavePluginConfiguration is re-entrant.
+            lock (locker)
             {
-                SavePluginConfiguration(plugin);
+                foreach (PluginWrapper plugin in activePlugins)
+                {
+                    SavePluginConfiguration(plugin);
+                }
             }
         }
 
@@ -594,8 +603,8 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
             {
                 var fileInfo = new FileInfo(plugin);
 
-                // The comparison is case-sensitive, so a file ending in ".DLL" is skipped.
-                if (fileInfo.Extension == ".dll")
+                // The comparison ignores letter case, so a file ending in ".DLL" is loaded too.
+                if (string.Equals(fileInfo.Extension, ".dll", StringComparison.OrdinalIgnoreCase))
                 {
                     try
                     {

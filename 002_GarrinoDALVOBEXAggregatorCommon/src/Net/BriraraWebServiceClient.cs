@@ -420,14 +420,13 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 		}
 
 		/// <summary>
-		/// Sends the GetAllSelections request template but reports the call as GetProductsList and
-		/// reads the "gpmresp" node, so it depends on that request text returning a product list.
+		/// Sends the GetProductsList request and reads the product list from its "gpmresp" node.
 		/// </summary>
 		private IEnumerable<NewsFeed> GetPrereferedFeed()
 		{
 			Authentificate();
 
-			string request = string.Format(Properties.Settings.Default.GetAllSelectionsRequest);
+			string request = string.Format(Properties.Settings.Default.GetProductsListRequest);
 
 			var webRequest = (HttpWebRequest) WebRequest.Create(webServiceUrl);
 			if (proxy != null)
@@ -609,9 +608,9 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			}
 			catch (IssueFormatNotFoundException)
 			{
-				// This retry goes through the same method, so if the Xml/Newsml format is also
-				// reported missing it logs again and returns null rather than throwing.
-				var productXml = PeriodicGetIssue(issueId, "Xml", new List<string>() { "Newsml" });
+				// The title is read from the issue asked for without a format, which the server
+				// answers without content and never reports missing.
+				var productXml = PeriodicGetIssue(issueId);
 				var productTitle = XmlHelper.GetValue(productXml, "productname");
 
 				var message = String.Format(

@@ -221,9 +221,12 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 					{
 						try
 						{
-							if (this.productsQueue.Count > 0)
+							lock (locker)
 							{
-								nitem = this.productsQueue.Dequeue();
+								if (this.productsQueue.Count > 0)
+								{
+									nitem = this.productsQueue.Dequeue();
+								}
 							}
 						}
 						catch
@@ -338,9 +341,13 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 			    this.DataSource.Configuration.FailedNewsIds.Count > 0)
 			{
 				// Takes a snapshot before clearing, because the list is emptied before the items
-				// are fetched.
-				var str = this.DataSource.Configuration.FailedNewsIds.ToArray();
-				this.DataSource.Configuration.FailedNewsIds.Clear();
+				// are fetched; both under the lock that AddFailedNewsId takes.
+				String[] str;
+				lock (locker)
+				{
+					str = this.DataSource.Configuration.FailedNewsIds.ToArray();
+					this.DataSource.Configuration.FailedNewsIds.Clear();
+				}
 				FillProductsQueue(str, true);
 			}
 
