@@ -259,7 +259,7 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
 
             // Tables are taken before links and tags are stripped, so they keep their cell
             // structure.
-            SourceTables sourceTables = new SourceTables(s.Replace("&nbsp;", "").Replace("&#xa0;", " "), PageWidth);
+            SourceTables sourceTables = new SourceTables(s.Replace("&nbsp;", " ").Replace("&#xa0;", " "), PageWidth);
 
             // ссылки
             m = RegexHref.Match(s);

@@ -308,7 +308,9 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
                 for (int j = 0; j < srcTable.Rows[i].Columns.Count && destCol < cols; )
                 {
                     //проверка на случай малоформатных таблиц(когдаколичество колонок меньше создаваемой таблицы)
-                    if (srcTable.Rows[i].Columns[j].Rowspan > 0 && srcTable.Rows[i].Columns[j].Rowspan <= srcTable.Rows.Count)        
+                    // The rows below are marked only in the slot where the cell is placed.
+                    if (srcTable.Rows[i].Columns[j].Rowspan > 0 && srcTable.Rows[i].Columns[j].Rowspan <= srcTable.Rows.Count - i
+                        && destTable.Rows[i].Columns[destCol].Colspan == 0)        
                     {
                         for (int k = 1; k < srcTable.Rows[i].Columns[j].Rowspan; k++)//проходим по rowSpan
                         {
@@ -321,7 +323,7 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
                     {
                         destTable.Rows[i].Columns[destCol].Content = srcTable.Rows[i].Columns[j].Content;
                         destTable.Rows[i].Columns[destCol].Html = destTable.Rows[i].Columns[destCol].Content;
-                        destTable.Rows[i].Columns[destCol].Colspan = srcTable.Rows[i].Columns[j].Colspan;
+                        destTable.Rows[i].Columns[destCol].Colspan = Math.Min(srcTable.Rows[i].Columns[j].Colspan, cols - destCol);
 
                         // Line breaks and list items become spaces before all tags are stripped,
                         // so that words on either side do not run together.
@@ -456,8 +458,8 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
                     }
 				    else
                     {
-				        int candidate = destTable.ColProp[lstColumns[i].Index].Width + freeSpace - expansions[lstColumns[i].Index];
-                        if (destTable.ColProp[lstColumns[i].Index].Width + candidate < expansions[lstColumns[i].Index])
+				        int candidate = expansions[lstColumns[i].Index] - destTable.ColProp[lstColumns[i].Index].Width;
+                        if (candidate > 0)
 						{
 							freeSpace-=candidate;
 							destTable.ColProp[lstColumns[i].Index].Width += candidate;
@@ -474,10 +476,10 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
                 if (destTable.ColProp[i].Width > destTable.ColProp[colMax].Width) colMax = i;
                 total += destTable.ColProp[i].Width;
 			}
-			//Если получилась суммарная ширина колонок больше ширины страницы, то уменьшаем самый длинный столбец
-            if (total > _pageWidth)
+			//Если получилась суммарная ширина колонок с разделителями больше ширины страницы, то уменьшаем самый длинный столбец
+            if (total + cols - 1 > _pageWidth)
             {
-                destTable.ColProp[colMax].Width -= total - _pageWidth;
+                destTable.ColProp[colMax].Width -= total + cols - 1 - _pageWidth;
             } 
             
             // tSum counts the widths plus one separator between each pair of columns. Any
@@ -639,8 +641,8 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
                 }
                 div[i] = new StringBuilder(maxLinesCount * _pageWidth + srcTable.ColProp.Length + 1);
                 // Unwritten buffer positions stay NUL and are turned into spaces below. This pads
-                // every line to full width.
-                char[] buff = new char[maxLinesCount * _pageWidth + srcTable.ColProp.Length + 1]; 
+                // every line to full width. A row with no text still gets its one blank line.
+                char[] buff = new char[Math.Max(maxLinesCount, 1) * _pageWidth + srcTable.ColProp.Length + 1]; 
 				
 
 
