@@ -29,8 +29,10 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers
                     // it, so the root itself is never matched. Only descendants are.
                     reader.MoveToContent();
 
-                    while (reader.Read())
+                    bool atNextNode = false;
+                    while (atNextNode || reader.Read())
                     {
+                        atNextNode = false;
                         // Element names are matched on local name, ignoring namespace prefix and
                         // case.
                         if (reader.NodeType != XmlNodeType.Element ||
@@ -41,12 +43,13 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers
 
                         // ReadOuterXml moves the reader to the node after the element it returns.
                         // The inner loop therefore keeps yielding consecutive siblings that share
-                        // the name, and the name test there is case-sensitive.
+                        // the name in any case; whitespace between them is skipped.
                         if (readWholeNode)
                         {
-                            while (reader.LocalName == elementName)
+                            while (string.Compare(reader.LocalName, elementName, StringComparison.InvariantCultureIgnoreCase) == 0)
                             {
                                 yield return reader.ReadOuterXml();
+                                reader.MoveToContent();
                             }
 
                             // Only the first run of matching siblings is returned in whole-node
@@ -55,9 +58,10 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers
                         }
                         else
                         {
-                            // ReadInnerXml also moves the reader past the element's end tag before
-                            // the next Read() call.
+                            // ReadInnerXml also moves the reader past the element's end tag, onto
+                            // the next node, which the loop then takes without another Read() call.
                             string innerXml = reader.ReadInnerXml();
+                            atNextNode = true;
 
                             if (innerXml != null)
                             {
