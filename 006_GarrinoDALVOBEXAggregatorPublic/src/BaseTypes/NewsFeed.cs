@@ -81,8 +81,7 @@ namespace Garrino.DALVOBEX.Aggregator.Public.BaseTypes
         #endregion ISerializable Members
 
         /// <summary>
-        /// Equal when id, type and name all match. GetHashCode is not overridden, so equal feeds
-        /// can differ in hash-based collections.
+        /// Equal when id, type and name all match; equal feeds have equal hash codes.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -94,6 +93,11 @@ namespace Garrino.DALVOBEX.Aggregator.Public.BaseTypes
             }
 
             return Id == feed.Id && FeedType == feed.FeedType && Name == feed.Name;
+        }
+
+        public override int GetHashCode()
+        {
+            return (Id ?? string.Empty).GetHashCode() ^ FeedType.GetHashCode() ^ (Name ?? string.Empty).GetHashCode();
         }
         #endregion Public Methods
     }
