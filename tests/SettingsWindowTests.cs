@@ -132,7 +132,7 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void SmtpSettingsEditedInTheWindowAreSavedForTheServiceAndTheFileLogRefusesAnEmptyFolder()
+        public void SmtpSettingsEditedInTheWindowAreSavedAndTheLogSwitchesRefuseAMissingFolderOrSender()
         {
             using (var gateway = new Gateway())
             {
@@ -148,6 +148,7 @@ namespace BackEnd.Tests
                 Aggregator.Current.Initialize(false);
                 Aggregator.Current.Logger.LogConfiguration.LogCatalog = string.Empty;
                 Aggregator.Current.Logger.LogConfiguration.UseFileLog = false;
+                Aggregator.Current.Logger.LogConfiguration.LogEmailTo = "admin@news.test";
                 using (var form = new ApplicationSettingsForm(Aggregator.Current.GetPluginsConfigurator()))
                 {
                     form.Show();
@@ -182,6 +183,15 @@ namespace BackEnd.Tests
                     Assert.Equal(1, messages);
                     Assert.False(fileLog.Checked);
                     Assert.False(Aggregator.Current.Logger.LogConfiguration.UseFileLog);
+
+                    // The e-mail log with the mail server's host but no sender: refused the same way.
+                    var emailLog = SettingsDomain.Field<CheckBox>(SettingsDomain.Controls(form).OfType<LoggerSettings>().Single(), "emailCheckBox");
+                    closer.Start();
+                    emailLog.Checked = true;
+                    closer.Stop();
+                    Assert.Equal(2, messages);
+                    Assert.False(emailLog.Checked);
+                    Assert.False(Aggregator.Current.Logger.LogConfiguration.UseEmailLog);
                 }
 
                 // What the settings program does when its window closes.

@@ -99,7 +99,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
 
 	    private bool CheckSmtpConfig()
 	    {
-	        return !string.IsNullOrEmpty(Common.Aggregator.Current.Configuration.SmtpHost)||!string.IsNullOrEmpty(Common.Aggregator.Current.Configuration.SmtpFrom);
+	        return !string.IsNullOrEmpty(Common.Aggregator.Current.Configuration.SmtpHost)&&!string.IsNullOrEmpty(Common.Aggregator.Current.Configuration.SmtpFrom);
 	    }
 
 	    private bool CheckEmailConfig()
@@ -121,6 +121,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
                 // The window saves the logger's configuration, so the logger takes the copy too.
                 ((Logging.Log)Common.Aggregator.Current.Logger).LogConfiguration = logConfiguration;
             }
+            configurationForm.Dispose();
             // Refreshed whatever the dialog returned, since the panel may have changed the folder.
             CatalogLabel.Text = string.IsNullOrEmpty(logConfiguration.LogCatalog) ? Resources.NoDataMsg : logConfiguration.LogCatalog;
         }
@@ -134,6 +135,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
                 logConfiguration = (LogConfiguration)emailLogSettings.Configuration;
                 ((Logging.Log)Common.Aggregator.Current.Logger).LogConfiguration = logConfiguration;
             }
+            configurationForm.Dispose();
             EmailLabel.Text = string.IsNullOrEmpty(logConfiguration.LogEmailTo) ? Resources.NoDataMsg : logConfiguration.LogEmailTo;
 
         }
