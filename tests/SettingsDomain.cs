@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -49,7 +50,24 @@ namespace BackEnd.Tests
             }
             finally
             {
+                domain.DoCallBack(UnloadPlugins);
                 AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>
+        /// The plug-ins' domains go with the check's: mono crashes a later domain's log when one
+        /// that wrote its log leaves them behind.
+        /// </summary>
+        private static void UnloadPlugins()
+        {
+            var manager = Field<object>(Garrino.DALVOBEX.Aggregator.Common.Aggregator.Current, "pluginManager");
+            if (manager != null)
+            {
+                foreach (var plugin in Field<Dictionary<Guid, AppDomain>>(manager, "activeAppDomains").Values)
+                {
+                    AppDomain.Unload(plugin);
+                }
             }
         }
 

@@ -22,7 +22,9 @@ namespace BackEnd.Tests
     {
         private static readonly Guid PdfOutput = new Guid("6EC6A40F-1E3A-4E3A-804C-5A7DB3B299AB");
         private static readonly Guid XmlOutput = new Guid("3570A081-FED7-4EE0-B1C0-CC028B40E93C");
+        private static readonly Guid BrokenOutput = new Guid("B0B0B0B0-0000-4000-8000-000000000001");
         private const string XmlOutputFile = "Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput.dll";
+        private const string NewsSourceFile = "Garrino.DALVOBEX.Aggregator.WebServiceNewsDataSource.dll";
 
         [Fact]
         public void SwitchingAFormatOnAndOffChangesTheSavedActiveKeys()
@@ -252,6 +254,140 @@ namespace BackEnd.Tests
                 var saved = SettingsDomain.SavedConfiguration<LogConfiguration>();
                 Assert.False(saved.UseFileLog);
                 Assert.Equal(folder, saved.LogCatalog);
+            });
+        }
+
+        /// <summary>
+        /// The log of the window's aggregator (NLog keeps the file open).
+        /// </summary>
+        private static bool LogContains(string text)
+        {
+            return Directory.GetFiles(Aggregator.Current.Logger.LogConfiguration.LogCatalog).Any(file =>
+            {
+                using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    return reader.ReadToEnd().Contains(text);
+                }
+            });
+        }
+
+        /// <summary>
+        /// The window is closed while its plug-in list refresh waits behind the daily one (which
+        /// holds the same lock).
+        /// </summary>
+        [Fact]
+        public void AClosedWindowIsLeftOutOfWebServiceChangesAndOfItsRefreshEndingLater()
+        {
+            using (var gateway = new Gateway())
+            {
+                gateway.Configure("secret");
+                SettingsDomain.Run(CloseWindowDuringPluginListRefresh);
+            }
+        }
+
+        private static void CloseWindowDuringPluginListRefresh()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                var dailyRefresh = SettingsDomain.Field<object>(Aggregator.Current, "updateLocker");
+                System.Threading.Monitor.Enter(dailyRefresh);
+                var form = new ApplicationSettingsForm(Aggregator.Current.GetPluginsConfigurator());
+                form.Show();
+                Application.DoEvents();
+                SettingsDomain.Field<Button>(form, "btnRefresh").PerformClick();
+                form.Close();
+                System.Threading.Monitor.Exit(dailyRefresh);
+
+                var handlers = SettingsDomain.Field<EventHandler>(Aggregator.Current, "BriraraWebServiceConfigurationChanged");
+                Assert.True(handlers == null || handlers.GetInvocationList().All(handler => handler.Target != form));
+                Gateway.WaitFor(() => LogContains("btnRefresh_Click"), "the refresh's end on the closed window logged");
+            });
+        }
+
+        /// <summary>
+        /// The window shows every data source; the row of the format the stand-in offers is
+        /// installed from it.
+        /// </summary>
+        private static OutputFormatItem InstallFromRow(ApplicationSettingsForm form, Guid format)
+        {
+            form.Show();
+            SettingsDomain.Field<ComboBox>(form, "cmbxFilterDataSource").SelectedIndex = 0;
+            Application.DoEvents();
+            var row = SettingsDomain.Controls(form).OfType<OutputFormatItem>().Single(item => item.DataModel.PluginKey == format);
+            row.GetType().GetMethod("lnkInstall_LinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(row, new object[] { null, null });
+            return row;
+        }
+
+        /// <summary>
+        /// The server offers a plug-in file that does not load: it installs, and switching it on
+        /// fails.
+        /// </summary>
+        [Fact]
+        public void AnInstalledFormatThatFailsToLoadIsLoggedAndStaysOffWhenSwitchedOn()
+        {
+            using (var gateway = new Gateway())
+            {
+                var offered = Directory.CreateDirectory(Path.Combine(gateway.Data, "plugins")).FullName;
+                File.WriteAllText(Path.Combine(offered, "Broken.dll"), "not a plug-in");
+                File.WriteAllText(Path.Combine(offered, "plugins.txt"), "Broken.dll|" + BrokenOutput + "|" + Gateway.NewsSource + "|Broken|false\n");
+                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new List<Guid>());
+                gateway.StartStandIn();
+                SettingsDomain.Run(InstallAndSwitchOnBrokenOutput);
+            }
+        }
+
+        private static void InstallAndSwitchOnBrokenOutput()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                using (var form = new ApplicationSettingsForm(Aggregator.Current.GetPluginsConfigurator()))
+                {
+                    var row = InstallFromRow(form, BrokenOutput);
+                    var active = SettingsDomain.Field<CheckBox>(row, "chbIsActive");
+                    Gateway.WaitFor(() => { Application.DoEvents(); return active.Enabled; }, "the install");
+                    active.Checked = true;
+                    Gateway.WaitFor(() => { Application.DoEvents(); return LogContains("chbIsActive_CheckedChanged"); }, "the failed load logged");
+                    Gateway.WaitFor(() => { Application.DoEvents(); return active.Enabled && !active.Checked; }, "the switch shown off");
+                    Assert.False(row.DataModel.IsActive);
+                }
+
+                Aggregator.Current.SaveConfiguration();
+                Assert.DoesNotContain(BrokenOutput, SettingsDomain.SavedConfiguration<AggregatorConfiguration>().ActivePluginsKeys);
+            });
+        }
+
+        /// <summary>
+        /// The server offers the XML output and its data source, but has no file for the source.
+        /// </summary>
+        [Fact]
+        public void AFormatInstalledWithADataSourceThatFailsToInstallIsLogged()
+        {
+            using (var gateway = new Gateway())
+            {
+                var offered = Directory.CreateDirectory(Path.Combine(gateway.Data, "plugins")).FullName;
+                File.Copy(Path.Combine(TestFolders.InstallFolder, "Plugins", XmlOutputFile), Path.Combine(offered, XmlOutputFile));
+                File.WriteAllText(Path.Combine(offered, "plugins.txt"), XmlOutputFile + "|" + XmlOutput + "|" + Gateway.NewsSource + "|XML|false\n" +
+                    NewsSourceFile + "|" + Gateway.NewsSource + "|" + Guid.Empty + "|Новости|true\n");
+                gateway.Configure("secret", configuration => configuration.ActivePluginsKeys = new List<Guid>());
+                gateway.StartStandIn();
+                SettingsDomain.Run(InstallXmlOutputWithItsSource, XmlOutputFile, NewsSourceFile);
+            }
+        }
+
+        private static void InstallXmlOutputWithItsSource()
+        {
+            SettingsDomain.Guard(() =>
+            {
+                Aggregator.Current.Initialize(false);
+                using (var form = new ApplicationSettingsForm(Aggregator.Current.GetPluginsConfigurator()))
+                {
+                    InstallFromRow(form, XmlOutput);
+                    Gateway.WaitFor(() => { Application.DoEvents(); return LogContains("Failed to installed plugin"); }, "the source's failed install logged");
+                    Assert.True(File.Exists(Path.Combine(SettingsDomain.PluginsFolder, XmlOutputFile)));
+                }
             });
         }
     }

@@ -25,6 +25,10 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms
 			{
 				components.Dispose();
 			}
+			if (disposing)
+			{
+				Common.Aggregator.Current.BriraraWebServiceConfigurationChanged -= OnBriraraWebServiceConfigurationChanged;
+			}
 			base.Dispose(disposing);
 		}
 
@@ -1019,10 +1023,18 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms
 				                                                     	};
 				                                                     	// Invoke blocks until the panels are updated on the
 				                                                     	// UI thread, so the button reappears only after
-				                                                     	// that.
-				                                                     	Invoke(invoker);
-				                                                     	SwitchPluginsUpdateProcessVisibility();
-				                                                     	pluginsRefreshInvoker.EndInvoke(ar);
+				                                                     	// that. A window closed meanwhile refuses the
+				                                                     	// Invoke: the error goes to the log.
+				                                                     	try
+				                                                     	{
+				                                                     		Invoke(invoker);
+				                                                     		SwitchPluginsUpdateProcessVisibility();
+				                                                     		pluginsRefreshInvoker.EndInvoke(ar);
+				                                                     	}
+				                                                     	catch (Exception ex)
+				                                                     	{
+				                                                     		Common.Aggregator.Current.Logger.WriteToLog(ex);
+				                                                     	}
 			                                                     }, null);
 
 		}

@@ -84,13 +84,20 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
                                  : PluginStatusChangedTypes.Deactivated;
 
             var processor = new OperationExecutor<PluginStatusChangedTypes, bool>(SetPluginStatus);
-            // The callback runs on a worker thread. The busy state is cleared before EndInvoke, so
-            // an exception from the operation surfaces after the controls are re-enabled and the
-            // event is not raised.
+            // The callback runs on a worker thread. The busy state is cleared before EndInvoke; an
+            // exception from the operation goes to the log, and the event still refreshes the rows
+            // from the plug-ins' models.
             processor.BeginInvoke(statusType, ar =>
             {
                                                   SetProcessing(false);
-                                                  processor.EndInvoke(ar);
+                                                  try
+                                                  {
+                                                      processor.EndInvoke(ar);
+                                                  }
+                                                  catch (Exception ex)
+                                                  {
+                                                      Common.Aggregator.Current.Logger.WriteToLog(ex);
+                                                  }
                                                   OnOutputFormatStatusChanged(statusType);
             }, null);
         }
@@ -207,7 +214,16 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
                                                           MessageBox.Show("При установке плагина возникла ошибка");
                                                       }
                                                   });
-                Invoke(action, processor.EndInvoke(ar));
+                // An exception from the install, or from the panels' handling of it (a data source
+                // that fails to install), goes to the log.
+                try
+                {
+                    Invoke(action, processor.EndInvoke(ar));
+                }
+                catch (Exception ex)
+                {
+                    Common.Aggregator.Current.Logger.WriteToLog(ex);
+                }
             }, null);
         }
     }
