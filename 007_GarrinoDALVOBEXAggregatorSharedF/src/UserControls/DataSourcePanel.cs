@@ -294,6 +294,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
                 if ((inactiveOnly && !control.IsActive) || !inactiveOnly)
                 {
                     pnlOutputFormats.Controls.Remove(control);
+                    control.Dispose();
                 }
 
             }

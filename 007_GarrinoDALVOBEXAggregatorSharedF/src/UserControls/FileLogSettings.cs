@@ -38,6 +38,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
                 // when the control validates.
                 logConfiguration.LogCatalog = fb.SelectedPath;
             }
+            fb.Dispose();
         }
 
         private void cbDeleteLogs_CheckedChanged(object sender, EventArgs e)
