@@ -312,7 +312,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
                     }
 
                     // A data source links the formats that the folder listed before it.
-                    foreach (PluginWrapper childPlugin in activePlugins.FindAll(plugin => pluginRemote.PluginType == PluginTypes.DataSource && plugin.ParentPluginKey == pluginRemote.PluginKey))
+                    foreach (OutputFormatWrapper childPlugin in GetActiveFormatsForDataSource(pluginRemote.PluginKey))
                     {
                         childPlugin.SetParentPluginRef(pluginRemote.PluginRef);
                         childPlugin.SyncConfiguration();
