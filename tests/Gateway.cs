@@ -47,17 +47,22 @@ namespace BackEnd.Tests
 
         public string LogText
         {
-            get
+            get { return LogTextIn(Logs); }
+        }
+
+        /// <summary>
+        /// The log files of a folder, read while NLog keeps them open.
+        /// </summary>
+        public static string LogTextIn(string folder)
+        {
+            return string.Join("\n", Directory.GetFiles(folder).Select(file =>
             {
-                return string.Join("\n", Directory.GetFiles(Logs).Select(file =>
+                using (var stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (var reader = new StreamReader(stream))
                 {
-                    using (var stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                    using (var reader = new StreamReader(stream))
-                    {
-                        return reader.ReadToEnd();
-                    }
-                }));
-            }
+                    return reader.ReadToEnd();
+                }
+            }));
         }
 
         /// <summary>

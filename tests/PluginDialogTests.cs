@@ -171,15 +171,6 @@ namespace BackEnd.Tests
             }
         }
 
-        private static string Serialized<T>(params T[] rules)
-        {
-            using (var writer = new StringWriter())
-            {
-                new System.Xml.Serialization.XmlSerializer(typeof(T[])).Serialize(writer, rules);
-                return writer.ToString();
-            }
-        }
-
         private static void EditRulesAndCancel()
         {
             SettingsDomain.Guard(() =>
@@ -187,11 +178,11 @@ namespace BackEnd.Tests
                 Aggregator.Current.Initialize(false);
                 var email = new EmailNewsOutputConfiguration
                 {
-                    SerializedConfigurationRules = Serialized(new EmailConfigurationRule { MessageTo = "editor@news.test", SelectedFeed = NewsFeed.AllNewsFeed })
+                    SerializedConfigurationRules = NewsOutputTests.Serialize(new EmailConfigurationRule { MessageTo = "editor@news.test", SelectedFeed = NewsFeed.AllNewsFeed })
                 };
                 var pdf = new PdfNewsOutputConfiguration
                 {
-                    SerializedConfigurationRules = Serialized(new PdfConfigurationRule { NewsFolder = "/tmp/news", SelectedFeed = NewsFeed.AllNewsFeed })
+                    SerializedConfigurationRules = NewsOutputTests.Serialize(new PdfConfigurationRule { NewsFolder = "/tmp/news", SelectedFeed = NewsFeed.AllNewsFeed })
                 };
                 var saved = new[] { email.SerializedConfigurationRules, pdf.SerializedConfigurationRules };
                 SettingsDomain.WhenDialogOpens<EmailRuleForm>(form =>
@@ -321,9 +312,7 @@ namespace BackEnd.Tests
             SettingsDomain.Guard(() =>
             {
                 Aggregator.Current.Initialize(false);
-                var rules = new StringWriter();
-                new System.Xml.Serialization.XmlSerializer(typeof(WordConfigurationRule[])).Serialize(rules, new[] { new WordConfigurationRule { NewsFolder = "/tmp/word" } });
-                var configuration = new WordNewsOutputConfiguration { SerializedConfigurationRules = rules.ToString() };
+                var configuration = new WordNewsOutputConfiguration { SerializedConfigurationRules = NewsOutputTests.Serialize(new WordConfigurationRule { NewsFolder = "/tmp/word" }) };
                 var output = new WordNewsOutput { BriraraWebServiceClient = Aggregator.Current.BriraraWebServiceClient, Configuration = configuration };
                 var control = output.GetConfigurationControl();
                 using (SettingsDomain.Show(control))

@@ -258,17 +258,11 @@ namespace BackEnd.Tests
         }
 
         /// <summary>
-        /// The log of the window's aggregator (NLog keeps the file open).
+        /// The log of the window's aggregator.
         /// </summary>
         private static bool LogContains(string text)
         {
-            return Directory.GetFiles(Aggregator.Current.Logger.LogConfiguration.LogCatalog).Any(file =>
-            {
-                using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                {
-                    return reader.ReadToEnd().Contains(text);
-                }
-            });
+            return Gateway.LogTextIn(Aggregator.Current.Logger.LogConfiguration.LogCatalog).Contains(text);
         }
 
         /// <summary>
