@@ -83,10 +83,9 @@ namespace Garrino.DALVOBEX.Aggregator.Common
                     {
                         if (_current == null)
                         {
-                            var newInstance = new Aggregator();
                             // Interlocked.Exchange publishes the instance with a full fence, so
                             // readers that skip the lock see a fully built object.
-                            Interlocked.Exchange(ref _current, newInstance);
+                            Interlocked.Exchange(ref _current, new Aggregator());
                         }
                     }
                 }
@@ -309,7 +308,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common
                 }
 
                 processTimer = new Timer(GetNews, null,
-                    new TimeSpan(0, 0, 0), new TimeSpan(0, 0, Settings.Default.NewsLoadPeriodSeconds));
+                    TimeSpan.Zero, new TimeSpan(0, 0, Settings.Default.NewsLoadPeriodSeconds));
             }
         }
 
@@ -795,8 +794,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common
         {
             try
             {
-                string configuration = new PluginConfigurationHelper(pluginManager).ToString();
-                SendConfiguration(configuration);
+                SendConfiguration(new PluginConfigurationHelper(pluginManager).ToString());
             }
             catch (Exception ex)
             {

@@ -41,8 +41,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common
                 var set = configObject as ConfigurationSet;
                 if (set != null)
                 {
-                    List<ConfigurationItem> items = set.ConfigurationItems;
-                    foreach (var o in items)
+                    foreach (var o in set.ConfigurationItems)
                     {
                         EnumerateValues(selectedConfigNode, o);
                     }
@@ -68,15 +67,15 @@ namespace Garrino.DALVOBEX.Aggregator.Common
                 // Only string[], List<Guid> and Dictionary<Guid, bool> get per-element "s"
                 // children; other list or dictionary types fall through to ToString.
                 var configArr = configurationItem.Value as string[];
-                var configGuid = configurationItem.Value as List<Guid>;
+                var guidList = configurationItem.Value as List<Guid>;
                 var dictionaryOfGuid = configurationItem.Value as Dictionary<Guid, bool>;
                 if (configArr != null)
                 {
                     ParseStringArray(configArr, item);
                 }
-                else if (configGuid != null)
+                else if (guidList != null)
                 {
-                    ParseGuidArray(configGuid, item);
+                    ParseGuidArray(guidList, item);
                 }
                 else if (dictionaryOfGuid != null)
                 {

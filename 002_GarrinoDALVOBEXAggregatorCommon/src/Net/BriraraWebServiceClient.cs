@@ -122,16 +122,16 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			// selection ids carried in the returned news ids.
 			Feeds = GetAllSelectionsInternal();
 
-			var sbtemp = new StringBuilder();
-			sbtemp.Append(Properties.Settings.Default.SelectionArrayOpenTag);
+			var selectionsXml = new StringBuilder();
+			selectionsXml.Append(Properties.Settings.Default.SelectionArrayOpenTag);
 			foreach (var id in userSelectionsIds)
 			{
-				sbtemp.AppendFormat(Properties.Settings.Default.SelectionArrayItemTemplate, id);
+				selectionsXml.AppendFormat(Properties.Settings.Default.SelectionArrayItemTemplate, id);
 			}
 
-			sbtemp.Append(Properties.Settings.Default.SelectionArrayClosingTag);
+			selectionsXml.Append(Properties.Settings.Default.SelectionArrayClosingTag);
 
-			string request = string.Format(Properties.Settings.Default.GetRealtimeNewsByProductWithSelectionsRequest, updateMark, sbtemp);
+			string request = string.Format(Properties.Settings.Default.GetRealtimeNewsByProductWithSelectionsRequest, updateMark, selectionsXml);
 
 			var webRequest = (HttpWebRequest) WebRequest.Create(webServiceUrl);
 			if (proxy != null)
@@ -147,7 +147,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			// inside a lambda.
 			List<string> news = WebServiceCall(response =>
 			                                   {
-			                                   	List<string> feeds = new List<string>();
+			                                   	List<string> newsIds = new List<string>();
 			                                   	using (var reader = new StreamReader(response.GetResponseStream()))
 			                                   	{
 			                                   		string result = reader.ReadToEnd();
@@ -181,30 +181,30 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			                                   				nodes = newsRoot.ChildNodes;
 			                                   			}
 
-			                                   			var um = resultNode.SelectSingleNode("descendant::s:mbnup", namespaceMgr);
+			                                   			var updateMarkNode = resultNode.SelectSingleNode("descendant::s:mbnup", namespaceMgr);
 			                                   			// A response with a result node but no mark element
 			                                   			// sets the mark to empty rather than null.
-			                                   			updateMarkTemp = um != null ? um.InnerText : string.Empty;
+			                                   			updateMarkTemp = updateMarkNode != null ? updateMarkNode.InnerText : string.Empty;
 
 			                                   			if (nodes != null)
 			                                   			{
 			                                   				foreach (XmlNode node in nodes)
 			                                   				{
-																var xnId = node.SelectSingleNode("descendant::s:i", namespaceMgr);
-			                                   					XmlNode xn = node.SelectSingleNode("descendant::s:sids",
+																var idNode = node.SelectSingleNode("descendant::s:i", namespaceMgr);
+			                                   					XmlNode selectionIdsNode = node.SelectSingleNode("descendant::s:sids",
 			                                   					                                   namespaceMgr);
 			                                   					XmlNodeList ids = null;
-			                                   					if (xn != null)
+			                                   					if (selectionIdsNode != null)
 			                                   					{
-			                                   						ids = xn.ChildNodes;
+			                                   						ids = selectionIdsNode.ChildNodes;
 			                                   					}
 
 			                                   					var sb = new StringBuilder();
 																// Items without an id element are dropped entirely,
 																// even when they list selection ids.
-																if (xnId != null)
+																if (idNode != null)
 																{
-																	sb.Append(xnId.InnerText);
+																	sb.Append(idNode.InnerText);
 
 																	if (ids != null)
 																	{
@@ -218,13 +218,13 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 																		}
 																	}
 
-																	feeds.Add(sb.ToString());
+																	newsIds.Add(sb.ToString());
 																}
 			                                   				}
 			                                   			}
 			                                   		}
 			                                   	}
-			                                   	return feeds;
+			                                   	return newsIds;
 			                                   }, webRequest, "GetRealtimeNewsByProductWithSelections", request);
 
 			// If the call throws, this line is never reached and the caller's update mark stays
@@ -276,9 +276,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			if (newsXml != null)
 			{
 				var textStrings = new List<string>();
-				var textNodes = newsXml.ChildNodes;
-
-				foreach (XmlNode node in textNodes)
+				foreach (XmlNode node in newsXml.ChildNodes)
 				{
 					if (node.Name == "p")
 					{
@@ -292,7 +290,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 				}
 
 				var newsProductId = newsId.Split(new[] { SEPARATOR }, StringSplitOptions.None)[0];
-				return new NewsProductInfo(newsProductId, GetNewsHeadline(newsXml), GetPublicationTime(newsXml), GetXmlNodeContentStream(newsXml), GetFeeds(newsId, textStrings));
+				return new NewsProductInfo(newsProductId, GetNewsHeadline(newsXml), GetPublicationTime(newsXml), GetXmlNodeContentBytes(newsXml), GetFeeds(newsId, textStrings));
 			}
 
 			return null;
@@ -395,7 +393,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			                           			{
 			                           				foreach (XmlNode node in nodes)
 			                           				{
-			                           					var t = node.SelectSingleNode("descendant::s:t", namespaceMgr);
+			                           					var nameNode = node.SelectSingleNode("descendant::s:t", namespaceMgr);
 			                           					var id = node.SelectSingleNode("descendant::s:i", namespaceMgr);
 
 																if (id != null)
@@ -403,7 +401,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			                           						// A node with an id but no title element throws a
 			                           						// NullReferenceException here, which aborts the
 			                           						// whole list.
-			                           						newsfeeds.Add(new NewsFeed(id.InnerText, t.InnerText, FeedTypes.User));
+			                           						newsfeeds.Add(new NewsFeed(id.InnerText, nameNode.InnerText, FeedTypes.User));
 			                           					}
 			                           				}
 			                           			}
@@ -469,12 +467,12 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			                           			{
 			                           				foreach (XmlNode node in nodes)
 			                           				{
-			                           					var t = node.SelectSingleNode("descendant::s:n", namespaceMgr);
+			                           					var nameNode = node.SelectSingleNode("descendant::s:n", namespaceMgr);
 			                           					var id = node.SelectSingleNode("descendant::s:i", namespaceMgr);
 
 																if (id != null)
 			                           					{
-			                           						newsfeeds.Add(new NewsFeed(id.InnerText, t.InnerText, FeedTypes.Prefered));
+			                           						newsfeeds.Add(new NewsFeed(id.InnerText, nameNode.InnerText, FeedTypes.Prefered));
 			                           					}
 			                           				}
 			                           			}
@@ -495,22 +493,20 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			var webRequest = (HttpWebRequest) WebRequest.Create(webServiceUrl);
 			webRequest.CookieContainer = sessionCookies;
 
-			var productIds = WebServiceCall(response =>
-			                                {
-			                                	List<string> newsfeeds = new List<string>();
-			                                	using (var reader = new StreamReader(response.GetResponseStream()))
-			                                	{
-			                                		string result = reader.ReadToEnd();
+			return WebServiceCall(response =>
+			                      {
+			                      	List<string> productIds = new List<string>();
+			                      	using (var reader = new StreamReader(response.GetResponseStream()))
+			                      	{
+			                      		string result = reader.ReadToEnd();
 
-			                                		foreach (var id in XmlHelper.Read(result, "id", false))
-			                                		{
-			                                			newsfeeds.Add(id);
-			                                		}
-			                                	}
-			                                	return newsfeeds;
-			                                }, webRequest, "PeriodicGetProductList", request);
-
-			return productIds;
+			                      		foreach (var id in XmlHelper.Read(result, "id", false))
+			                      		{
+			                      			productIds.Add(id);
+			                      		}
+			                      	}
+			                      	return productIds;
+			                      }, webRequest, "PeriodicGetProductList", request);
 		}
 
 		public List<string> PeriodicGetIssueList(ref string updateMark)
@@ -527,16 +523,16 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 
 			string newUpdateMark = null;
 
-			var productIds = WebServiceCall(response =>
+			var issueIds = WebServiceCall(response =>
 			                                {
-			                                	List<string> newsfeeds = new List<string>();
+			                                	List<string> ids = new List<string>();
 			                                	using (var reader = new StreamReader(response.GetResponseStream()))
 			                                	{
 			                                		string result = reader.ReadToEnd();
 
 			                                		foreach (var id in XmlHelper.Read(result, "id", false))
 			                                		{
-			                                			newsfeeds.Add(id);
+			                                			ids.Add(id);
 			                                		}
 
 			                                		// A missing update mark becomes empty, not null, so
@@ -544,10 +540,10 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			                                		// successful call.
 			                                		newUpdateMark = XmlHelper.GetValue(result, "updatemark") ?? string.Empty;
 			                                	}
-			                                	return newsfeeds;
+			                                	return ids;
 			                                }, webRequest, "PeriodicGetIssueList", request);
 			updateMark = newUpdateMark;
-			return productIds;
+			return issueIds;
 		}
 
 		private static NewsXmlResult ProcessGetIssueResponse(HttpWebResponse response)
@@ -651,27 +647,25 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			var webRequest = (HttpWebRequest)WebRequest.Create(webServiceUrl);
 			webRequest.CookieContainer = sessionCookies;
 
-			string newUpdateMark = null;
+			string resultText = null;
 
-			var result = WebServiceCall(response =>
+			return WebServiceCall(response =>
 			{
 				bool res = false;
 				
 				using (var reader = new StreamReader(response.GetResponseStream()))
 				{
-					var response_ = reader.ReadToEnd();
+					var responseText = reader.ReadToEnd();
 
-					newUpdateMark = XmlHelper.GetValue(response_, "mbr") ?? string.Empty;
+					resultText = XmlHelper.GetValue(responseText, "mbr") ?? string.Empty;
 
 					// Returns true only when the "mbr" value parses as a boolean true; a missing
 					// or unparseable value gives false.
-					bool.TryParse(newUpdateMark, out res);
+					bool.TryParse(resultText, out res);
 				}
 				
 				return res;
 			}, webRequest, "SaveClientAppSettings", request);
-
-			return result;
 		}
 
 		#endregion
@@ -705,7 +699,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 		{
 			DateTime publicationTime = DateTime.MinValue;
 
-			string publicationTimeString = GetSiblingNodeValue("pd", newsNode);
+			string publicationTimeString = GetChildNodeValue("pd", newsNode);
 
 			// A missing or unparseable "pd" value leaves DateTime.MinValue, which callers receive
 			// as the publication time.
@@ -719,10 +713,10 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 
 		private string GetNewsHeadline(XmlNode newsNode)
 		{
-			return GetSiblingNodeValue("h", newsNode);
+			return GetChildNodeValue("h", newsNode);
 		}
 
-		private byte[] GetXmlNodeContentStream(XmlNode node)
+		private byte[] GetXmlNodeContentBytes(XmlNode node)
 		{
 			using (var stream = new MemoryStream())
 			{
@@ -743,14 +737,14 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 
 
 		/// <summary>
-		/// Searches only the direct children of newsNode, not its real siblings, and returns the
-		/// first child with a matching name.
+		/// Returns the inner text of the first direct child of newsNode with the given name, or
+		/// null.
 		/// </summary>
-		private string GetSiblingNodeValue(string siblingNodeName, XmlNode newsNode)
+		private string GetChildNodeValue(string childNodeName, XmlNode newsNode)
 		{
-			if (string.IsNullOrEmpty(siblingNodeName))
+			if (string.IsNullOrEmpty(childNodeName))
 			{
-				throw new ArgumentNullException("siblingNodeName");
+				throw new ArgumentNullException("childNodeName");
 			}
 
 			if (newsNode == null || newsNode.ChildNodes.Count == 0)
@@ -758,19 +752,19 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 				return null;
 			}
 
-			var siblingNode = newsNode.FirstChild;
+			var childNode = newsNode.FirstChild;
 
-			while (siblingNode != null && siblingNode.Name != siblingNodeName)
+			while (childNode != null && childNode.Name != childNodeName)
 			{
-				siblingNode = siblingNode.NextSibling;
+				childNode = childNode.NextSibling;
 			}
 
-			if (siblingNode == null)
+			if (childNode == null)
 			{
 				return null;
 			}
 
-			return siblingNode.InnerText;
+			return childNode.InnerText;
 		}
 	}
 }
