@@ -153,8 +153,7 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration
 
 			lock (locker)
 			{
-				ConfigurationSet cs = (ConfigurationSet)FindConfigurationByKey(key);
-				if (cs == null)
+				if (FindConfigurationByKey(key) == null)
 				{
 					configurations.Add(new ConfigurationSet(key));
 				}

@@ -110,7 +110,7 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration.Objects
 		{
 			if (encryptedValue != null)
 			{
-				Value = CryptoHelper.DecodeTripleDesData((byte[])encryptedValue);
+				Value = CryptoHelper.DecodeTripleDesData(encryptedValue);
 			}
 		}
 	}
