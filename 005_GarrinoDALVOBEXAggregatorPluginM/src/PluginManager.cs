@@ -174,10 +174,10 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
         /// <returns>Неактивные плагины(тип)</returns>
         public PluginsContainer GetIncativeDataSources()
         {
-            PluginsCache.PluginInfo[] inactiveFormatsInfo = 
+            PluginsCache.PluginInfo[] inactiveDataSourcesInfo = 
                 GetInactivePluginsInfo(pluginsCache.GetPluginsByType(PluginTypes.DataSource));
 
-            return GetPluginContainerByCacheInfo(inactiveFormatsInfo);
+            return GetPluginContainerByCacheInfo(inactiveDataSourcesInfo);
         }
 
         /// <summary>
@@ -437,9 +437,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
         private bool CheckActiveFormatsForDataSource(Guid dataSourceKey)
         {
             // Any active plugin whose parent key matches counts, regardless of its type.
-            var activePluginsWithPassedParentKey = activePlugins.FindAll(wrapper => wrapper.ParentPluginKey == dataSourceKey);
-            
-            return activePluginsWithPassedParentKey.Count > 0;
+            return activePlugins.FindAll(wrapper => wrapper.ParentPluginKey == dataSourceKey).Count > 0;
         }
 
         /// <summary>
@@ -462,9 +460,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
         /// <param name="pluginKey">Ключ плагина</param>
         public bool ConfigurePlugin(Size maxWindowSize, Guid pluginKey)
         {
-            PluginWrapper plugin = FindActivePluginByKey(pluginKey);
-
-            return ConfigurePlugin(plugin, maxWindowSize);
+            return ConfigurePlugin(FindActivePluginByKey(pluginKey), maxWindowSize);
         }
 
         /// <summary>
@@ -644,7 +640,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
                     tempAppDomain.CreateInstanceAndUnwrap(Assembly.GetExecutingAssembly().FullName,
                                                           typeof(PluginWrapperFactory).FullName) as PluginWrapperFactory;
 
-                var formats = new List<PluginWrapper>();
+                var wrappers = new List<PluginWrapper>();
 
                 foreach (var plugin in pluginsInfo)
                 {
@@ -659,7 +655,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
                             pluginRemote.LoadConfiguration(configurationManager);
                             pluginRemote.BriraraWebServiceClient = briraraWebServiceClient;
 
-                            formats.Add(pluginRemote);
+                            wrappers.Add(pluginRemote);
                         }
                     }
                     catch (Exception ex)
@@ -669,7 +665,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
                     }
                 }
 
-                return new PluginsContainer(formats.ToArray(), tempAppDomain);
+                return new PluginsContainer(wrappers.ToArray(), tempAppDomain);
             }
 
             return null;

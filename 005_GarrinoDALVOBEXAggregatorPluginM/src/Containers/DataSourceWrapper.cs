@@ -342,13 +342,13 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 			{
 				// Takes a snapshot before clearing, because the list is emptied before the items
 				// are fetched; both under the lock that AddFailedNewsId takes.
-				String[] str;
+				String[] failedIds;
 				lock (locker)
 				{
-					str = this.DataSource.Configuration.FailedNewsIds.ToArray();
+					failedIds = this.DataSource.Configuration.FailedNewsIds.ToArray();
 					this.DataSource.Configuration.FailedNewsIds.Clear();
 				}
-				FillProductsQueue(str, true);
+				FillProductsQueue(failedIds, true);
 			}
 
 			FillProductsQueue(productsIds, false);

@@ -11,7 +11,6 @@ using Garrino.DALVOBEX.Aggregator.Public;
 using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
 using Garrino.DALVOBEX.Aggregator.Public.Forms;
 using Garrino.DALVOBEX.Aggregator.Public.Interfaces;
-using Logger = Garrino.DALVOBEX.Aggregator.Public.Interfaces.ILog;
 
 namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 {
@@ -83,7 +82,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 		/// <summary>
 		/// Логгер
 		/// </summary>
-		internal Logger Logger { get; set; }
+		internal ILog Logger { get; set; }
 
 		/// <summary>
 		/// Клиент DALVOBEX WebService
@@ -99,8 +98,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 			{
 				if (this.pluginAssembly != null)
 				{
-					String location = this.pluginAssembly.Location;
-					return Path.GetFileName(location);
+					return Path.GetFileName(this.pluginAssembly.Location);
 				}
 
 				return null;
@@ -217,7 +215,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 					Timeout.Infinite,
 					Timeout.Infinite
 				);
-			sleepTimer.Change(new TimeSpan(0, 0, 0, timeoutSeconds), new TimeSpan(0, 0, 0, 0));
+			sleepTimer.Change(new TimeSpan(0, 0, 0, timeoutSeconds), TimeSpan.Zero);
 		}
 
 		#region Методы для работы с конфигурацией
@@ -236,8 +234,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 
 			// Falls back to a fresh default configuration when loading by key fails, so the plugin
 			// always gets a configuration object.
-			Configuration currentConfiguration = GetConfiguration(cfgManager);
-			this.PluginConfiguration = currentConfiguration;
+			this.PluginConfiguration = GetConfiguration(cfgManager);
 		}
 
 		/// <summary>
@@ -264,9 +261,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Containers
 			Boolean configUpdated = false;
 			// Blocks until the user closes the modal dialog. OK or Cancel come from the control's
 			// buttons, which are wired in GetConfigurationForm.
-			DialogResult dr = configDialog.ShowDialog();
-
-			if (dr == DialogResult.OK)
+			if (configDialog.ShowDialog() == DialogResult.OK)
 			{
 				// синхронизируем конфигурацию для плагина и сохраняем её
 				this.PluginRef.SyncConfiguration();
