@@ -6,15 +6,10 @@ namespace Garrino.DALVOBEX.Aggregator.Public
     public enum ModuleCode
     {
         None = 0,
-        Unknown = None,
-        UnknownModule = None,
-        _000_Unknown = None,
         Common = 1,
-        CommonUndefined = Common,
         AggregatorModuleCode = 2,
         ConfigurationManager = 3,
         PluginManagement = 4,
-        PluginsManagement = PluginManagement,
         OutputFormat = 5,
         Security = 6,
         NewsOutputBase = 7,

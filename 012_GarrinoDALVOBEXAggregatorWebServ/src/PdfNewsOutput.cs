@@ -273,7 +273,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
                 // Only IOException is logged and wrapped in NewsOutputException. Other exceptions
                 // propagate unchanged.
                 Logger.WriteToLog(ex, null);
-                throw new NewsOutputException(item.Id, ex.Message, ModuleCode.Unknown);
+                throw new NewsOutputException(item.Id, ex.Message, ModuleCode.None);
             }
         }
 

@@ -88,7 +88,7 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration
 
 			if (set == null)
 			{
-				throw new ConfigurationNotFoundException(configurationKey, Public.ModuleCode.CommonUndefined);
+				throw new ConfigurationNotFoundException(configurationKey, Public.ModuleCode.Common);
 			}
 
 			Public.BaseTypes.Configuration config = (Public.BaseTypes.Configuration)Activator.CreateInstance(configurationType);

@@ -136,7 +136,7 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration
 			}
 			catch (IOException)
 			{
-				throw new ConfigurationNotFoundException(Public.ModuleCode.CommonUndefined);
+				throw new ConfigurationNotFoundException(Public.ModuleCode.Common);
 			}
 		}
 

@@ -661,7 +661,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement
                     catch (Exception ex)
                     {
                         logger.WriteToLog(new BaseAggregatorException(null, ex,
-                            ErrorCode.PluginNotLoaded, ModuleCode.PluginsManagement), null);
+                            ErrorCode.PluginNotLoaded, ModuleCode.PluginManagement), null);
                     }
                 }
 

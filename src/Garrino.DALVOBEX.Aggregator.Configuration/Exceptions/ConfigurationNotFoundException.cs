@@ -8,13 +8,13 @@ namespace Garrino.DALVOBEX.Aggregator.Configuration.Exceptions {
     public class ConfigurationNotFoundException : BaseAggregatorException {
         private const ErrorCode errorCode = ErrorCode._300_ConfigurationNotFound;
 
-        public ConfigurationNotFoundException(Guid configurationKey, ModuleCode moduleCode = ModuleCode._000_Unknown)
+        public ConfigurationNotFoundException(Guid configurationKey, ModuleCode moduleCode = ModuleCode.None)
             : base(string.Format("Конфигурация с ключом {0} не найдена", configurationKey), ErrorCode._300_ConfigurationNotFound, moduleCode) {} 
 
         /// <summary>
         /// Used when the whole configuration file is missing, rather than one keyed configuration.
         /// </summary>
-        public ConfigurationNotFoundException(ModuleCode moduleCode = ModuleCode._000_Unknown)
+        public ConfigurationNotFoundException(ModuleCode moduleCode = ModuleCode.None)
             : base("Файл конфигурации не найден. Возможно сервис запускается впервые.", ErrorCode._300_ConfigurationNotFound, moduleCode) {}
 
         /// <summary>

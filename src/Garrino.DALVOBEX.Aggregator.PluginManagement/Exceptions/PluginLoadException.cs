@@ -30,7 +30,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Exceptions
         /// <param name="message">Текст сообщения</param>
         /// <param name="pluginAssemblyName">Имя dll</param>
         /// <param name="moduleCode">Код модуля, из которого выбрасывается данное исключение</param>
-        public PluginLoadException(string message, string pluginAssemblyName, Public.ModuleCode moduleCode = Public.ModuleCode.UnknownModule)
+        public PluginLoadException(string message, string pluginAssemblyName, Public.ModuleCode moduleCode = Public.ModuleCode.None)
             : base(string.Format("{0}: {1}", message, pluginAssemblyName), Public.ErrorCode.PluginLoad, moduleCode)
         {
             // The name is kept apart from the message, which already embeds it (for example
@@ -44,7 +44,7 @@ namespace Garrino.DALVOBEX.Aggregator.PluginManagement.Exceptions
         /// <param name="originalException">Перехваченное исключение</param>
         /// <param name="assemblyName">Имя загружаемой библиотеки</param>
         /// <param name="moduleCode">Код модуля, из которого выбрасывается данное исключение</param>
-        public PluginLoadException(Exception originalException, string assemblyName, Public.ModuleCode moduleCode = Public.ModuleCode.UnknownModule)
+        public PluginLoadException(Exception originalException, string assemblyName, Public.ModuleCode moduleCode = Public.ModuleCode.None)
             : base(string.Format("Ошибка загрузки плагина {0}", assemblyName), originalException, Public.ErrorCode.PluginLoad, moduleCode)
         {
             // The caught exception goes to the base constructor along with the message, and the
