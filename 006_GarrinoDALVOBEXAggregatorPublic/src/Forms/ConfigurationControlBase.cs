@@ -177,7 +177,6 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Forms
             // Edits go to the copy returned by Clone, not to the object the caller passed in. A
             // null argument fails here.
             Configuration = (Configuration)configuration.Clone();
-            Configuration = Configuration;
         }
 
         #endregion

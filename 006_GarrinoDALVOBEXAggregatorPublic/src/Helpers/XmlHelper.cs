@@ -100,8 +100,6 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers
         /// <returns></returns>
         public static string GetValue(string xmlContent, string elementName)
         {
-            string returnValue = null;
-
             using (var sr = new System.IO.StringReader(xmlContent))
             {
                 using (XmlReader reader = new XmlTextReader(sr) { XmlResolver = null })
@@ -126,7 +124,7 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers
             }
 
             // The result is null when no element matched.
-            return returnValue;
+            return null;
         }
 
         /// <summary>

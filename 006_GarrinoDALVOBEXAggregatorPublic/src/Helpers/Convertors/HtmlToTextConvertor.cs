@@ -141,7 +141,7 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
         /// </summary>
         public string TabbedTableToText(string sourceTabbedTable)
         {
-            SourceTables st = new SourceTables(sourceTabbedTable, PageWidth, TableType.TText);
+            SourceTables st = new SourceTables(sourceTabbedTable, PageWidth, TableType.Tabbed);
             st.NormalizeTables();
             string result = SourceTables.FormatTableLines(st, 0);
             Match match = RegexIsbTable.Match(result);

@@ -15,7 +15,7 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
         /// parses tab-separated text whatever the value is.
         /// </summary>
         Html,
-        TText,
+        Tabbed,
         SingleCell
     }
 
@@ -182,18 +182,18 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
             // CRLF is folded to CR first so that one line break never yields an empty extra row.
             sourceText = sourceText.Replace("\r\n", "\r");
 
-            string[] tables = sourceText.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
+            string[] lines = sourceText.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
             #region Проверка на пустую таблицу
-            if (tables.Length == 0) 
+            if (lines.Length == 0) 
             {
                 throw new Exception("Передана пустая таблица.");
             }
             #endregion
-            for (int i = 0; i < tables.Length; i++)
+            for (int i = 0; i < lines.Length; i++)
             {
                 SourceRow sr = new SourceRow();
                 sr.Columns = new List<SourceCol>();
-                string[] cells = tables[i].Split('\t');
+                string[] cells = lines[i].Split('\t');
                 for (int j = 0; j < cells.Length; j++)
                 {
                     SourceCol sc = new SourceCol();
@@ -212,16 +212,16 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
             for (int i = st.Rows.Count - 1; i >= 0; i--)
             {
                 SourceRow row = st.Rows[i];
-                bool isEmpty = false;
+                bool hasContent = false;
                 for (int j = 0; j < row.Columns.Count; j++)
                 {
                     if (row.Columns[j].Content.Length > 0 || row.Columns[j].Html.Length>0)
                     {
-                        isEmpty = true;
+                        hasContent = true;
                         break;
                     }
                 }
-                if (isEmpty)
+                if (hasContent)
                 {
                     break;
                 }
@@ -443,10 +443,9 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
 					item.Index = i;
 					lstColumns.Add(item);
 				 }
-				Comparison<ColumnSortProperties> myComparison = new Comparison<ColumnSortProperties>(ColumnInfoCompare);
 				// The comparer sorts by SymbolsCount in descending order, so the pooled space goes
 				// first to the columns with the most text.
-				lstColumns.Sort(myComparison);
+				lstColumns.Sort(ColumnInfoCompare);
 				for (int i = 0; i < lstColumns.Count && freeSpace > 0; i++)
 				{
                     // If the whole pool still leaves the column short of its longest cell, the
@@ -663,7 +662,7 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
                         buff[_pageWidth - 1] = '\r';
                     }
 					// The next column starts one past this column's width, leaving a separator.
-					lastPos = lastPos + srcTable.ColProp[j].Width + 1;
+					lastPos = lastPos + srcTable.ColProp[j].Width + ColumnBreakWidth;
 				}
 
                 div[i].Insert(0, buff);
@@ -726,7 +725,7 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
 								buff[_pageWidth - 1] = '\r';
 							}
 
-                            lastPos = lastPos + srcTable.ColProp[j].Width + 1;
+                            lastPos = lastPos + srcTable.ColProp[j].Width + ColumnBreakWidth;
                         }
                         div[i].Insert(0, buff);
                         div[i].Replace('\0', ' ');                        
@@ -822,9 +821,8 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
         {
             if (nTable < 0 || nTable >= _tablesNormalized.Count)
             {
-                Exception exception = new Exception("Указан недопустимый номер таблицы в методе:" +
+                throw new Exception("Указан недопустимый номер таблицы в методе:" +
                                     System.Reflection.MethodBase.GetCurrentMethod().ToString());
-                throw exception;
             }
             return "";
         }
@@ -833,9 +831,8 @@ namespace Garrino.DALVOBEX.Aggregator.Public.Helpers.Convertors
         {
             if (nTable < 0 || nTable >= _tablesNormalized.Count)
             {
-                Exception exception = new Exception("Указан недопустимый номер таблицы в методе:" +
-                                    System.Reflection.MethodBase.GetCurrentMethod().ToString());                    
-                throw exception;
+                throw new Exception("Указан недопустимый номер таблицы в методе:" +
+                                    System.Reflection.MethodBase.GetCurrentMethod().ToString());
             }
             return "";
         }
