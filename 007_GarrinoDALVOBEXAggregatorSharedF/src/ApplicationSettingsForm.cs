@@ -487,7 +487,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms
 			this.proxyTypeComboBox.Name = "proxyTypeComboBox";
 			this.proxyTypeComboBox.Size = new System.Drawing.Size(191, 22);
 			this.proxyTypeComboBox.TabIndex = 5;
-			this.proxyTypeComboBox.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+			this.proxyTypeComboBox.SelectedIndexChanged += new System.EventHandler(this.proxyTypeComboBox_SelectedIndexChanged);
 			// 
 			// tabAbout
 			// 
@@ -842,8 +842,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms
 
 		private void OnBriraraWebServiceConfigurationChanged(object sender, EventArgs eventArgs)
 		{
-			List<DataSourcePanel> dataSourcePanels = GetCurrentDataSourcePanels();
-			foreach (var dataSourcePanel in dataSourcePanels)
+			foreach (var dataSourcePanel in GetCurrentDataSourcePanels())
 			{
 				dataSourcePanel.UpdatePluginInfo(false);
 			}
@@ -887,8 +886,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms
 
 		private void DsPanelOnOnPluginInstalled(Object sender, EventArgs eventArgs)
 		{
-			List<DataSourcePanel> dataSourcePanels = GetCurrentDataSourcePanels();
-			foreach (var dataSourcePanel in dataSourcePanels)
+			foreach (var dataSourcePanel in GetCurrentDataSourcePanels())
 			{
 				dataSourcePanel.UpdatePluginInfo(true);
 			}
@@ -940,7 +938,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms
 			       	};
 		}
 
-		private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+		private void proxyTypeComboBox_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			// Index 0 is the first entry, meaning no proxy; any other entry enables the proxy
 			// fields.
@@ -992,20 +990,20 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms
 		/// </summary>
 		private void SwitchUpdateProcessVisibility()
 		{
-			MethodInvoker showCheckUpdateLink = () => lnkCheckUpdate.Visible = !lnkCheckUpdate.Visible;
+			MethodInvoker switchCheckUpdateLinkVisibility = () => lnkCheckUpdate.Visible = !lnkCheckUpdate.Visible;
 			MethodInvoker switchProcessIconVisibility = () => processIcon.Visible = !processIcon.Visible;
-			lnkCheckUpdate.InvokeActionInUiThread(showCheckUpdateLink);
+			lnkCheckUpdate.InvokeActionInUiThread(switchCheckUpdateLinkVisibility);
 			processIcon.InvokeActionInUiThread(switchProcessIconVisibility);
 		}
 
 		private void SwitchPluginsUpdateProcessVisibility()
 		{
-			MethodInvoker switchPluginsUpdateLinkVisibility = () =>
+			MethodInvoker switchPluginsUpdateProcessVisibility = () =>
 			                                                  	{
 			                                                  		btnRefresh.Visible = !btnRefresh.Visible;
 			                                                  		pluginsProcessIcon.Visible = !pluginsProcessIcon.Visible;
 			                                                  	};
-			btnRefresh.InvokeActionInUiThread(switchPluginsUpdateLinkVisibility);
+			btnRefresh.InvokeActionInUiThread(switchPluginsUpdateProcessVisibility);
 		}
 
 		private void btnRefresh_Click(object sender, EventArgs e)

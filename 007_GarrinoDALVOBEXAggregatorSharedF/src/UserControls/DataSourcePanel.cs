@@ -17,12 +17,12 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
     public class DataSourcePanel : PluginControlBase
     {
         private IContainer components;
-        private Panel radPanel5;
-        private Panel radPanel6;
+        private Panel pnlFilter;
+        private Panel pnlContent;
         private TableLayoutPanel pnlOutputFormats;
-        private Panel radPanel4;
-        private Panel radPanel3;
-        private Panel radPanel2;
+        private Panel pnlSettingsHeader;
+        private Panel pnlCheckBoxHeader;
+        private Panel pnlFormatHeader;
         private Label lblOutputFormatsHeader;
         private Label lblSettingsHeader;
         private Label lblConfigString;
@@ -43,11 +43,10 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
         {
             get
             {
-                PluginDataModel model = formDataSource.DataSource as PluginDataModel;
                 // Falls back to a fresh empty model when the binding source holds no
                 // PluginDataModel, so callers never get null. Changes to that fallback model are
                 // not kept.
-                return model ?? new PluginDataModel();
+                return formDataSource.DataSource as PluginDataModel ?? new PluginDataModel();
             }
         }
 
@@ -174,11 +173,11 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             {
                 List<PluginDataModel> items = new List<PluginDataModel>(GetCurrentDataModels());
 
-                foreach (PluginDataModel addindPluginDataModel in outputFormats)
+                foreach (PluginDataModel outputFormat in outputFormats)
                 {
                     // An incoming model replaces any existing control's model with the same
                     // PluginKey, so re-adding the inactive formats never shows a format twice.
-                    items.RemoveAll(model => model.PluginKey == addindPluginDataModel.PluginKey);
+                    items.RemoveAll(model => model.PluginKey == outputFormat.PluginKey);
                 }
 
                 items.AddRange(outputFormats);
@@ -360,7 +359,7 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
 
         private void InitializeComponent()
         {
-            this.radPanel6 = new System.Windows.Forms.Panel();
+            this.pnlContent = new System.Windows.Forms.Panel();
             this.panel2 = new System.Windows.Forms.Panel();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
             this.btnSettings = new System.Windows.Forms.Button();
@@ -368,37 +367,37 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             this.lblConfigString = new System.Windows.Forms.Label();
             this.lblTitle = new System.Windows.Forms.Label();
             this.pnlOutputFormats = new System.Windows.Forms.TableLayoutPanel();
-            this.radPanel4 = new System.Windows.Forms.Panel();
+            this.pnlSettingsHeader = new System.Windows.Forms.Panel();
             this.lblSettingsHeader = new System.Windows.Forms.Label();
-            this.radPanel3 = new System.Windows.Forms.Panel();
-            this.radPanel2 = new System.Windows.Forms.Panel();
+            this.pnlCheckBoxHeader = new System.Windows.Forms.Panel();
+            this.pnlFormatHeader = new System.Windows.Forms.Panel();
             this.lblOutputFormatsHeader = new System.Windows.Forms.Label();
-            this.radPanel5 = new System.Windows.Forms.Panel();
+            this.pnlFilter = new System.Windows.Forms.Panel();
             this.lblFilterOutputFormats = new System.Windows.Forms.LinkLabel();
             this.pnlSeparator = new System.Windows.Forms.Panel();
             ((System.ComponentModel.ISupportInitialize)(this.formDataSource)).BeginInit();
-            this.radPanel6.SuspendLayout();
+            this.pnlContent.SuspendLayout();
             this.panel2.SuspendLayout();
             this.tableLayoutPanel1.SuspendLayout();
             this.pnlOutputFormats.SuspendLayout();
-            this.radPanel4.SuspendLayout();
-            this.radPanel2.SuspendLayout();
-            this.radPanel5.SuspendLayout();
+            this.pnlSettingsHeader.SuspendLayout();
+            this.pnlFormatHeader.SuspendLayout();
+            this.pnlFilter.SuspendLayout();
             this.SuspendLayout();
             // 
-            // radPanel6
+            // pnlContent
             // 
-            this.radPanel6.AutoSize = true;
-            this.radPanel6.Controls.Add(this.panel2);
-            this.radPanel6.Controls.Add(this.pnlOutputFormats);
-            this.radPanel6.Controls.Add(this.radPanel5);
-            this.radPanel6.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.radPanel6.Location = new System.Drawing.Point(0, 3);
-            this.radPanel6.Margin = new System.Windows.Forms.Padding(0, 3, 3, 3);
-            this.radPanel6.Name = "radPanel6";
-            this.radPanel6.Padding = new System.Windows.Forms.Padding(5, 10, 15, 10);
-            this.radPanel6.Size = new System.Drawing.Size(659, 150);
-            this.radPanel6.TabIndex = 4;
+            this.pnlContent.AutoSize = true;
+            this.pnlContent.Controls.Add(this.panel2);
+            this.pnlContent.Controls.Add(this.pnlOutputFormats);
+            this.pnlContent.Controls.Add(this.pnlFilter);
+            this.pnlContent.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlContent.Location = new System.Drawing.Point(0, 3);
+            this.pnlContent.Margin = new System.Windows.Forms.Padding(0, 3, 3, 3);
+            this.pnlContent.Name = "pnlContent";
+            this.pnlContent.Padding = new System.Windows.Forms.Padding(5, 10, 15, 10);
+            this.pnlContent.Size = new System.Drawing.Size(659, 150);
+            this.pnlContent.TabIndex = 4;
             // 
             // panel2
             // 
@@ -488,9 +487,9 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             this.pnlOutputFormats.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 40F));
             this.pnlOutputFormats.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 37.62886F));
             this.pnlOutputFormats.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 62.37114F));
-            this.pnlOutputFormats.Controls.Add(this.radPanel4, 2, 0);
-            this.pnlOutputFormats.Controls.Add(this.radPanel3, 0, 0);
-            this.pnlOutputFormats.Controls.Add(this.radPanel2, 1, 0);
+            this.pnlOutputFormats.Controls.Add(this.pnlSettingsHeader, 2, 0);
+            this.pnlOutputFormats.Controls.Add(this.pnlCheckBoxHeader, 0, 0);
+            this.pnlOutputFormats.Controls.Add(this.pnlFormatHeader, 1, 0);
             this.pnlOutputFormats.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.pnlOutputFormats.Location = new System.Drawing.Point(5, 80);
             this.pnlOutputFormats.Margin = new System.Windows.Forms.Padding(10, 5, 10, 10);
@@ -500,19 +499,19 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             this.pnlOutputFormats.Size = new System.Drawing.Size(639, 23);
             this.pnlOutputFormats.TabIndex = 2;
             // 
-            // radPanel4
+            // pnlSettingsHeader
             // 
-            this.radPanel4.BackColor = System.Drawing.SystemColors.ButtonHighlight;
-            this.radPanel4.Controls.Add(this.lblSettingsHeader);
-            this.radPanel4.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.radPanel4.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
-            this.radPanel4.Location = new System.Drawing.Point(267, 4);
-            this.radPanel4.Margin = new System.Windows.Forms.Padding(1, 3, 1, 1);
-            this.radPanel4.Name = "radPanel4";
-            this.radPanel4.Padding = new System.Windows.Forms.Padding(5, 0, 5, 5);
-            this.radPanel4.Size = new System.Drawing.Size(370, 17);
-            this.radPanel4.TabIndex = 2;
-            this.radPanel4.Text = "Настройки";
+            this.pnlSettingsHeader.BackColor = System.Drawing.SystemColors.ButtonHighlight;
+            this.pnlSettingsHeader.Controls.Add(this.lblSettingsHeader);
+            this.pnlSettingsHeader.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlSettingsHeader.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+            this.pnlSettingsHeader.Location = new System.Drawing.Point(267, 4);
+            this.pnlSettingsHeader.Margin = new System.Windows.Forms.Padding(1, 3, 1, 1);
+            this.pnlSettingsHeader.Name = "pnlSettingsHeader";
+            this.pnlSettingsHeader.Padding = new System.Windows.Forms.Padding(5, 0, 5, 5);
+            this.pnlSettingsHeader.Size = new System.Drawing.Size(370, 17);
+            this.pnlSettingsHeader.TabIndex = 2;
+            this.pnlSettingsHeader.Text = "Настройки";
             // 
             // lblSettingsHeader
             // 
@@ -526,29 +525,29 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             this.lblSettingsHeader.TabIndex = 3;
             this.lblSettingsHeader.Text = "Настройки";
             // 
-            // radPanel3
+            // pnlCheckBoxHeader
             // 
-            this.radPanel3.BackColor = System.Drawing.SystemColors.ButtonHighlight;
-            this.radPanel3.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.radPanel3.Location = new System.Drawing.Point(2, 2);
-            this.radPanel3.Margin = new System.Windows.Forms.Padding(1);
-            this.radPanel3.Name = "radPanel3";
-            this.radPanel3.Size = new System.Drawing.Size(38, 19);
-            this.radPanel3.TabIndex = 1;
+            this.pnlCheckBoxHeader.BackColor = System.Drawing.SystemColors.ButtonHighlight;
+            this.pnlCheckBoxHeader.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlCheckBoxHeader.Location = new System.Drawing.Point(2, 2);
+            this.pnlCheckBoxHeader.Margin = new System.Windows.Forms.Padding(1);
+            this.pnlCheckBoxHeader.Name = "pnlCheckBoxHeader";
+            this.pnlCheckBoxHeader.Size = new System.Drawing.Size(38, 19);
+            this.pnlCheckBoxHeader.TabIndex = 1;
             // 
-            // radPanel2
+            // pnlFormatHeader
             // 
-            this.radPanel2.BackColor = System.Drawing.SystemColors.ButtonHighlight;
-            this.radPanel2.Controls.Add(this.lblOutputFormatsHeader);
-            this.radPanel2.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.radPanel2.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
-            this.radPanel2.Location = new System.Drawing.Point(43, 4);
-            this.radPanel2.Margin = new System.Windows.Forms.Padding(1, 3, 1, 1);
-            this.radPanel2.Name = "radPanel2";
-            this.radPanel2.Padding = new System.Windows.Forms.Padding(5, 0, 5, 5);
-            this.radPanel2.Size = new System.Drawing.Size(221, 17);
-            this.radPanel2.TabIndex = 0;
-            this.radPanel2.Text = "Формат";
+            this.pnlFormatHeader.BackColor = System.Drawing.SystemColors.ButtonHighlight;
+            this.pnlFormatHeader.Controls.Add(this.lblOutputFormatsHeader);
+            this.pnlFormatHeader.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlFormatHeader.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+            this.pnlFormatHeader.Location = new System.Drawing.Point(43, 4);
+            this.pnlFormatHeader.Margin = new System.Windows.Forms.Padding(1, 3, 1, 1);
+            this.pnlFormatHeader.Name = "pnlFormatHeader";
+            this.pnlFormatHeader.Padding = new System.Windows.Forms.Padding(5, 0, 5, 5);
+            this.pnlFormatHeader.Size = new System.Drawing.Size(221, 17);
+            this.pnlFormatHeader.TabIndex = 0;
+            this.pnlFormatHeader.Text = "Формат";
             // 
             // lblOutputFormatsHeader
             // 
@@ -562,16 +561,16 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             this.lblOutputFormatsHeader.TabIndex = 3;
             this.lblOutputFormatsHeader.Text = "Формат вывода";
             // 
-            // radPanel5
+            // pnlFilter
             // 
-            this.radPanel5.Controls.Add(this.lblFilterOutputFormats);
-            this.radPanel5.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.radPanel5.Location = new System.Drawing.Point(5, 103);
-            this.radPanel5.Margin = new System.Windows.Forms.Padding(3, 10, 3, 3);
-            this.radPanel5.Name = "radPanel5";
-            this.radPanel5.Padding = new System.Windows.Forms.Padding(0, 10, 0, 0);
-            this.radPanel5.Size = new System.Drawing.Size(639, 37);
-            this.radPanel5.TabIndex = 3;
+            this.pnlFilter.Controls.Add(this.lblFilterOutputFormats);
+            this.pnlFilter.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.pnlFilter.Location = new System.Drawing.Point(5, 103);
+            this.pnlFilter.Margin = new System.Windows.Forms.Padding(3, 10, 3, 3);
+            this.pnlFilter.Name = "pnlFilter";
+            this.pnlFilter.Padding = new System.Windows.Forms.Padding(0, 10, 0, 0);
+            this.pnlFilter.Size = new System.Drawing.Size(639, 37);
+            this.pnlFilter.TabIndex = 3;
             // 
             // lblFilterOutputFormats
             // 
@@ -603,24 +602,24 @@ namespace Garrino.DALVOBEX.Aggregator.SharedForms.UserControls
             this.AutoSize = true;
             this.BackColor = System.Drawing.Color.Transparent;
             this.Controls.Add(this.pnlSeparator);
-            this.Controls.Add(this.radPanel6);
+            this.Controls.Add(this.pnlContent);
             this.Name = "DataSourcePanel";
             this.Padding = new System.Windows.Forms.Padding(0, 3, 0, 0);
             this.Size = new System.Drawing.Size(659, 153);
             ((System.ComponentModel.ISupportInitialize)(this.formDataSource)).EndInit();
-            this.radPanel6.ResumeLayout(false);
-            this.radPanel6.PerformLayout();
+            this.pnlContent.ResumeLayout(false);
+            this.pnlContent.PerformLayout();
             this.panel2.ResumeLayout(false);
             this.panel2.PerformLayout();
             this.tableLayoutPanel1.ResumeLayout(false);
             this.tableLayoutPanel1.PerformLayout();
             this.pnlOutputFormats.ResumeLayout(false);
-            this.radPanel4.ResumeLayout(false);
-            this.radPanel4.PerformLayout();
-            this.radPanel2.ResumeLayout(false);
-            this.radPanel2.PerformLayout();
-            this.radPanel5.ResumeLayout(false);
-            this.radPanel5.PerformLayout();
+            this.pnlSettingsHeader.ResumeLayout(false);
+            this.pnlSettingsHeader.PerformLayout();
+            this.pnlFormatHeader.ResumeLayout(false);
+            this.pnlFormatHeader.PerformLayout();
+            this.pnlFilter.ResumeLayout(false);
+            this.pnlFilter.PerformLayout();
             this.ResumeLayout(false);
             this.PerformLayout();
         }
