@@ -45,7 +45,7 @@ namespace Garrino.DALVOBEX.Aggregator.Updater
             {
                 // Strips the exe file name from the path, leaving the folder with a trailing
                 // separator.
-                return Assembly.GetExecutingAssembly().Location.Replace("Garrino.DALVOBEX.Aggregator.Updater.exe", "");
+                return Assembly.GetExecutingAssembly().Location.Replace(Constants.UPDATER_EXE_NAME, "");
             }
         }
 

@@ -47,7 +47,7 @@ namespace Garrino.DALVOBEX.Aggregator.Updater
                 {
                     // The mutex is only probed, never acquired; while it exists the loop sleeps
                     // one second per attempt until the configured timeout passes.
-                    using (Mutex m = Mutex.OpenExisting("AggregatorMutex"))
+                    using (Mutex mutex = Mutex.OpenExisting(Constants.APP_MUTEX_NAME))
                     {
                         if (DateTime.Now >= timeout)
                         {
