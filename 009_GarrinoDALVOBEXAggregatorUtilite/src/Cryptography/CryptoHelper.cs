@@ -19,13 +19,13 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites.Cryptography
             TripleDESCryptoServiceProvider tripleDesCsp = new TripleDESCryptoServiceProvider();
             tripleDesCsp.GenerateIV();
             tripleDesCsp.Key = KEY;
-            byte[] inputStream = Encoding.Unicode.GetBytes(src);
+            byte[] inputBytes = Encoding.Unicode.GetBytes(src);
 
             MemoryStream ms = new MemoryStream();
             ms.Write(tripleDesCsp.IV, 0, tripleDesCsp.IV.Length); //первые 8 байт зашифрованного массива выделены в качестве вектора инициализации
             CryptoStream cryptoStream = new CryptoStream(ms,
                                                          tripleDesCsp.CreateEncryptor(), CryptoStreamMode.Write);
-            cryptoStream.Write(inputStream, 0, inputStream.Length);
+            cryptoStream.Write(inputBytes, 0, inputBytes.Length);
             cryptoStream.FlushFinalBlock();
             return ms.ToArray();
         }

@@ -16,10 +16,8 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites.FileSystem
             List<string> result = new List<string>();
 
             DirectoryInfo dInfo = new DirectoryInfo(folder);
-            var fileSystemInfos = dInfo.GetFileSystemInfos();
-
             List<string> recursiveList;
-            foreach (FileSystemInfo fileSystemInfo in fileSystemInfos)
+            foreach (FileSystemInfo fileSystemInfo in dInfo.GetFileSystemInfos())
             {
                 bool isDirectory = (fileSystemInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory;
 
@@ -46,9 +44,7 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites.FileSystem
 
             try
             {
-                var fileSystemInfos = dInfo.GetFileSystemInfos();
-
-                foreach (FileSystemInfo fileSystemInfo in fileSystemInfos)
+                foreach (FileSystemInfo fileSystemInfo in dInfo.GetFileSystemInfos())
                 {
                     if (recursive && (fileSystemInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
                     {
@@ -110,13 +106,13 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites.FileSystem
 
             if (fileSystemInfo.Extension == ".dll" || fileSystemInfo.Extension == ".exe")
             {
-                fileInfo.Version = GetAsseblyVersion(fileSystemInfo, attachPluginInfo);
+                fileInfo.Version = GetAssemblyVersion(fileSystemInfo, attachPluginInfo);
             }
 
             return fileInfo;
         }
     
-        private static Version GetAsseblyVersion(FileSystemInfo fileSystemInfo, bool attachPluginInfo)
+        private static Version GetAssemblyVersion(FileSystemInfo fileSystemInfo, bool attachPluginInfo)
         {
             if (fileSystemInfo == null)
             {
@@ -127,18 +123,18 @@ namespace Garrino.DALVOBEX.Aggregator.Utilites.FileSystem
             {
                 AppDomainSetup ads = new AppDomainSetup();
 
-                string tSetupInfo = typeof (AssemblyAnalyser).Assembly.CodeBase;
-                tSetupInfo = new Uri(tSetupInfo).LocalPath;
-                ads.ApplicationBase = Path.GetDirectoryName(tSetupInfo);
+                string localPath = typeof (AssemblyAnalyser).Assembly.CodeBase;
+                localPath = new Uri(localPath).LocalPath;
+                ads.ApplicationBase = Path.GetDirectoryName(localPath);
 
-                var eVidence = AppDomain.CurrentDomain.Evidence;
+                var evidence = AppDomain.CurrentDomain.Evidence;
 
-                tempAppDomain = AppDomain.CreateDomain("tempDomain", eVidence, ads);
+                tempAppDomain = AppDomain.CreateDomain("tempDomain", evidence, ads);
             }
 
-            var aa = (AssemblyAnalyser)tempAppDomain.CreateInstanceAndUnwrap(typeof(AssemblyAnalyser).Assembly.GetName().Name, typeof(AssemblyAnalyser).FullName);
+            var analyser = (AssemblyAnalyser)tempAppDomain.CreateInstanceAndUnwrap(typeof(AssemblyAnalyser).Assembly.GetName().Name, typeof(AssemblyAnalyser).FullName);
 
-            return aa.AnalyseAssembly(fileSystemInfo);
+            return analyser.AnalyseAssembly(fileSystemInfo);
         }
     }
 
