@@ -126,7 +126,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsDataSource
 
             bool supported = false;
 
-            if (name == "SelectionId")
+            if (name == Constants.SELECTION_ID_PARAM_NAME)
             {
                 supported = true;
 
@@ -199,7 +199,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsDataSource
 
         #endregion
 
-        #region IComponent Members
+        #region IPlugin Members
 
         public IBriraraWebServiceClient BriraraWebServiceClient
         {

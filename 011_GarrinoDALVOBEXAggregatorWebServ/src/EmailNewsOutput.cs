@@ -104,7 +104,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
                         {
                             // Only selections of type Feed are registered; other selections
                             // register nothing.
-                            DataSource.RegisterProductParameter("SelectionId", rule.SelectedFeed.Id, UniqueKey);
+                            DataSource.RegisterProductParameter(Constants.SELECTION_ID_PARAM_NAME, rule.SelectedFeed.Id, UniqueKey);
                         }
                     }
                 }

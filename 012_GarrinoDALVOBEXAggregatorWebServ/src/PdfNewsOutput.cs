@@ -185,7 +185,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
                     if (rule != null && rule.SelectedFeed != null && rule.SelectedFeed.FeedType == FeedTypes.Selection)
                     {
                         DataSource.RegisterProductParameter(
-                            "SelectionId", rule.SelectedFeed.Id, this.UniqueKey);
+                            Constants.SELECTION_ID_PARAM_NAME, rule.SelectedFeed.Id, this.UniqueKey);
                     }
                 }
             }

@@ -141,7 +141,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
                 {
                     if ((rCfg != null) && (rCfg.SelectedFeed != null) &&
                         (rCfg.SelectedFeed.FeedType == FeedTypes.PersonalSelection))
-                        DataSource.RegisterProductParameter("SelectionId", rCfg.SelectedFeed.Id, UniqueKey);
+                        DataSource.RegisterProductParameter(Constants.SELECTION_ID_PARAM_NAME, rCfg.SelectedFeed.Id, UniqueKey);
                 }
             }
         }

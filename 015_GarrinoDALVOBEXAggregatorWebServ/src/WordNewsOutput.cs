@@ -129,7 +129,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
                     // other feed types register nothing.
                     if (wordConfigurationRule != null && wordConfigurationRule.SelectedFeed != null && wordConfigurationRule.SelectedFeed.FeedType == FeedTypes.Selection)
                     {
-                        DataSource.RegisterProductParameter("SelectionId", wordConfigurationRule.SelectedFeed.Id, UniqueKey);
+                        DataSource.RegisterProductParameter(Constants.SELECTION_ID_PARAM_NAME, wordConfigurationRule.SelectedFeed.Id, UniqueKey);
                     }
                 }
             }

@@ -123,7 +123,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                     {
                         if ((rule != null) && (rule.SelectedFeed != null) && (rule.SelectedFeed.FeedType == FeedTypes.Actual))
                         {
-                            DataSource.RegisterProductParameter("SelectionId", rule.SelectedFeed.Id, UniqueKey);
+                            DataSource.RegisterProductParameter(Constants.SELECTION_ID_PARAM_NAME, rule.SelectedFeed.Id, UniqueKey);
                         }
                     }
                 }
