@@ -56,14 +56,14 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
 		/// </summary>
 		private const string STORAGE_TIME_KEY = "StorageTime";
 		private const string MESSAGE_TO_KEY = "MessageTo";
-		private const string SUBJECT_TEMPLATE = "SubjectTemplate";
+		private const string SUBJECT_TEMPLATE_KEY = "SubjectTemplate";
 		private const string SELECTED_FEED_KEY = "SelectedFeed";
 
 		protected EmailConfigurationRule(SerializationInfo info, StreamingContext context)
 		{
 			StorageTime = info.GetDecimal(STORAGE_TIME_KEY);
 			MessageTo = info.GetString(MESSAGE_TO_KEY);
-			SubjectTemplate = info.GetString(SUBJECT_TEMPLATE);
+			SubjectTemplate = info.GetString(SUBJECT_TEMPLATE_KEY);
 			SelectedFeed = (NewsFeed)info.GetValue(SELECTED_FEED_KEY, typeof(NewsFeed));
 		}
 
@@ -71,7 +71,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
 		{
 			info.AddValue(STORAGE_TIME_KEY, StorageTime);
 			info.AddValue(MESSAGE_TO_KEY, MessageTo);
-			info.AddValue(SUBJECT_TEMPLATE, SubjectTemplate);
+			info.AddValue(SUBJECT_TEMPLATE_KEY, SubjectTemplate);
 			info.AddValue(SELECTED_FEED_KEY, SelectedFeed);
 		}
 

@@ -307,11 +307,11 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
             AppDomain.CurrentDomain.AssemblyResolve += ((sender, args) =>
             {
 				var thisAssembly = Assembly.GetExecutingAssembly();
-            	var thisAssemblyNamespace = thisAssembly.FullName.Split(',')[0];
+            	var thisAssemblyName = thisAssembly.FullName.Split(',')[0];
 				// For example, a request for "Foo, Version=..." made from assembly "Bar" looks up
 				// resource "Bar.Resources.Foo.dll", so embedded libraries must sit under that
 				// name.
-				var resourceName = string.Format("{0}.Resources.{1}.dll", thisAssemblyNamespace, args.Name.Split(',')[0]);
+				var resourceName = string.Format("{0}.Resources.{1}.dll", thisAssemblyName, args.Name.Split(',')[0]);
                 var stream = thisAssembly.GetManifestResourceStream(resourceName);
 
                 try

@@ -63,8 +63,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
                 using (TextWriter writer = new StringWriter())
                 {
                     xmlSerializer.Serialize(writer, ConfigurationRules);
-                    string retval = writer.ToString();
-                    return retval;
+                    return writer.ToString();
                 }
             }
 

@@ -381,10 +381,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
         {
             // Only clicks on the button cell of a real row open the editor; header clicks have
             // RowIndex -1.
-            DataGridViewColumn deleteColumn = personalDataGridView.Columns[EditBtnColumn.Name];
-            if (deleteColumn != null)
+            DataGridViewColumn editColumn = personalDataGridView.Columns[EditBtnColumn.Name];
+            if (editColumn != null)
             {
-                if (e.RowIndex < 0 || e.ColumnIndex != deleteColumn.Index)
+                if (e.RowIndex < 0 || e.ColumnIndex != editColumn.Index)
                 {
                     return;
                 }
@@ -419,8 +419,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
             // The feed list is put on the rule before the form opens, so the form can offer the
             // current feeds.
             configurationRule.NewsFeeds = ((EmailNewsOutputConfiguration) Configuration).Feeds;
-            ConfigurationRuleForm cueForm = new ConfigurationRuleForm(configurationRule, e == null, emailNewsDS.Count > 1);
-            var result = cueForm.ShowDialog();
+            ConfigurationRuleForm ruleForm = new ConfigurationRuleForm(configurationRule, e == null, emailNewsDS.Count > 1);
+            var result = ruleForm.ShowDialog();
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -443,7 +443,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
                     break;
                 // Ignore is the form's request to remove the rule from the list.
                 case DialogResult.Ignore:
-                    emailNewsDS.Remove(cueForm.ConfigurationRule);
+                    emailNewsDS.Remove(ruleForm.ConfigurationRule);
 
                     break;
             }
@@ -453,10 +453,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
         {
             EmailConfigurationRule configurationRule = new EmailConfigurationRule()
                                                            {NewsFeeds = ((EmailNewsOutputConfiguration) Configuration).Feeds};
-            ConfigurationRuleForm cueForm = new ConfigurationRuleForm(configurationRule, true, emailNewsDS.Count > 1);
-            var result = cueForm.ShowDialog();
+            ConfigurationRuleForm ruleForm = new ConfigurationRuleForm(configurationRule, true, emailNewsDS.Count > 1);
+            var result = ruleForm.ShowDialog();
             // The rule is added only when the form confirms it and still reports it as new.
-            if (result == DialogResult.OK && cueForm.IsNew)
+            if (result == DialogResult.OK && ruleForm.IsNew)
             {
                 emailNewsDS.Add(configurationRule);
             }
