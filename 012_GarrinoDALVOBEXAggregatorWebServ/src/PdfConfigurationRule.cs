@@ -74,14 +74,14 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
             SelectedFeed = new NewsFeed();
             SelectedFeed.Name = properties[3];
             DeleteOldFiles = bool.Parse(properties[4]);
-            bool tempBool = true;
+            bool putInSeparateFolder = true;
             // The sixth field is optional. If it is missing or not a valid bool, the flag is true.
-            // A failed TryParse sets tempBool to false, which is why it is reset.
-            if (properties.Length > 5 && !bool.TryParse(properties[5], out tempBool))
+            // A failed TryParse sets putInSeparateFolder to false, which is why it is reset.
+            if (properties.Length > 5 && !bool.TryParse(properties[5], out putInSeparateFolder))
             {
-                tempBool = true;
+                putInSeparateFolder = true;
             }
-            PutInSeparateFolder = tempBool;
+            PutInSeparateFolder = putInSeparateFolder;
         }
 
         #region Properties

@@ -262,11 +262,11 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
                 var di = Directory.CreateDirectory(Path.Combine(path, DirectoryHelper.GetDir(item.Id, putInSeparateFolder)));
 
                 var newsHelper = new NewsFormatHelper(item.FullContent as byte[]);
-                var document = new Aspose.Words.DocumentBuilder();
-                document.InsertHtml(newsHelper.GetHtml());
+                var builder = new Aspose.Words.DocumentBuilder();
+                builder.InsertHtml(newsHelper.GetHtml());
                 // The file is named after the item id, so a repeated item overwrites its earlier
                 // PDF.
-                document.Document.Save(string.Format(@"{0}\{1}.pdf", di.FullName, item.Id));
+                builder.Document.Save(string.Format(@"{0}\{1}.pdf", di.FullName, item.Id));
             }
             catch (IOException ex)
             {

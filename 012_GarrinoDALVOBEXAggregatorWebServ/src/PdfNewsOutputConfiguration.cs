@@ -87,8 +87,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
                 using (TextWriter textWriter = new StringWriter())
                 {
                     xs.Serialize(textWriter, ConfigurationRules);
-                    string result = textWriter.ToString();
-                    return result;
+                    return textWriter.ToString();
                 }
             }
             set

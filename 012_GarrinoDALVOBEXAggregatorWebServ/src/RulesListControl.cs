@@ -93,10 +93,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
         /// </summary>
         private void RulesDataGridViewCellClick(object sender, DataGridViewCellEventArgs e)
         {
-            var helpButtonCell = rulesDataGridView.Columns[EditBtnColumn.Name];
-            if (helpButtonCell != null)
+            var editButtonColumn = rulesDataGridView.Columns[EditBtnColumn.Name];
+            if (editButtonColumn != null)
             {
-                if (e.RowIndex < 0 || e.ColumnIndex != helpButtonCell.Index)
+                if (e.RowIndex < 0 || e.ColumnIndex != editButtonColumn.Index)
                 {
                     return;
                 }
@@ -105,13 +105,13 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
         }
 
         /// <summary>
-        /// A null e stands for a new rule, and the form gets true as its second argument. temp then
+        /// A null e stands for a new rule, and the form gets true as its second argument. snapshot then
         /// stays null, so Cancel has nothing to restore.
         /// </summary>
         private void RulesDataGridViewCellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
             PdfConfigurationRule config = null;
-            PdfConfigurationRule temp = null;
+            PdfConfigurationRule snapshot = null;
             if (e != null)
             {
                 if (e.RowIndex < 0)
@@ -122,7 +122,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
                 // The snapshot is taken before the form edits the rule in place, and Cancel copies
                 // it back. Clone is shallow, so SelectedFeed and NewsFeeds are shared with the
                 // snapshot.
-                temp = (PdfConfigurationRule)config.Clone();
+                snapshot = (PdfConfigurationRule)config.Clone();
             }
             else
             {
@@ -137,8 +137,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPdfOutput
             {
                 case DialogResult.Cancel:
                     {
-                        if (temp != null)
-                            temp.CopyTo(config);
+                        if (snapshot != null)
+                            snapshot.CopyTo(config);
                         break;
                     }
                 case DialogResult.Ignore:
