@@ -181,30 +181,29 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsPrinterOutput
         private void PrintNews(NewsFormatHelper news)
         {
 
-            var db = new DocumentBuilder();
+            var builder = new DocumentBuilder();
 
             var doc = new Document();
             // The footer must be attached to the document's first section before content is
             // inserted, so every printed page carries it.
-            var fo = new HeaderFooter(doc, HeaderFooterType.FooterPrimary);
-            var ph = new Paragraph(doc);
-            db.Document = doc;
-            doc.FirstSection.HeadersFooters.Add(fo);
+            var footer = new HeaderFooter(doc, HeaderFooterType.FooterPrimary);
+            var paragraph = new Paragraph(doc);
+            builder.Document = doc;
+            doc.FirstSection.HeadersFooters.Add(footer);
 
-            ph.ParagraphFormat.Alignment = ParagraphAlignment.Left;
-            ph.ParagraphFormat.Style.Font.Color = Color.DarkGray;
-            ph.ParagraphFormat.Style.Font.Size = 10;
-            fo.Paragraphs.Add(ph);
+            paragraph.ParagraphFormat.Alignment = ParagraphAlignment.Left;
+            paragraph.ParagraphFormat.Style.Font.Color = Color.DarkGray;
+            paragraph.ParagraphFormat.Style.Font.Size = 10;
+            footer.Paragraphs.Add(paragraph);
 
             // The end year follows the current clock year at print time.
-            var r = new Run(doc, string.Format("Copyright © 1989 - {0} Northwind News", DateTime.Now.Year));
-            ph.Runs.Add(r);
+            paragraph.Runs.Add(new Run(doc, string.Format("Copyright © 1989 - {0} Northwind News", DateTime.Now.Year)));
 
-            db.InsertHtml(news.GetHtml());
+            builder.InsertHtml(news.GetHtml());
 
             // Prints to the configured printer name, not the one that was checked, so both must
             // stay consistent.
-            db.Document.Print(PrinterName);
+            builder.Document.Print(PrinterName);
         }
 
         private bool CheckPrinter()
