@@ -46,11 +46,11 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
             AppDomain.CurrentDomain.AssemblyResolve +=
                 (sender, args) =>
                 {
-                    Assembly thisAssemblyName = Assembly.GetExecutingAssembly();
-                    string[] names = thisAssemblyName.FullName.Split(',');
+                    Assembly thisAssembly = Assembly.GetExecutingAssembly();
+                    string[] names = thisAssembly.FullName.Split(',');
                     string resourceName = String.Format("{0}.Resources.{1}.dll", names[0], args.Name.Split(',')[0]);
 
-                    using (Stream stream = thisAssemblyName.GetManifestResourceStream(resourceName))
+                    using (Stream stream = thisAssembly.GetManifestResourceStream(resourceName))
                     {
                         if (stream == null)
                             return null;
@@ -247,11 +247,11 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
                 // CreateDirectory also succeeds when the folder already exists. The subfolder
                 // comes from the item Id and the separate-folder flag.
                 DirectoryInfo dir = Directory.CreateDirectory(Path.Combine(path, DirectoryHelper.GetDir(item.Id, putInSeparateFolder)));
-                NewsFormatHelper f = new NewsFormatHelper(item.FullContent as byte[]);
+                NewsFormatHelper newsHelper = new NewsFormatHelper(item.FullContent as byte[]);
                 DocumentBuilder destinationFileDocBuilder = new DocumentBuilder();
                 // Code page 866 gives the DOS Cyrillic text encoding.
                 destinationFileDocBuilder.Document.SaveOptions.TxtExportEncoding = Encoding.GetEncoding(866);
-                destinationFileDocBuilder.Write(f.GetText3());
+                destinationFileDocBuilder.Write(newsHelper.GetText3());
                 // The file name is the item Id plus ".txt", so the same item always maps to the
                 // same path.
                 destinationFileDocBuilder.Document.Save(dir.FullName + "\\" + item.Id + ".txt", SaveFormat.Text);
@@ -370,11 +370,11 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
             string message = Resources.PluginNotConfigured;
             if ((config != null) && (config.ConfigurationRules != null))
             {
-                int messageCount = config.ConfigurationRules.Length;
+                int rulesCount = config.ConfigurationRules.Length;
                 // With a null or empty rule array, the not-configured resource text is kept.
-                if (messageCount > 0)
+                if (rulesCount > 0)
                 {
-                    message = string.Format("Настроено {0} {1} пересылки", messageCount, WordForm.PluralForm(messageCount, "правило", "правила", "правил"));
+                    message = string.Format("Настроено {0} {1} пересылки", rulesCount, WordForm.PluralForm(rulesCount, "правило", "правила", "правил"));
                 }
             }
             return message;

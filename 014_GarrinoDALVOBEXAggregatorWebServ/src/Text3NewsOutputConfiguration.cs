@@ -86,8 +86,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsText3Output
                 using (TextWriter textWriter = new StringWriter())
                 {
                     xs.Serialize(textWriter, ConfigurationRules);
-                    string result = textWriter.ToString();
-                    return result;
+                    return textWriter.ToString();
                 }
             }
             set
