@@ -94,10 +94,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
         /// </summary>
         private void RulesDataGridViewCellClick(object sender, DataGridViewCellEventArgs e)
         {
-            var helpButtonCell = rulesDataGridView.Columns[EditBtnColumn.Name];
-            if (helpButtonCell != null)
+            var editButtonColumn = rulesDataGridView.Columns[EditBtnColumn.Name];
+            if (editButtonColumn != null)
             {
-                if (e.RowIndex < 0 || e.ColumnIndex != helpButtonCell.Index)
+                if (e.RowIndex < 0 || e.ColumnIndex != editButtonColumn.Index)
                 {
                     return;
                 }
@@ -106,13 +106,13 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
         }
 
         /// <summary>
-        /// A null e stands for a new rule, and the form gets true as its second argument. temp then
+        /// A null e stands for a new rule, and the form gets true as its second argument. snapshot then
         /// stays null, so Cancel has nothing to restore.
         /// </summary>
         private void RulesDataGridViewCellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
             WordConfigurationRule config = null;
-            WordConfigurationRule temp = null;
+            WordConfigurationRule snapshot = null;
             if (e != null)
             {
                 if (e.RowIndex < 0)
@@ -123,7 +123,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
                 // The snapshot is taken before the form edits the rule in place, and Cancel copies
                 // it back. Clone is shallow, so SelectedFeed and NewsFeeds are shared with the
                 // snapshot.
-                temp = (WordConfigurationRule)config.Clone();
+                snapshot = (WordConfigurationRule)config.Clone();
             }
             else
             {
@@ -138,8 +138,8 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
             {
                 case DialogResult.Cancel:
                     {
-                        if (temp != null)
-                            temp.CopyTo(config);
+                        if (snapshot != null)
+                            snapshot.CopyTo(config);
                         break;
                     }
                 case DialogResult.Ignore:

@@ -53,7 +53,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
         /// конструктор копирования
         /// </summary>
         /// <remarks>NewsFeeds приходят в виде строки</remarks>
-        public WordConfigurationRule(string source, string[] newsFeed)
+        public WordConfigurationRule(string source, string[] newsFeeds)
         {
             // Expects the "#;"-separated format written by ToString: folder, period, date, feed,
             // delete flag, and an optional separate-folder flag.
@@ -75,7 +75,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
                 putInSeparateFolder = true;
             }
             PutInSeparateFolder = putInSeparateFolder;
-            NewsFeeds = newsFeed == null ? null : newsFeed.Select(name => new NewsFeed { Name = name }).ToArray();
+            NewsFeeds = newsFeeds == null ? null : newsFeeds.Select(name => new NewsFeed { Name = name }).ToArray();
         }
 
         #region public

@@ -252,14 +252,14 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
                 // either way. The subfolder comes from DirectoryHelper.GetDir.
                 var folder = Directory.CreateDirectory(Path.Combine(path, DirectoryHelper.GetDir(item.Id, putInSeparateFolder)));
                 var builder = new DocumentBuilder();
-                var str = new NewsFormatHelper(item.FullContent as byte[]).GetHtml();
+                var html = new NewsFormatHelper(item.FullContent as byte[]).GetHtml();
                 // Every <table tag gets border and cellspacing attributes added, so tables keep
                 // visible borders after HTML import. The match ignores case.
-                str = Regex.Replace(str, "<table",
+                html = Regex.Replace(html, "<table",
                     "<table border=\"1\" cellspacing=\"0\" cellpadding=\"0\" ",
                     RegexOptions.IgnoreCase);
 
-                builder.InsertHtml(str);
+                builder.InsertHtml(html);
                 // The file name is the item id, so saving the same item again overwrites its
                 // earlier file.
                 builder.Document.Save(string.Format("{0}\\{1}.doc", folder.FullName, item.Id), SaveFormat.Doc);
@@ -449,24 +449,24 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
 
                                                                 // Example: assembly "A" asks for "B, Version=…"; the
                                                                 // lookup is for the resource "A.Resources.B.dll".
-                                                                var referenceAssemblyName =
+                                                                var resourceName =
                                                                     String.Format("{0}.Resources.{1}.dll", thisAssemblyName,
                                                                                   args.Name.Split(new[] { ',' })[0]);
 
-                                                                using (var str = executingAssembly.GetManifestResourceStream(referenceAssemblyName))
+                                                                using (var stream = executingAssembly.GetManifestResourceStream(resourceName))
                                                                 {
                                                                     // Returning null lets the runtime continue with its
                                                                     // other resolvers.
-                                                                    if (str == null)
+                                                                    if (stream == null)
                                                                     {
                                                                         return null;
                                                                     }
-                                                                    long byteLength = str.Length;
+                                                                    long byteLength = stream.Length;
                                                                     var byteAssemblyArray = new byte[byteLength];
 
                                                                     // The stream length is cast to int, so an embedded
                                                                     // assembly is limited to int.MaxValue bytes.
-                                                                    str.Read(byteAssemblyArray, 0, (int)byteLength);
+                                                                    stream.Read(byteAssemblyArray, 0, (int)byteLength);
                                                                     return Assembly.Load(byteAssemblyArray);
                                                                 }
                                                             });

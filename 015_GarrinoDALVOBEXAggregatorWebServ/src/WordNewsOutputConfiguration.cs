@@ -108,9 +108,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsWordOutput
                     // ConfigurationRules always returns an array, so the result is never a null
                     // element.
                     xmlSerializer.Serialize(textWriter, ConfigurationRules);
-                    string output = textWriter.ToString();
-
-                    return output;
+                    return textWriter.ToString();
                 }
             }
             set
