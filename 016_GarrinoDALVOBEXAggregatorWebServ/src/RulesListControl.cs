@@ -255,26 +255,26 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
 
         void RulesDataGridViewCellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            XmlConfigurationRule row = null;
-            XmlConfigurationRule rowCopy = null;
+            XmlConfigurationRule rule = null;
+            XmlConfigurationRule ruleCopy = null;
             if (e != null)
             {
                 if (e.RowIndex < 0)
                     return;
                 // The grid row index is used directly as the list index. This relies on rows
                 // keeping the list's order.
-                row = configurationRulesList[e.RowIndex];
-                rowCopy = (XmlConfigurationRule)row.Clone();
+                rule = configurationRulesList[e.RowIndex];
+                ruleCopy = (XmlConfigurationRule)rule.Clone();
             }
             else
             {
-                row = new XmlConfigurationRule() { NewsFeeds = ((XmlNewsOutputConfiguration)Configuration).Feeds };
+                rule = new XmlConfigurationRule() { NewsFeeds = ((XmlNewsOutputConfiguration)Configuration).Feeds };
             }
             // The last argument allows deletion from the form only while more than one rule
             // exists, so at least one rule is always kept.
-            var rulaForm = new ConfigurationRuleForm(row, e == null, xmlNewsDS.Count > 1);
+            var ruleForm = new ConfigurationRuleForm(rule, e == null, xmlNewsDS.Count > 1);
 
-            var result = rulaForm.ShowDialog();
+            var result = ruleForm.ShowDialog();
 
             switch (result)
             {
@@ -282,36 +282,36 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                 // the dialog is copied back to undo them. A new rule has no clone and is left as
                 // it is.
                 case DialogResult.Cancel:
-                    if (rowCopy != null)
-                        rowCopy.CopyTo(row);
+                    if (ruleCopy != null)
+                        ruleCopy.CopyTo(rule);
                     break;
                 case DialogResult.Ignore:
                     // Removing through the binding source also removes the rule from
                     // configurationRulesList, which is its data source.
-                    xmlNewsDS.Remove(rulaForm.ConfigurationRule); 
+                    xmlNewsDS.Remove(ruleForm.ConfigurationRule); 
                     break;
                 case DialogResult.OK:
                     // A new rule joins the list on OK; an edited one is in it already.
                     if (e == null)
-                        xmlNewsDS.Add(row);
+                        xmlNewsDS.Add(rule);
                     break;
                 default:
                     break;
             }
-            rulaForm.Dispose();
+            ruleForm.Dispose();
 
         }
 
         private void AddToolStripMenuItemClick(object sender, EventArgs e)
         {
-            var newRow = new XmlConfigurationRule() { NewsFeeds = ((XmlNewsOutputConfiguration)Configuration).Feeds };
+            var newRule = new XmlConfigurationRule() { NewsFeeds = ((XmlNewsOutputConfiguration)Configuration).Feeds };
 
-            var rulaForm = new ConfigurationRuleForm(newRow, true, xmlNewsDS.Count > 1);
-            var result = rulaForm.ShowDialog();
+            var ruleForm = new ConfigurationRuleForm(newRule, true, xmlNewsDS.Count > 1);
+            var result = ruleForm.ShowDialog();
             // The rule is added only if the form was confirmed and still reports it as new.
-            if (result == DialogResult.OK && rulaForm.IsNew)
-                xmlNewsDS.Add(newRow);
-            rulaForm.Dispose();
+            if (result == DialogResult.OK && ruleForm.IsNew)
+                xmlNewsDS.Add(newRule);
+            ruleForm.Dispose();
             rulesDataGridView.Update();
         }
 
@@ -360,10 +360,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                 // Deletion is refused while only one rule remains.
                 if (xmlNewsDS.Count > 1)
                 {
-                    XmlConfigurationRule rulaToRemove = configurationRulesList[rulesDataGridView.SelectedCells[0].RowIndex];
-                    if (rulaToRemove != null)
+                    XmlConfigurationRule ruleToRemove = configurationRulesList[rulesDataGridView.SelectedCells[0].RowIndex];
+                    if (ruleToRemove != null)
                     {
-                        xmlNewsDS.Remove(rulaToRemove);
+                        xmlNewsDS.Remove(ruleToRemove);
                     }
                 }
             }

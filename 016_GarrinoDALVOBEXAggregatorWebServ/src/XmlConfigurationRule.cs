@@ -55,7 +55,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
         /// restored, so its Id stays unset; the given feed names become NewsFeeds the same way.
         /// The date is parsed with the current culture.
         /// </summary>
-        public XmlConfigurationRule(string source, string[] newsFeed)
+        public XmlConfigurationRule(string source, string[] newsFeeds)
         {
             string[] param = source.Split(new string[] { "#;" }, StringSplitOptions.None);
             this.NewsFolder = param[0];
@@ -64,18 +64,18 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
             this.SelectedFeed = new NewsFeed();
             this.SelectedFeed.Name = param[3];
             this.DeleteOldFiles = Boolean.Parse(param[4]);
-            var boolValue = true;
+            var putInSeparateFolder = true;
             // Older strings with five fields, or an unparsable sixth field, fall back to putting
             // items in separate folders.
             if (param.Length > 5)
             {
-                if (!Boolean.TryParse(param[5], out boolValue))
+                if (!Boolean.TryParse(param[5], out putInSeparateFolder))
                 {
-                    boolValue = true;
+                    putInSeparateFolder = true;
                 }
             }
-            this.PutInSeparateFolder = boolValue;
-            this.NewsFeeds = newsFeed == null ? null : newsFeed.Select(name => new NewsFeed { Name = name }).ToArray();
+            this.PutInSeparateFolder = putInSeparateFolder;
+            this.NewsFeeds = newsFeeds == null ? null : newsFeeds.Select(name => new NewsFeed { Name = name }).ToArray();
         }
 
         public string NewsFolder { get; set; }
@@ -102,19 +102,19 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
 
         public override string ToString()
         {
-            StringBuilder param = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
             // A null folder or feed is written as an empty field with its delimiter, so every later
             // field keeps its place for the parser above.
-            param.Append((this.NewsFolder ?? string.Empty) + "#;");
-            param.Append(this.StoragePeriod + "#;");
+            sb.Append((this.NewsFolder ?? string.Empty) + "#;");
+            sb.Append(this.StoragePeriod + "#;");
             // The date uses the current culture's format, so the string must be parsed under the
             // same culture.
-            param.Append(this.LastClearOperationDate + "#;");
+            sb.Append(this.LastClearOperationDate + "#;");
             // The feed's name is written, as the parser above reads it.
-            param.Append((this.SelectedFeed == null ? string.Empty : this.SelectedFeed.Name) + "#;");
-            param.Append(this.DeleteOldFiles + "#;");
-            param.Append(this.PutInSeparateFolder + "#;");
-            return param.ToString();
+            sb.Append((this.SelectedFeed == null ? string.Empty : this.SelectedFeed.Name) + "#;");
+            sb.Append(this.DeleteOldFiles + "#;");
+            sb.Append(this.PutInSeparateFolder + "#;");
+            return sb.ToString();
         }
 
         public object Clone()

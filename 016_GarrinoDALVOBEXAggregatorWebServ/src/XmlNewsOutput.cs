@@ -286,7 +286,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                     var configuration = (XmlNewsOutputConfiguration)Configuration;
                     isClearing = true;
                     // run in separate thread to prevent blocking
-                    ThreadPool.QueueUserWorkItem(e =>
+                    ThreadPool.QueueUserWorkItem(state =>
                     {
                         try
                         {
@@ -351,12 +351,12 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
             var infoMessage = Resources.PluginNotConfigured;
             if (config != null)
             {
-                var confCount = config.ConfigurationRules == null ? 0 : config.ConfigurationRules.Length;
-                if (confCount > 0)
+                var rulesCount = config.ConfigurationRules == null ? 0 : config.ConfigurationRules.Length;
+                if (rulesCount > 0)
                 {
                     // The choice of Russian plural form depends on the count: for example, 1 gives
                     // "правило", 3 gives "правила" and 5 gives "правил".
-                    infoMessage = string.Format("Настроено {0} {1} пересылки", confCount, WordForm.PluralForm(confCount, "правило", "правила", "правил"));
+                    infoMessage = string.Format("Настроено {0} {1} пересылки", rulesCount, WordForm.PluralForm(rulesCount, "правило", "правила", "правил"));
                 }
             }
             return infoMessage;

@@ -126,8 +126,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsXmlOutput
                 using (TextWriter textWriter = new StringWriter())
                 {
                     xmlSerializer.Serialize(textWriter, this.ConfigurationRules);
-                    string result = textWriter.ToString();
-                    return result;
+                    return textWriter.ToString();
                 }
             }
 
