@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Garrino.DALVOBEX.Aggregator.WebServicePeriodicalDataSource.Properties;
-using briraraWebServicePeriodicals = Garrino.DALVOBEX.Aggregator.WebServicePeriodicalDataSource;
 using Garrino.DALVOBEX.Aggregator.Public;
 using Garrino.DALVOBEX.Aggregator.Public.BaseTypes;
 using Garrino.DALVOBEX.Aggregator.Public.Forms;
@@ -37,11 +36,11 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalDataSource
             {
                 // The resource class's Culture is static, so setting it changes localized strings
                 // for every instance, not just this one.
-                return briraraWebServicePeriodicals.Properties.Resource.Culture;
+                return Resource.Culture;
             }
             set
             {
-                briraraWebServicePeriodicals.Properties.Resource.Culture = value;
+                Resource.Culture = value;
             }
         }
 
@@ -59,20 +58,20 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalDataSource
         {
             get
             {
-                string cfg = Resource.PluginNotConfigured;
+                string configurationUIString = Resource.PluginNotConfigured;
                 // The user name comes from the client first, then from the configuration.
                 // Otherwise the not-configured resource text is shown.
                 if(BriraraWebServiceClient != null && !string.IsNullOrEmpty(BriraraWebServiceClient.CurrentUserName))
                 {
-                    cfg = BriraraWebServiceClient.CurrentUserName;
+                    configurationUIString = BriraraWebServiceClient.CurrentUserName;
                 }
                 else if(Configuration is WebServicePeriodicalConfiguration)
                 {
                     WebServicePeriodicalConfiguration conf = (WebServicePeriodicalConfiguration)Configuration;
                     if(!string.IsNullOrEmpty(conf.UserName))
-                        cfg = conf.UserName;
+                        configurationUIString = conf.UserName;
                 }
-                return cfg; 
+                return configurationUIString; 
             }
         }
 
