@@ -19,7 +19,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput
 
 		private static readonly Guid WebServicePeriodicalDSPluginKey = new Guid("78DA2D18-1C15-44F1-B347-550CFE9D42B6");
 
-		private SmtpClient _smtpClient;
+		private SmtpClient smtpClient;
 
 		public Guid DataSourceKey
 		{
@@ -39,11 +39,11 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput
 		/// Created once from SmtpSettings on first use, so later changes to the settings are not
 		/// picked up. Default credentials are used only when both login and password are empty.
 		/// </summary>
-		private SmtpClient smtpClient
+		private SmtpClient SmtpClient
 		{
 			get
 			{
-				return this._smtpClient ?? (this._smtpClient = new SmtpClient(this.SmtpSettings.Host, this.SmtpSettings.Port)
+				return this.smtpClient ?? (this.smtpClient = new SmtpClient(this.SmtpSettings.Host, this.SmtpSettings.Port)
 				{
 					UseDefaultCredentials = (string.IsNullOrEmpty(this.SmtpSettings.Login) && string.IsNullOrEmpty(this.SmtpSettings.Password)),
 					Credentials = new NetworkCredential(this.SmtpSettings.Login, this.SmtpSettings.Password),
@@ -143,17 +143,16 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput
 			AppDomain.CurrentDomain.AssemblyResolve += delegate(object sender, ResolveEventArgs args)
 			{
 				Assembly executingAssembly = Assembly.GetExecutingAssembly();
-				string text = executingAssembly.FullName.Split(new char[]
+				string assemblyName = executingAssembly.FullName.Split(new char[]
 				{
 					','
 				})[0];
-				string name = string.Format("{0}.Resources.{1}.dll", text, args.Name.Split(new char[]
+				string resourceName = string.Format("{0}.Resources.{1}.dll", assemblyName, args.Name.Split(new char[]
 				{
 					','
 				})[0]);
-				Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(name);
 				Assembly result;
-				using (Stream stream = manifestResourceStream)
+				using (Stream stream = executingAssembly.GetManifestResourceStream(resourceName))
 				{
 					if (stream == null)
 					{
@@ -162,11 +161,11 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput
 					else
 					{
 						long length = stream.Length;
-						byte[] array = new byte[length];
+						byte[] assemblyData = new byte[length];
 						// A single Read call is assumed to fill the buffer. The length is cast to
 						// int.
-						stream.Read(array, 0, (int)length);
-						result = Assembly.Load(array);
+						stream.Read(assemblyData, 0, (int)length);
+						result = Assembly.Load(assemblyData);
 					}
 				}
 				return result;
@@ -179,8 +178,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput
 			// NewsOutputException tied to the item id.
 			EmailPeriodicalOutputConfiguration currentConfig = (this.Configuration ?? this.GetDefaultConfiguration()) as EmailPeriodicalOutputConfiguration;
 			bool enableZip = currentConfig != null && currentConfig.EnableZip;
-			bool flag = currentConfig == null;
-			if (flag)
+			if (currentConfig == null)
 			{
 				ArgumentNullException emptyConfiguration = new ArgumentNullException("Configuration null");
 				throw new NewsOutputException(item.Id, emptyConfiguration.Message, ModuleCode.WebServicePeriodicalEmailOutput);
@@ -200,7 +198,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput
 				mailMessage.Attachments.Add(attachment);
 				try
 				{
-					this.smtpClient.Send(mailMessage);
+					this.SmtpClient.Send(mailMessage);
 				}
 				catch (SmtpException smtpException)
 				{

@@ -47,7 +47,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput
 
         private void outputFormatComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var indexes = new List<int> { 4, 5, 6};
+            var indexes = new List<int> { (int)PeriodicalOutputFormat.Newsml, (int)PeriodicalOutputFormat.NewsmlG2, (int)PeriodicalOutputFormat.Nitf };
             if (indexes.TrueForAll(i => i != outputFormatComboBox.SelectedIndex))
             {
                 chbEnableZip.Enabled = true;

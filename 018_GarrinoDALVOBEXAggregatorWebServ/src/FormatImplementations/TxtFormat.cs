@@ -97,16 +97,15 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput.FormatImpl
 			foreach (string newsParagraph in splittedInput)
 			{
 				StringBuilder formatedInput = new StringBuilder();
-				string[] array = newsParagraph.Split(new char[]
+				foreach (string inputString in newsParagraph.Split(new char[]
 				{
 					'\t'
-				});
-				foreach (string inputString in array)
+				}))
 				{
 					// An eight-space indent is added before wrapping so the first line is measured
 					// with its indent. It is then trimmed and replaced by a tab.
-					string temp = StringToText3(string.Format("        {0}", inputString), stringLength);
-					formatedInput.Append(string.Format("\t{0}", temp.TrimStart(new char[0])));
+					string wrapped = StringToText3(string.Format("        {0}", inputString), stringLength);
+					formatedInput.Append(string.Format("\t{0}", wrapped.TrimStart(new char[0])));
 				}
 				result.AppendLine(formatedInput.ToString());
 			}
@@ -131,32 +130,32 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput.FormatImpl
 					int searchIdx = 0;
 					if (idx > 0)
 					{
-						string temp = inputString.Substring(0, idx);
-						if (temp[0] == ' ')
+						string line = inputString.Substring(0, idx);
+						if (line[0] == ' ')
 						{
-							temp = temp.Remove(0, 1);
+							line = line.Remove(0, 1);
 						}
 						// Pads the line out to the width by doubling spaces between words,
 						// skipping spaces that follow a number and a dot. When no usable space is
 						// found, a trailing space is added and the counter stays in place.
 						for (int j = 0; j < stringLength - idx; j++)
 						{
-							if (searchIdx + 2 > temp.Length || searchIdx < 0)
+							if (searchIdx + 2 > line.Length || searchIdx < 0)
 							{
 								searchIdx = 0;
 							}
-							searchIdx = temp.IndexOf(' ', searchIdx + 2);
-							if (searchIdx > 0 && searchIdx < temp.Length && !new Regex("\\d*[.]\\s").IsMatch(temp.Substring(searchIdx - 2, 3)))
+							searchIdx = line.IndexOf(' ', searchIdx + 2);
+							if (searchIdx > 0 && searchIdx < line.Length && !new Regex("\\d*[.]\\s").IsMatch(line.Substring(searchIdx - 2, 3)))
 							{
-								temp = temp.Insert(searchIdx, " ");
+								line = line.Insert(searchIdx, " ");
 							}
 							else
 							{
-								temp += " ";
+								line += " ";
 								j--;
 							}
 						}
-						result.AppendLine(temp);
+						result.AppendLine(line);
 						inputString = inputString.Remove(0, idx + 1);
 					}
 					else
@@ -239,7 +238,6 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput.FormatImpl
 
 		private MemoryStream ExtractFromZip(string source)
 		{
-			MemoryStream extracted;
 			using (MemoryStream zipStream = new MemoryStream(Convert.FromBase64String(source)))
 			{
 				using (ZipFile archive = ZipFile.Read(zipStream))
@@ -249,10 +247,9 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalEmailOutput.FormatImpl
 					// is rewound and owned by the caller.
 					archive["issue-Newsml.xml"].Extract(result);
 					result.Position = 0L;
-					extracted = result;
+					return result;
 				}
 			}
-			return extracted;
 		}
 	}
 }
