@@ -49,7 +49,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput
             this.mainDS.DataSource = this.Configuration;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnOpen0_Click(object sender, EventArgs e)
         {
             // Seeding SelectedPath with the current text opens the browser at the folder already
             // set; an empty or missing path opens at the dialog's default.
@@ -63,7 +63,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput
             }
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btnOpen1_Click(object sender, EventArgs e)
         {
             this.folderBrowserDialog1.SelectedPath = this.newsmlG2CatalogTextBox.Text;
             if (this.folderBrowserDialog1.ShowDialog() == DialogResult.OK)
@@ -73,7 +73,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput
             }
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void btnOpen2_Click(object sender, EventArgs e)
         {
             this.folderBrowserDialog1.SelectedPath = this.nitfCatalogTextBox.Text;
             if (this.folderBrowserDialog1.ShowDialog() == DialogResult.OK)
@@ -138,7 +138,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput
             this.btnOpen0.TabIndex = 4;
             this.btnOpen0.Text = "Открыть";
             this.btnOpen0.UseVisualStyleBackColor = true;
-            this.btnOpen0.Click += new EventHandler(this.button1_Click);
+            this.btnOpen0.Click += new EventHandler(this.btnOpen0_Click);
             this.newsmlCatalogTextBox.DataBindings.Add(new Binding("Text", this.mainDS, "newsmlFolder", true));
             this.newsmlCatalogTextBox.Location = new System.Drawing.Point(0x3e, 0x19);
             this.newsmlCatalogTextBox.Name = "newsmlCatalogTextBox";
@@ -168,7 +168,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput
             this.btnOpen1.TabIndex = 4;
             this.btnOpen1.Text = "Открыть";
             this.btnOpen1.UseVisualStyleBackColor = true;
-            this.btnOpen1.Click += new EventHandler(this.button2_Click);
+            this.btnOpen1.Click += new EventHandler(this.btnOpen1_Click);
             this.newsmlG2checkBox.AutoSize = true;
             this.newsmlG2checkBox.DataBindings.Add(new Binding("Checked", this.mainDS, "isUseNewsmlG2Format", true));
             this.newsmlG2checkBox.Location = new System.Drawing.Point(2, 0x77);
@@ -203,7 +203,7 @@ namespace Garrino.DALVOBEX.Aggregator.WebServicePeriodicalXmlOutput
             this.btnOpen2.TabIndex = 4;
             this.btnOpen2.Text = "Открыть";
             this.btnOpen2.UseVisualStyleBackColor = true;
-            this.btnOpen2.Click += new EventHandler(this.button3_Click);
+            this.btnOpen2.Click += new EventHandler(this.btnOpen2_Click);
             this.nitfCheckBox.AutoSize = true;
             this.nitfCheckBox.DataBindings.Add(new Binding("Checked", this.mainDS, "isUseNitfFormat", true));
             this.nitfCheckBox.Location = new System.Drawing.Point(2, 0xc3);
