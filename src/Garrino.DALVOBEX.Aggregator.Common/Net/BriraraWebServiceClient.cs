@@ -647,8 +647,6 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 			var webRequest = (HttpWebRequest)WebRequest.Create(webServiceUrl);
 			webRequest.CookieContainer = sessionCookies;
 
-			string resultText = null;
-
 			return WebServiceCall(response =>
 			{
 				bool res = false;
@@ -657,7 +655,7 @@ namespace Garrino.DALVOBEX.Aggregator.Common.Net
 				{
 					var responseText = reader.ReadToEnd();
 
-					resultText = XmlHelper.GetValue(responseText, "mbr") ?? string.Empty;
+					var resultText = XmlHelper.GetValue(responseText, "mbr") ?? string.Empty;
 
 					// Returns true only when the "mbr" value parses as a boolean true; a missing
 					// or unparseable value gives false.
