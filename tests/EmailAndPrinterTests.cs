@@ -79,7 +79,7 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void TextMailsAreSentOnlyForItemsWithinTheStorageTime()
+        public void TextMailsAreSentOnlyForItemsWithinTheStorageTimeAndARuleWithoutAFeedIsSkipped()
         {
             using (var gateway = new Gateway())
             {
@@ -87,7 +87,9 @@ namespace BackEnd.Tests
                 gateway.AddNews(recent, "Свежая", "10", DateTime.Now.AddMinutes(-5));
                 gateway.AddNews(Gateway.NewsId(2), "Старая", "10", DateTime.Now.AddHours(-2));
                 var maildir = gateway.StartSmtpServer(Gateway.SmtpPort);
-                Configure(gateway, Gateway.SmtpPort, EmailOutput, EmailConfiguration(NewsOutputFormatTypes.Text, Rule("editor@news.test")));
+                var withoutFeed = Rule("x@news.test");
+                withoutFeed.SelectedFeed = null;
+                Configure(gateway, Gateway.SmtpPort, EmailOutput, EmailConfiguration(NewsOutputFormatTypes.Text, Rule("editor@news.test"), withoutFeed));
                 gateway.StartStandIn();
                 gateway.StartService();
 
@@ -97,6 +99,7 @@ namespace BackEnd.Tests
                 Assert.Contains("text/plain", mail.Headers["Content-Type"]);
                 Assert.Contains("Текст новости Свежая", mail.Body);
                 Assert.DoesNotContain("<p>", mail.Body);
+                Assert.DoesNotContain("добавлена в список ошибочных", gateway.LogText);
             }
         }
 

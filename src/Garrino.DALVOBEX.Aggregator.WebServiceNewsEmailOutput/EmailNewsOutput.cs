@@ -265,6 +265,10 @@ namespace Garrino.DALVOBEX.Aggregator.WebServiceNewsEmailOutput
 
         private void SendEmailToFeed(NewsProductInfo newsItem, NewsInfo newsInfo, EmailConfigurationRule configurationRule, DateTime newsTime)
         {
+            // A rule with no feed, which SyncConfiguration skips too, sends nothing.
+            if (configurationRule.SelectedFeed == null)
+                return;
+
             foreach (var currentFeed in newsItem.Feeds)
             {
                 //извлекаем время хранения из конфигурации 
